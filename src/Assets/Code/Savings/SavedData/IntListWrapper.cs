@@ -1,0 +1,7 @@
+using System.Collections.Generic;
+
+[System.Serializable]
+public class IntListWrapper
+{
+	public List<int> List;
+}

@@ -1,0 +1,8 @@
+using UnityEngine.Events;
+ 
+namespace CydaRex
+{
+	[System.Serializable]
+	public class BoolEvent : UnityEvent<bool> {}
+
+}

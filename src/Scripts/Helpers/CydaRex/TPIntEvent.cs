@@ -1,0 +1,7 @@
+using UnityEngine.Events;
+
+namespace CydaRex
+{
+	[System.Serializable]
+	public class IntEvent : UnityEvent<int> {}
+}

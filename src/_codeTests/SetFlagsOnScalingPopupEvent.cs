@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class SetFlagsOnScalingPopupEvent : SetFlagsOnTweeningPopupEvent<TweenScale>
+{
+
+}
