@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using CydaRex;
 using UnityEngine;
 using UnityEngine.Events;
-using CydaRex.DataFormatManager;
 
 public class CampEntityAction : TPBehavior
 {

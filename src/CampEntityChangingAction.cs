@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using CydaRex;
-using CydaRex.DataFormatManager;
 using UnityEngine;
 using UnityEngine.Events;
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using CydaRex;
-using CydaRex.DataFormatManager;
 using UnityEngine;
 
 public class ExplorationEntityAction : CampEntityAction
@@ -95,7 +94,7 @@ public class ExplorationEntityAction : CampEntityAction
 
 		CActionEffect.ApplyEffectsList(actors, _EffectsListId);
 
-		if(!_stealthSkillCheck.SkillCheck())
+		if(!_stealthSkillCheck.SkillCheck(null))
 		{
 			List<string> battleIds = new List<string>();
 
@@ -157,7 +156,7 @@ public class ExplorationEntityAction : CampEntityAction
 	{
 		get
 		{
-			return _stealthSkillCheck.GetSuccessOdds();
+			return _stealthSkillCheck.GetSuccessOdds(null);
 		}
 	}
 

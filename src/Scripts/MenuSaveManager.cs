@@ -95,7 +95,7 @@ public class MenuSaveManager : TPSingleton<MenuSaveManager>
     //============================================================================================================================
     public static SavedData_PlayerProfile GetPlayerProfileSavedData(int profileID)
     {
-        string path = SaveManager.GetProfileSavePrefix(profileID, isLoading: true);
+        string path = SaveManager.GetProfileSavePrefix(profileID, checkIfFileExists: true);
         if (path != null)
         {
             try
@@ -130,7 +130,7 @@ public class MenuSaveManager : TPSingleton<MenuSaveManager>
     //============================================================================================================================
     public static void SavePlayerProfileData_Internal(int profileId, SavedData_PlayerProfile profileData)
     {
-        string profilePath = SaveManager.GetProfileSavePrefix(profileId, isLoading: false);
+        string profilePath = SaveManager.GetProfileSavePrefix(profileId, checkIfFileExists: false);
         if (profilePath != null)
         {
             SaveManager.SaveVersion(profilePath);

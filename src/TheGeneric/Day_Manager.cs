@@ -478,7 +478,7 @@ public class DayManager : TPSingleton<DayManager>
 
         TPSingleton<Logic>.Get(false).HideAllPopups();
 
-		TPSingleton<SoundManager>.Get(false).StartCoroutine( TPSingleton<SoundManager>.Get(false).ChangeMusicSourcePlaylistWithFades(DayAndNightSnapshotsLoopedManager.Playlist.NIGHT_FIRE_CAMP, 1.5f, 1.0f));
+		TPSingleton<SoundManager>.Get(false).StartCoroutine( TPSingleton<SoundManager>.Get(false).ChangeMusicSourcePlaylistWithFades((int)DayAndNightSnapshotsLoopedManager.Playlist.NIGHT_FIRE_CAMP, 1.5f, 1.0f));
 		TPSingleton<SoundManager>.Get(false).TransitionToAudioMixerSnapshot("No Ambient", 1.5f);
 
 		//Fade
@@ -524,7 +524,7 @@ public class DayManager : TPSingleton<DayManager>
         //End of the day screw-ups & UI Reset
         if (!TPSingleton<DemoManager>.Get(false)._Demo || _DayNumber < TPSingleton<DemoManager>.Get(false)._DemoEndDay -1 || TPSingleton<DemoManager>.Get(false)._DemoEndTimeOfDay != 0)
         {
-            TPSingleton<SoundManager>.Get(false).StartCoroutine( TPSingleton<SoundManager>.Get(false).ChangeMusicSourcePlaylistWithFades());
+            TPSingleton<SoundManager>.Get(false).StartCoroutine( TPSingleton<SoundManager>.Get(false).ChangeMusicSourcePlaylistWithFades(0, 1.5f, 1.0f));
         }
     	TPSingleton<SoundManager>.Get(false).TransitionToAudioMixerSnapshot("No Ambient", 1.5f);
 

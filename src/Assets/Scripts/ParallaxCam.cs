@@ -1,6 +1,7 @@
 using UnityEngine;
+using System.Collections;
 
-public class ParallaxCam : TPSingleton<ParallaxCam> {
+public class ParallaxScrollingCam : TPSingleton<ParallaxScrollingCam> {
 	//---------------------------------------------------------------
 	// ENUMS /////////////////////////////////////////////////////////
 	//---------------------------------------------------------------
@@ -24,6 +25,8 @@ public class ParallaxCam : TPSingleton<ParallaxCam> {
 	[SerializeField] protected ParallaxDataHolder						_parallaxData;
 
 	[SerializeField] protected Animator									_animator;
+
+	[SerializeField] protected float									_defaultScrollDuration = .5f;
 
 	//--------------------------------------------------
 
@@ -56,10 +59,20 @@ public class ParallaxCam : TPSingleton<ParallaxCam> {
 	protected float														_drunkStartTime;
 	protected float														_drunkDuration;
 
+	// Scroll
+	protected Vector2													_parallaxOffset;
+	protected int														_scrollId;
+
 	//--------------------------------------------------
 	// Accessors
 
 	public bool															_WaitingToBeDrunk { get; protected set; }
+
+	/// <summary>
+	/// Position the camera scrolled to (the parallax move is added on top of it).
+	/// </summary>
+	public Vector2														_posScrollOffset { get; protected set; }
+	public bool															_IsScrolling { get; protected set; }
 
 	//--------------------------------------------------
 	// Debug vars
@@ -95,6 +108,7 @@ public class ParallaxCam : TPSingleton<ParallaxCam> {
 		base.Update();
 
 		UpdateParallax();
+		ApplyPosition();
 
 		UpdateDrunkness();
 	}
@@ -109,12 +123,69 @@ public class ParallaxCam : TPSingleton<ParallaxCam> {
 	/// Resets cam by putting x and y to 0
 	/// </summary>
 	public void Reinit() {
+		StopScrolling();
+		_posScrollOffset = Vector2.zero;
 		transform.position = new Vector3( 0, 0, transform.position.z );
 
 		if( _extendedDebug.Logs ) {
 			TPDebug.Log( "Cam reinit done", this );
 		}
 	}
+
+	//--------------------------------------------------
+	// Scrolling
+
+	/// <summary>
+	/// Scrolls the camera horizontally to posX in duration seconds (-1 = default duration). A new scroll cancels the running one.
+	/// </summary>
+	public IEnumerator AutoScrollTo( float posX, float duration = -1f ) {
+		int scrollId = ++_scrollId;
+		if( duration < 0f ) {
+			duration = _defaultScrollDuration;
+		}
+
+		_IsScrolling = true;
+		Vector2 startPos = _posScrollOffset;
+		float t = 0f;
+		while( t < duration ) {
+			t += Time.deltaTime;
+			_posScrollOffset = new Vector2( Mathf.Lerp( startPos.x, posX, Mathf.SmoothStep( 0f, 1f, t / duration ) ), startPos.y );
+			ApplyPosition();
+			yield return null;
+
+			if( scrollId != _scrollId ) {	// another scroll took over
+				yield break;
+			}
+		}
+
+		_posScrollOffset = new Vector2( posX, startPos.y );
+		ApplyPosition();
+		_IsScrolling = false;
+
+		if( _extendedDebug.Logs ) {
+			TPDebug.Log( "Cam scrolled to " + posX, this );
+		}
+	}
+
+	/// <summary>
+	/// Moves the camera instantly to the given position (x and y, z is kept).
+	/// </summary>
+	public void GoToPosition( Vector3 position ) {
+		StopScrolling();
+		_posScrollOffset = new Vector2( position.x, position.y );
+		ApplyPosition();
+	}
+
+	public void StopScrolling() {
+		_scrollId++;
+		_IsScrolling = false;
+	}
+
+	protected void ApplyPosition() {
+		_transform.localPosition = new Vector3( _posScrollOffset.x + _parallaxOffset.x, _posScrollOffset.y + _parallaxOffset.y, _transform.localPosition.z );
+	}
+
+	//--------------------------------------------------
 
 	public void EnableParallax( bool enable ) {
 		PlayerPrefs.SetInt( "ParallaxEnabled", ( enable ? 1 : 0 ) );
@@ -166,10 +237,9 @@ public class ParallaxCam : TPSingleton<ParallaxCam> {
 			}
 
 			if( _parallaxData.ParallaxMotionType == E_ParallaxMotionType.Move ) {
-				_transform.localPosition = new Vector3( 
+				_parallaxOffset = new Vector2( 
 					mousePos.x * _parallaxData.MoveMaxValue.x
 					, mousePos.y * _parallaxData.MoveMaxValue.y
-					, _transform.localPosition.z
 				);
 			} else if( _parallaxData.ParallaxMotionType == E_ParallaxMotionType.Rotate ) {
 				_transform.localRotation = Quaternion.Euler( new Vector3( 
@@ -178,10 +248,9 @@ public class ParallaxCam : TPSingleton<ParallaxCam> {
 					, _transform.localRotation.z
 				) );
 			} else if( _parallaxData.ParallaxMotionType == E_ParallaxMotionType.MoveRotate ) {
-				_transform.localPosition = new Vector3( 
+				_parallaxOffset = new Vector2( 
 					-mousePos.x * _parallaxData.MoveMaxValue.x
 					, -mousePos.y * _parallaxData.MoveMaxValue.y
-					, _transform.localPosition.z
 				);
 				_transform.localRotation = Quaternion.Euler( new Vector3( 
 					-mousePos.y * _parallaxData.RotateMaxValue

@@ -71,7 +71,7 @@ namespace ObdeVo.Battle
                 StringFlag tieredLowHealthFlag = target._Passive.GetStringFlag(E_BattlePassiveFlagID.LowHealth);
                 if (tieredLowHealthFlag != null)
                 {
-                    DataFloatToStringTable tieredLowHealthData = Resources.Load<DataFloatToStringTable>(tieredLowHealthFlag._Value);
+                    CydaRex.DataFloatToStringTable tieredLowHealthData = Resources.Load<CydaRex.DataFloatToStringTable>(tieredLowHealthFlag._Value);
                     if (tieredLowHealthData != null)
                     {
                         int startAngerIndex = tieredLowHealthData.FindIndex(previousHp, TPHelpers.E_GenericComparison.Error, E_Bounds.Error);

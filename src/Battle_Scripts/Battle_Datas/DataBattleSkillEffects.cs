@@ -55,7 +55,7 @@ namespace ObdeVo.Battle
                 selfTargets.Add(actorChar);
                 return selfTargets;
             }
-            else if (this._target == E_BattleSkillEffectTargeting.Target)
+            else if (this._target == E_BattleSkillEffectTargeting.SkillTargets)
                 return targetChars;
             else
             {

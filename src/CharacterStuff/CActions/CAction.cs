@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using TPTools;
 using UnityEngine;
 
 public abstract class CAction : TPBehavior

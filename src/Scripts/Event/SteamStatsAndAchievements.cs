@@ -150,7 +150,7 @@ internal class SteamStatsAndAchievements : TPSingleton<SteamStatsAndAchievements
 			_achievements[i].Unlocked += OnAchievementUnlocked;
 		}
 
-		if (TPSingleton<DebugConsole>.Get(needToBeInit: true) != null)
+		if (TPSingleton<DebugConsole>.Get(justCheck: true) != null)
 		{
 			TPSingleton<DebugConsole>.Get().CommandEmitted += OnDebugConsoleCommandEmitted;
 		}
@@ -313,7 +313,7 @@ internal class SteamStatsAndAchievements : TPSingleton<SteamStatsAndAchievements
 				UnlockAchievement("Exploration_03");
 			}
 			        
-			if (TPSingleton<Logic>.Get(needToBeInit: true) != null && _exploredZonesCount >= TPSingleton<LevelData>.Get()._MaxExplorableRooms)
+			if (TPSingleton<Logic>.Get(justCheck: true) != null && _exploredZonesCount >= TPSingleton<LevelData>.Get()._MaxExplorableRooms)
 			{
 				UnlockAchievement("Exploration_04");
 			}
@@ -441,7 +441,7 @@ internal class SteamStatsAndAchievements : TPSingleton<SteamStatsAndAchievements
 		bool result = SteamUserStats.ResetAllStats(true);
 		RefreshStats();
 
-		if (TPSingleton<DebugConsole>.Get(needToBeInit: true) != null)
+		if (TPSingleton<DebugConsole>.Get(justCheck: true) != null)
 		{
 			TPSingleton<DebugConsole>.Get().AppendText(result ? "Done\n" : "Failed\n");
 		}

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
-using ObdeVo.Dialogue;
 
 /// <summary>
 /// Class that represents conditions to evaluate for our DataCondition UI.

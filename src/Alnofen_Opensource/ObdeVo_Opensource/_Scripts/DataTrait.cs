@@ -311,7 +311,7 @@ public class DataTrait
 
     public DataBattleBuff GetTotalBattleBuff()
     {
-        DataBattleBuff buff = new DataBattleBuff();
+        DataBattleBuff buff = new DataBattleBuff(_id);
 
         if (_battleBuff != null)
         {
@@ -550,7 +550,7 @@ public class DataTrait
         if (_type == E_TraitType.Dehydration)
         {
             float chance = 1f; // default on 100% chance if missing
-            CampaignLogic.CampaignSettings settings = Logic.Get()._DifficultySettings;
+            DifficultySettings settings = Logic.Get()._DifficultySettings;
             settings.GetSettingValue(E_DifficultyModifierID.DehydrationChance, ref chance, -1);
 
             DataTrait newTrait = DataLookup.GetTrait(DataLookup.GetTraitIDForThirst(DataLookup.GetThirstForTraitID(_id) + 1));

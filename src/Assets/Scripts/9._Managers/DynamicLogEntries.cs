@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using DG.Tweening;
-using DialogueSystem;
 using System.Collections.Generic;
 
 public class DLE_Crafting :DynamicLogEntry
@@ -36,7 +35,7 @@ public class DLE_Crafting :DynamicLogEntry
 		
 		gaugeEntry.Init(_recipe, Mathf.FloorToInt(_oldVal), _valMax);
 		yield return TPSingleton<EffectsLog>.Get(false).StartCoroutine(gaugeEntry.TweenTo(Mathf.FloorToInt(_newVal), TPSingleton<EffectsLog>.Get(false)._DLE_Duration, TPSingleton<EffectsLog>.Get(false)._DLE_WaitDuration));
-		if(_recipe._CraftValueIsFull && _recipe._Type == DataCraftingRecipe.E_CraftingRecipeType.Construction)
+		if(_recipe._CraftValueIsFull && _recipe._Type == E_CraftTargetType.Camp)
 		{
 			TPSingleton<Logic>.Get(false).PopupsRef.CraftingFinishedPopup.Display(_recipe);
 			yield return TPSingleton<Logic>.Get(false).PopupsRef.CraftingFinishedPopup.WaitForClosure();

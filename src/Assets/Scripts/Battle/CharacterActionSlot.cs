@@ -2,7 +2,6 @@ using System.Collections;
 
 using UnityEngine;
 
-using ObdeVo.InGameData;
 
 namespace ObdeVo.Battle {
 	public class CharacterActionSlot : TPBehavior {

@@ -447,11 +447,11 @@ public class CharactersManager : TPSingleton<CharactersManager>
 			
 			if(restore)
 				{
-				characters[i].BackupCampEntitySlot(load:true);
+				characters[i].BackupCampEntitySlot(restore:true);
 				}
 			else
 				{
-				characters[i].BackupCampEntitySlot(load:false);
+				characters[i].BackupCampEntitySlot(restore:false);
 				fireCamp.PlaceCharacterInFirstSlotAvailable(characters[i]);
 				}
 			}

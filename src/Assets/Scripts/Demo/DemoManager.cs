@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using CydaRex;
-using Practices ;
 using System.Collections ;
 
 public class DemoManager : TPSingleton<DemoManager>

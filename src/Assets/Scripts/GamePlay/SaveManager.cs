@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using System.Collections.Generic;
-using TPScript;
 
 /// <summary>
 /// Gestion necessaire a la reprise d'un temps sauvegardé au debut d'une nouvelle scene
@@ -139,7 +138,7 @@ public class SaveManager : TPSingleton<SaveManager>
     return _SaveBlocked;
   }
 
-  public void Save(bool allowCheckpoints = false, bool force = false)
+  public void Save(bool allowCheckpoints = false, bool force = false, bool displayFeedback = true)
   {
     if (!_SaveBlocked || force)
     {
@@ -148,7 +147,7 @@ public class SaveManager : TPSingleton<SaveManager>
       if (allowCheckpoints && (TPSingleton<DayManager>.Get()._DayNumber % __CHECKPOINTS_FREQUENCY) == 0)
         saveSuccess |= Save(TPSingleton<DayManager>.Get()._DayNumber);
 
-      if (saveSuccess)
+      if (saveSuccess && displayFeedback)
         _OnGameSaved.Invoke();
     }
   }

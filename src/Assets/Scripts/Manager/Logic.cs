@@ -590,10 +590,10 @@ public class Logic : TPSingleton<Logic>
         TPSingleton<SaveManager>.Get( false ).SaveGameOver();
         TPSingleton<SaveManager>.Get( false ).SaveGlobal();
 
-        if( this.GameOverInfos.GameOverType != DataGameOverInfos.E_GameOverType.Bad || this.GameOverInfos.BadEndingCause != "Demo" )
+        if( this.GameOverInfos.GameOverType != E_GameOverType.BadEnd || this.GameOverInfos.BadEndingCause != "Demo" )
             TPSingleton<SaveManager>.Get( false ).DeleteCurrentCheckpoint();
 
-        if( TPSingleton<SteamStatsAndAchievements>.Get( true ) && this.GameOverInfos.GameOverType != DataGameOverInfos.E_GameOverType.Bad )
+        if( TPSingleton<SteamStatsAndAchievements>.Get( true ) && this.GameOverInfos.GameOverType != E_GameOverType.BadEnd )
         {
             var poisonFlag = TPSingleton<GameFlags>.Get( false ).GetFlag( "BJORN-POISON" );
             if( poisonFlag != null && poisonFlag.value )
@@ -619,7 +619,7 @@ public class Logic : TPSingleton<Logic>
 
         if( TPSingleton<DemoManager>.Get( false )._Demo &&
            TPSingleton<DayManager>.Get( false )._DayNumber >= TPSingleton<DemoManager>.Get( false )._DemoEndDay &&
-           TPSingleton<DemoManager>.Get( false )._DemoEndTimeOfDay == E_TimeOfDay.Morning )
+           TPSingleton<DemoManager>.Get( false )._DemoEndTimeOfDay == (int)E_TimeOfDay.Morning )
         {
             yield return new WaitForSeconds( transitionDuration );
         }

@@ -36,7 +36,7 @@ public class Animosity
 
     for (int i = 0; i < savedData.AnimosityDialoguesQueue.Count; i++)
     {
-      _animosityDialoguesQueue.Add(new DataNightDialogue(savedData.AnimosityDialoguesQueue[i], null));
+      _animosityDialoguesQueue.Add(new DataNightDialogue(savedData.AnimosityDialoguesQueue[i]));
     }
   }
 
@@ -105,7 +105,7 @@ public class Animosity
     {
       for (int i = 0; i < animosityDialogues.Count; i++)
       {
-        animosityDialogues[i].ResetCanBeTriggered();
+        animosityDialogues[i].ResetCanBeTriggered(true);
         _animosityDialoguesQueue.Add(animosityDialogues[i]);
       }
     }

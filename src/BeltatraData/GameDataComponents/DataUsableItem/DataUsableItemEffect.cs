@@ -144,7 +144,7 @@ public abstract class	DataUsableItemEffect
 
 
 	#region Effect execution
-	public virtual bool	Execute(List<CharacterEntity> targets)
+	public virtual bool	Execute(List<CharacterEntity> targets = null)
 	{
 		List<CharacterEntity> overridingTargets = GetOverridingTargets();
 		if (overridingTargets != null)
@@ -364,7 +364,7 @@ public abstract class	DataUsableItemEffect
 	/// Compute results without randomness
 	/// /!\ Does not work if item has more randomness
 	/// </summary>
-	public virtual Vector2	GetEstimatedResults(List<CharacterEntity> targets)
+	public virtual Vector2	GetEstimatedResults(List<CharacterEntity> targets = null)
 	{
 		return (Vector2.zero);
 	}

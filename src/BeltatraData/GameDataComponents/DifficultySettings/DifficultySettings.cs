@@ -124,7 +124,7 @@ public class	DifficultySettings : ScriptableObject
 
 		var trait = string.IsNullOrEmpty(GetTrait(difficulty)) ? null : DataLookup.GetTrait(GetTrait(difficulty));
 		if (trait != null)
-			tooltip.Append(trait.GetDescription(addExclusionInfo: false));
+			tooltip.Append(trait.GetDescription());
 
 
 

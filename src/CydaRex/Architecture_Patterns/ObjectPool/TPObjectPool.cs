@@ -1,8 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using CydaRex.Attributes;
-using CydaRex.ObjectPool;
-using CydaRex.ObjectPool.States;
 using System;
 
 /// <summary>
@@ -68,7 +65,7 @@ public class TPObjectPool : TPSingleton<TPObjectPool>
 
             for (int i = 0; i < bufferAmount; ++i)
             {
-                GameObject newGO = GameObject.Instantiate(prefab, TPHelpers.TPHelpers.__VECTOR3_ERROR, Quaternion.identity) as GameObject;
+                GameObject newGO = GameObject.Instantiate(prefab, TPHelpers.__VECTOR3_ERROR, Quaternion.identity) as GameObject;
 
                 newGO.name = prefab.name;
                 this.PoolObject(newGO);
@@ -104,11 +101,11 @@ public class TPObjectPool : TPSingleton<TPObjectPool>
                 {
                     obj = PooledObjects[i][0];
                     PooledObjects[i].RemoveAt(0);
-                    obj.transform.position = TPHelpers.TPHelpers.__VECTOR3_ERROR;
+                    obj.transform.position = TPHelpers.__VECTOR3_ERROR;
                 }
                 else if (!onlyPooled)
                 {
-                    obj = GameObject.Instantiate(ObjectPrefabs[i], TPHelpers.TPHelpers.__VECTOR3_ERROR, Quaternion.identity) as GameObject;
+                    obj = GameObject.Instantiate(ObjectPrefabs[i], TPHelpers.__VECTOR3_ERROR, Quaternion.identity) as GameObject;
                     obj.name = ObjectPrefabs[i].name;
                 }
 
@@ -148,7 +145,7 @@ public class TPObjectPool : TPSingleton<TPObjectPool>
                 TPEntity tpe;
                 if ((tpe = obj.GetComponentInChildren<TPEntity>()) != null)
                 {
-                    tpe._transform.position = TPHelpers.TPHelpers.__VECTOR3_ERROR;
+                    tpe._transform.position = TPHelpers.__VECTOR3_ERROR;
                 }
 
                 obj.SetActive(false);

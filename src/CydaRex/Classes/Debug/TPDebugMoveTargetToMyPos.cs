@@ -1,6 +1,6 @@
 using UnityEngine;
 using System;
-using TPHelpers;
+using static TPHelpers;
 
 public class TPDebugMoveTargetToMyPos : TPBehavior
 {

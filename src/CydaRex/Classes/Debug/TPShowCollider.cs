@@ -1,6 +1,6 @@
 using UnityEngine;
 using System;
-using TPHelpers;
+using static TPHelpers;
 
 [ExecuteInEditMode]
 public class TPShowCollider : TPBehavior

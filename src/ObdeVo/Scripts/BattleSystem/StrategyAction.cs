@@ -239,7 +239,7 @@ namespace ObdeVo.Battle
             }
             else
             {
-                BattleGround battleGround = _targetGround == E_BattleGroundTargeting.Friendly ?
+                BattleGround battleGround = _targetGround == E_BattleGroundTargeting.Ally ?
                     actor._BattleGround : TPSingleton<BattleManager>.Get(false).GetEnemyBattleGround(actor._BattleGround);
 
                 switch (_targetRow)

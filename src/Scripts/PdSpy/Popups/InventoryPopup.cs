@@ -512,7 +512,7 @@ public class InventoryPopup : CampEntityBasicPopup
                 if (charGauge == null)
                     continue;
 
-                charGauge.Impact = (modifiedStates.Contains(charGauge.StateId) ? E_StateImpact.CONSUMABLE : E_StateImpact.NONE);
+                charGauge.Impact = (modifiedStates.Contains(charGauge.StateId) ? E_StateImpact.Positive : E_StateImpact.None);
             }
         }
     }

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 
-using DorsazoUtils;
 using UnityEngine.Analytics;
 
 
@@ -89,7 +88,7 @@ public class UnityAnalyticsIntegration : TPSingleton<UnityAnalyticsIntegration>
 
             Dictionary<string, object> eventData = GetDefaultEventData(true);
 
-            if (Logic.Get(false).GameOverInfos.GameOverType == E_GameOverType.BadEnding)
+            if (Logic.Get(false).GameOverInfos.GameOverType == E_GameOverType.BadEnd)
             {
                 eventData["Cause"] = Logic.Get(false).GameOverInfos.BadEndingCause;
                 
@@ -107,7 +106,7 @@ public class UnityAnalyticsIntegration : TPSingleton<UnityAnalyticsIntegration>
     }
 
 
-    public void SendImportantEventOccuredEvent(string eventName, bool fullData)
+    public void SendImportantEventOccuredEvent(string eventName, bool fullData = false)
     {
         if (BuildSettings.Get(true) && BuildSettings.Get(false)._UnityAnalytics)
         {

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using TPHelpers;
+using static TPHelpers;
 
 /// <summary>
 /// TPBehavior is the base type for the library's classes inheriting from unity MonoBehavior.
@@ -190,7 +190,7 @@ public class TPBehavior : MonoBehaviour
     /// <typeparam name="T">type of subcomponent to register</typeparam>
     protected void RegisterSubComponents<T>(bool forceOverride = false) where T : UnityEngine.Component
     {
-        string t = TPHelpers.TPHelpers.TypeName<T>();
+        string t = TPHelpers.TypeName<T>();
 
         if (forceOverride || !AllMySubComponents.ContainsKey(t))
         {
@@ -215,7 +215,7 @@ public class TPBehavior : MonoBehaviour
     /// <param name="thingToDo">action delegate</param>
     public void DoToAllSubComponents<T>(Action<T> thingToDo)
     {
-        string t = TPHelpers.TPHelpers.TypeName<T>();
+        string t = TPHelpers.TypeName<T>();
         SubComponentsData subCmp;
         if (AllMySubComponents.TryGetValue(t, out subCmp))
         {
@@ -229,7 +229,7 @@ public class TPBehavior : MonoBehaviour
 
     public bool AreSubComponentsRegistered<T>()
     {
-        string t = TPHelpers.TPHelpers.TypeName<T>();
+        string t = TPHelpers.TypeName<T>();
         return AllMySubComponents.ContainsKey(t);
     }
 
@@ -238,7 +238,7 @@ public class TPBehavior : MonoBehaviour
     /// </summary>
     protected void ClearSubComponents<T>() where T : UnityEngine.Component
     {
-        string t = TPHelpers.TPHelpers.TypeName<T>();
+        string t = TPHelpers.TypeName<T>();
         if (AllMySubComponents.ContainsKey(t))
         {
             AllMySubComponents[t].Clear();

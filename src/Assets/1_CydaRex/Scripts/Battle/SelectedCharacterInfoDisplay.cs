@@ -534,14 +534,14 @@ namespace ObdeVo.Battle
 		public void OnDebuffTooltip(bool show)
 		{
 			if (show && _character != null)
-				UITooltip.Show(_character.GetTemporaryBuffTooltip(isDebuff: true));
+				UITooltip.Show(_character.GetTemporaryBuffTooltip(debuff: true));
 			else
 				UITooltip.Hide();
 		}
 		public void OnBuffTooltip(bool show)
 		{
 			if (show && _character != null)
-				UITooltip.Show(_character.GetTemporaryBuffTooltip(isDebuff: false));
+				UITooltip.Show(_character.GetTemporaryBuffTooltip(debuff: false));
 			else
 				UITooltip.Hide();
 		}

@@ -55,7 +55,7 @@ namespace ObdeVo.Battle
         // --- COROUTINE(S) OF THIS SCRIPT
         public IEnumerator DisplayAttackResult(DataBattleSkillAttackResult attackResult)
         {
-            if(attackResult.ResultType == E_AttackResultType.None)
+            if(attackResult.ResultType == E_AttackResultType.Null)
                 yield break;
 
             // Set dmg sprite and hide the other ones

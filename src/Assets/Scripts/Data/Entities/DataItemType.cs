@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 public static partial class DataEntitiesEffects
 {
-    private static readonly Dictionary<string, DataUsableItemEffectList> _effectsLists;
+    private static readonly Dictionary<string, DataUsableItemEffectList> _effectsLists = new Dictionary<string, DataUsableItemEffectList>();
 
 	public static DataUsableItemEffectList GetEffectsList(string listId)
 	{

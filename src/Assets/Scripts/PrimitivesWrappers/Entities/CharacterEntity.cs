@@ -10,7 +10,6 @@ using UnityEngine.Serialization;
 using CydaRex;
 
 using ObdeVo.Battle;
-using ObdeVo.Battle.Characters;
 
 using Random = UnityEngine.Random;
 

@@ -1,5 +1,4 @@
 using CydaRex;
-using CydaRex.Debugging;
 using UnityEngine;
 using System;
 

@@ -1,5 +1,4 @@
 using System;
-using CydaRex.Debugging;
 
 [Serializable]
 /// <summary>

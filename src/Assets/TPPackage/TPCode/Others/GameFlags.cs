@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using CydaRex;
 using System;
 using System.Collections.Generic;
-using CydaRex.Debugging;
 
 /// <summary>
 /// Singleton class containing self-instanciating GameFlags.

@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using System;
 using CydaRex;
 using System.Collections.Generic;
-using CydaRex.Debugging;
 
 /// <summary>
 /// In charge of managing the entries of the inventory

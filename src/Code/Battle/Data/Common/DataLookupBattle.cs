@@ -1,14 +1,9 @@
 using UnityEngine;
 
 
-using JALTETOR.ECS;
-
-using JALTETOR.ExcelToSO;
 
 
-using DIRpg.Data;
-using JALTETOR.DataManagement;
-using JALTETOR.DataManagement.LookUp;
+
 
 namespace ObdeVo.Battle
 {

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 
-using JALTETOR.ECS;
 
-using JALTETOR.ExcelToSO;
 
 namespace ObdeVo.Battle
 {

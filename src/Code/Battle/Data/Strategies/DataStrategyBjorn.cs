@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-using JALTETOR.ECS;
 
-using JALTETOR.ExcelToSO;
 
 using Random = UnityEngine.Random;
 

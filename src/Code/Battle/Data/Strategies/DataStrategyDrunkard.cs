@@ -1,10 +1,7 @@
 using System.Collections.Generic;
 
-using JALTETOR.ECS;
 
-using JALTETOR.ExcelToSO;
 
-using DIRpg.Data;
 
 namespace ObdeVo.Battle
 {

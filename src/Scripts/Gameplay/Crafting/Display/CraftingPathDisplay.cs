@@ -82,7 +82,7 @@ public class CraftingPathDisplay : CraftingStateSquareDisplay {
 			return;
 		}
 
-		State = _recipe._IsAlreadyCrafted ? E_State.Completed : (_recipe._IsCraftable || _recipe._HasCraftingStarted) ? E_State.Craftable : (_recipe._IsUnlocked) ? E_State.Unlocked : E_State.Locked;
+		State = _recipe._IsAlreadyCrafted ? E_State.Done : (_recipe._IsCraftable || _recipe._HasCraftingStarted) ? E_State.Available : (_recipe._IsUnlocked) ? E_State.Unavailable : E_State.Locked;
 	}
 
 	#endregion

@@ -39,7 +39,7 @@ public class CraftingGauge : GenericTweeningGauge{
 		if(recipe == null)
 			return;
 
-		if(recipe._HasNoRequirement && recipe._Type == E_CraftType.Upgrade){
+		if(recipe._HasNoRequirement && recipe._Type == E_CraftTargetType.Camp){
 			if(_entityRecipeDisplay != null){
 				_entityRecipeDisplay.Recipe = recipe;
 				_entityRecipeDisplay.gameObject.SetActive(true);

@@ -100,7 +100,7 @@ public class MedicalTentMedicPatientDisplay : TPBehavior
             EnableDisplays(_needPatientDisplays, false);
             EnableDisplays(_allGoodDisplays, true);
 
-            if (_medicalTentEntity.CurrentlyHealedTraitType() == DataCampEntity.ECategoryType.InjuriesSicknesses) // so, biointernal state heal only
+            if (_medicalTentEntity.CurrentlyHealedTraitType() == E_TraitType.None) // so, biointernal state heal only
             {
                 if (_medicalTentEntity._ActionPositivelyImpactedStatesWontChange)
                 {

@@ -1,5 +1,4 @@
 using System.Collections;
-using TypingFrenzy;
 using UnityEngine;
 
 namespace ObdeVo.Battle

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using TPHelpers;
+using static TPHelpers;
 
 namespace CydaRex
 {

@@ -24,7 +24,7 @@ public class DataUIE_ExecuteEffectWithChanceToFail : DataUsableItemEffect
         float gameSettingModifier = 1f;
         TPSingleton<Logic>.Get()._DifficultySettings.GetSettingValue(_successChanceDifficultyModifierID, ref gameSettingModifier);
 
-        float successChance = GetValue() * gameSettingModifier;
+        float successChance = GetValue(targets) * gameSettingModifier;
 
         if (!_independentlyForEachTarget)
             ExecuteIfRandomLessEqualThan(targets, successChance);

@@ -7,7 +7,7 @@ public abstract class DataUsableItemEffectList
 
     protected CampEntity _associatedCampEntity;
 
-    public abstract bool Execute(List<CharacterEntity> targets);
+    public abstract bool Execute(List<CharacterEntity> targets = null);
 
     public DataUsableItemEffectList(List<DataUsableItemEffect> effects)
     {

@@ -860,7 +860,7 @@ public class DialoguePopup : FadingPopup, IDialogueUI
 		{
 			yield return base.WaitForClosure();
 			yield return TPSingleton<CharactersManager>.Get(false).FinalizeAllCharactersDeath();
-			yield return TPSingleton<BattleLauncher>.Get(false).TryLaunchBattle(null, null);
+			yield return TPSingleton<BattleLauncher>.Get(false).TryLaunchBattle((string)null, null);
 			TPSingleton<Logic>.Get(false).DisplayQuestsChangesAnim();
 			TPSingleton<SaveManager>.Get(false).UnblockSave();
 		}

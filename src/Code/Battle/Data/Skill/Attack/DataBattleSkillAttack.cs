@@ -4,7 +4,6 @@ using UnityEngine;
 using Type = System.Type;
 
 
-using JALTETOR.ExcelToSO;
 
 namespace ObdeVo.Battle
 {

@@ -41,7 +41,7 @@ public class WaterSuppliesCampEntity : CampEntity
 				if (!_hasDisplayedDleDuringExecuteAction) TPSingleton<EffectsLog>.Get().SetDynamicLogToNormalMode();
 				yield return TPSingleton<EffectsLog>.Get().DisplayCurrentDynamicLog();
 
-				yield return TPSingleton<DayManager>.Get().DisplayNightTimeStepTitle();
+				yield return TPSingleton<DayManager>.Get().DisplayNightTimeStepTitle(null);
 
 				_hasDisplayedDleDuringExecuteAction = true;
 			}

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using TPHelpers;
+using static TPHelpers;
 
 namespace ObdeVo.Battle
 {

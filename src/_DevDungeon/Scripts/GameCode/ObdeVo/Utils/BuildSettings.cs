@@ -1,5 +1,4 @@
 using System;
-using TPTools;
 using UnityEngine;
 
 [Serializable]

@@ -106,7 +106,7 @@ public class CharacterTraitsManager {
 
                 if ( traitsOfType.Value[i].DurationLeft == 0 ) {
                     TPSingleton<EffectsLog>.Get().AddDynamicLogEntry( new DLE_AddTrait( traitsOfType.Value[i], false ) );
-                    traitsOfType.Value[i].Chain( E_TraitEvent.Ended );
+                    traitsOfType.Value[i].Chain( E_TraitEvent.TraitEnd );
                     RemoveTraitAt( traitsOfType.Key, i );
                     traitEnded = true;
                 }

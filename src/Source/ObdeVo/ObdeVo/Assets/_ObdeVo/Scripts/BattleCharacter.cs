@@ -315,7 +315,7 @@ namespace ObdeVo.Battle
 
                 if (passive_enemiesCount != null)
                 {
-                    var table = Resources.Load<DataFloatToStringTable>(passive_enemiesCount._Value);
+                    var table = Resources.Load<CydaRex.DataFloatToStringTable>(passive_enemiesCount._Value);
                     if (table != null)
                     {
                         string trait = null;
@@ -629,7 +629,7 @@ namespace ObdeVo.Battle
             int temporaryBuffsOffset = GetTemporaryBuffsOffsetForStat(stat);
 
             if (temporaryBuffsOffset != 0)
-                tooltip += string.Format(tooltip == string.Empty ? "{0}" : "\n{0}", Localization.Format("BattleStat_Effects_Modifier", TPHelpers.NguiFormattedSignedAndColoredIntDisplay(temporaryBuffsOffset, DataLookupBattle.GetBuffColor(), DataLookupBattle.GetBuffColor(true))));
+                tooltip += string.Format(tooltip == string.Empty ? "{0}" : "\n{0}", Localization.Format("BattleStat_Effects_Modifier", TPHelpers.NguiFormattedSignedAndColoredIntDisplay(temporaryBuffsOffset, DataLookupBattle.GetBuffColor(false), DataLookupBattle.GetBuffColor(true))));
 
             return tooltip;
         }
@@ -1126,7 +1126,7 @@ namespace ObdeVo.Battle
 
             if (!IsHumanControlled && !isMoveAction)
             {
-                TPSingleton<BattleManager>.Get().DisplayTargetingUiOnCharacters(targets, E_DisplayTargetingType.Target);
+                TPSingleton<BattleManager>.Get().DisplayTargetingUiOnCharacters(targets, E_DisplayTargetingType.Target, this, skill);
                 yield return TPSingleton<BattleManager>.Get()._UsedSkillDisplay.StartCoroutine(TPSingleton<BattleManager>.Get()._UsedSkillDisplay.Display(skill._Name));
             }
 

@@ -2,7 +2,6 @@ using DG.Tweening;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using TPTools;
 using UnityEngine;
 using UnityEngine.Serialization;
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using TPTools;
 using UnityEngine;
 
 namespace ObdeVo.Battle

@@ -23,7 +23,7 @@ public class ShelterPopup : CampEntityBasicPopup
     [SerializeField] protected UISprite _populationIconsBg;
     [SerializeField] protected UIGrid _populationIconsHolder;
     [SerializeField] protected UILabel _populationCountDisplay;
-    [SerializeField] protected DataFloatToStringTable _shelterCapacityIcons;
+    [SerializeField] protected CydaRex.DataFloatToStringTable _shelterCapacityIcons;
     [SerializeField] protected int _populationIconsBgBaseWidthSize = 20;
     #endregion
     public override void OnPopupDisplay()

@@ -1,5 +1,4 @@
 using System.Collections;
-using TPTools;
 using UnityEngine;
 
 public class CA_SendToCampEntity : CAction

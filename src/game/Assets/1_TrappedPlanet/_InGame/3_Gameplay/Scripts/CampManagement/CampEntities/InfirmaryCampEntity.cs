@@ -261,7 +261,7 @@ public class InfirmaryCampEntity : CampEntity
 		{
 			int nbNegative = 0;
 			{
-				DataImpactOnState[] impacts = _Action._ImpactOnStates;
+				StateImpact[] impacts = _Action._ImpactOnStates;
 				for(int i = 0; i < _Action._ImpactOnStates.Length; i++)
 				{
 					if(impacts[i].Impact == E_StateImpact.Positive)

@@ -1,0 +1,9 @@
+namespace CydaRex
+{
+	public enum E_Bounds
+	{
+		Error,
+		Clamped,
+		Strict
+	}
+}

@@ -1,0 +1,6 @@
+public enum E_DataConditionEventsType
+{
+    None,
+    Static,
+    Dynamic
+}

@@ -1,0 +1,7 @@
+public enum E_TraitEvent
+{
+    Started,
+    DayFinished,
+    TraitEnd,
+    Removed
+}

@@ -1,0 +1,8 @@
+public enum E_TraitType
+{
+    None,
+    Wounds,
+    Diseases,
+    Dehydration,
+    Fight
+}

@@ -1,0 +1,7 @@
+public enum TweenType
+{
+	None,
+	Fade,
+	Scale,
+	Error
+}

@@ -1,0 +1,7 @@
+public enum E_WaterType
+{
+    Error = -1,
+    PotableWater,
+    NonPotableWater,
+    Unclean
+}

@@ -1,0 +1,7 @@
+public class PlaylistMusicRandomFromAll
+{
+    public enum GameStateType
+    {
+        EndPopup = 1
+    }
+}

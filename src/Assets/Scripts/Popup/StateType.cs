@@ -1,0 +1,9 @@
+public enum StateType
+{
+    Hunger,
+    Fatigue,
+    Sickness,
+    Injury,
+    Depression,
+    Count
+}

@@ -1,0 +1,5 @@
+public enum E_CharacterPose
+{
+    Error = -1,
+    Standing
+}

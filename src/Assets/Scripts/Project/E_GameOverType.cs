@@ -1,0 +1,6 @@
+public enum E_GameOverType
+{
+    BadEnd,
+    GoodEnd,
+    NeutralEnd
+}

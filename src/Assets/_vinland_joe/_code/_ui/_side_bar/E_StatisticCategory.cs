@@ -1,0 +1,10 @@
+public enum E_StatisticCategory
+{
+    State,
+    Skill,
+    Xp,
+    Relation,
+    Trait,
+    Fight,
+    Camp
+}

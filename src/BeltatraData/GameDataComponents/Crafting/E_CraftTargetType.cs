@@ -1,0 +1,7 @@
+public enum E_CraftTargetType
+{
+    Flag,
+    Item,
+    Building,
+    Camp
+}

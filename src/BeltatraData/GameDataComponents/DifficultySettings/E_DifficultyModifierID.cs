@@ -1,0 +1,9 @@
+public enum E_DifficultyModifierID
+{
+    None,
+    DehydrationChance,
+    DiseaseChanceMultiplier,
+    ItemGainMultiplier,
+    EntityConditionLossMultiplier,
+    AnimosityGainMultiplier
+}

@@ -1,0 +1,6 @@
+public enum SheepAge
+{
+    YOUNG,
+    FULL_GROWN,
+    OLD
+}

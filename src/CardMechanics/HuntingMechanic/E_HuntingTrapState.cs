@@ -1,0 +1,8 @@
+public enum E_HuntingTrapState
+{
+    Empty,
+    Waiting,
+    Food,
+    Reusable,
+    Destroyed
+}

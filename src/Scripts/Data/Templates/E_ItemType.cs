@@ -1,0 +1,8 @@
+public enum E_ItemType
+{
+    Error,
+    Material,
+    Usable,
+    Food,
+    Quest
+}

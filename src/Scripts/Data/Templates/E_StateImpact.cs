@@ -1,0 +1,6 @@
+public enum E_StateImpact
+{
+    None,
+    Positive,
+    Negative
+}

@@ -1,0 +1,7 @@
+public class DayAndNightSnapshotsLoopedManager
+{
+    public enum Playlist
+    {
+        NIGHT_FIRE_CAMP = 1
+    }
+}

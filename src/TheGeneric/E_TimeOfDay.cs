@@ -1,0 +1,7 @@
+public enum E_TimeOfDay
+{
+    Morning,
+    Afternoon,
+    Evening,
+    Night
+}

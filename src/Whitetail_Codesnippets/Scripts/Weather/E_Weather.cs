@@ -1,0 +1,7 @@
+public enum E_Weather
+{
+    Sun,
+    Rain,
+    Drought,
+    Storm
+}

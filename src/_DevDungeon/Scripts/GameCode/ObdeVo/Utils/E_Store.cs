@@ -1,0 +1,5 @@
+public enum E_Store
+{
+    Undefined,
+    Steam
+}

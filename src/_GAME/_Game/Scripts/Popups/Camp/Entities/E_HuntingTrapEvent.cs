@@ -1,0 +1,6 @@
+public enum E_HuntingTrapEvent
+{
+    AnimalCaught,
+    NothingHappened,
+    StolenBait
+}

@@ -1,0 +1,7 @@
+public enum PopupEvent
+{
+    Display,
+    Displayed,
+    Hide,
+    Hidden
+}

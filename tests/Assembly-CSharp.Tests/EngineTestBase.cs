@@ -1,0 +1,32 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// Every test starts from an empty engine, with its saves and prefs in a fresh temporary folder.
+public abstract class EngineTestBase : IDisposable
+{
+    protected readonly string _dataPath;
+
+    protected EngineTestBase()
+    {
+        _dataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(_dataPath);
+        Environment.SetEnvironmentVariable("GAME_PERSISTENT_DATA_PATH", _dataPath);
+        EngineLoop.Reset();
+    }
+
+    public void Dispose()
+    {
+        EngineLoop.Reset();
+        try { Directory.Delete(_dataPath, true); } catch (IOException) { }
+    }
+
+    protected static void Frames(int count)
+    {
+        for (int i = 0; i < count; i++)
+            EngineLoop.Frame();
+    }
+}
