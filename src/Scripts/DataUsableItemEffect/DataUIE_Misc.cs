@@ -29,7 +29,7 @@ public static class DataUIE
     }
     public static DataUIE_AddToCrafting AddToCrafting(Vector2 valueRange)
     {
-        return new DataUIE_AddToCrafting(valueRange, E_CraftTargetType.Flag);
+        return new DataUIE_AddToCrafting(valueRange, E_CraftTargetType.Camp);
     }
     public static DataUIE_AddToCrafting AddToForging(Vector2 valueRange)
     {

@@ -20,7 +20,7 @@ public class DataCraftingRecipe
 
 
 	public DataCraftingRecipe(string locId, string outputId, DataInventoryEntry[] craftMaterials, string[] requiredFlagsIds, int craftDifficulty, string iconName,
-		E_CraftTargetType type = E_CraftTargetType.Flag, int outputQuantity = 1)
+		E_CraftTargetType type = E_CraftTargetType.Camp, int outputQuantity = 1)
 	{
 		_LocId = locId;
 		_IconName = iconName;
@@ -35,7 +35,7 @@ public class DataCraftingRecipe
 	}
 
 	public DataCraftingRecipe(string locId, string outputId, DataInventoryEntry[] craftMaterials, DataWaterEntry[] waterMaterials, string[] requiredFlagsIds, int craftDifficulty, string iconName,
-		E_CraftTargetType type = E_CraftTargetType.Flag, int outputQuantity = 1)
+		E_CraftTargetType type = E_CraftTargetType.Camp, int outputQuantity = 1)
 	{
 		_LocId = locId;
 		_IconName = iconName;
@@ -124,7 +124,7 @@ public class DataCraftingRecipe
 	{
 		get
 		{
-			if (_Type != E_CraftTargetType.Flag)
+			if (_Type != E_CraftTargetType.Camp)
 				return (false);
 
 			GameFlag flag = TPSingleton<GameFlags>.Get().GetFlag(_OutputId);

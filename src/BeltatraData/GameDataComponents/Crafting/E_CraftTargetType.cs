@@ -1,6 +1,5 @@
 public enum E_CraftTargetType
 {
-    Flag,
     Item,
     Building,
     Camp
