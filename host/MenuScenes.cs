@@ -110,9 +110,6 @@ namespace Host
             grid.arrangement = UIGrid.Arrangement.Vertical;
             Set(saves, "_checkpointsBtnsGrid", grid);
             var checkpoint = SaveSlot(EngineLoop.CreateAsset("Checkpoint"), false);
-            var wiring = checkpoint.gameObject.AddComponent<PrefabToggleDelegate>();
-            wiring.target = checkpoint;
-            wiring.method = "OnValueChanged";
             Set(saves, "_saveFileBtnPrefab", checkpoint.gameObject);
             Set(saves, "_validateBtn", Button(saves.gameObject, "Validate", "Load", saves, "OnValidateButtonClicked"));
             Button(saves.gameObject, "Back", "Back", saves, "OnBackButtonClicked");

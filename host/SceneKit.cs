@@ -138,9 +138,7 @@ namespace Host
             var go = Child(panel, "Overlay", typeof(UISprite), typeof(BoxCollider));
             go.GetComponent<UISprite>().alpha = 0f;
             go.GetComponent<BoxCollider>().enabled = false;
-            var overlay = go.AddComponent<TPOverlay>();
-            overlay.OnClickDel = new List<EventDelegate>();
-            return overlay;
+            return go.AddComponent<TPOverlay>();
         }
 
         // Plays the serializer: sets a field (public or not) declared on the object's class or a base class.
@@ -238,20 +236,6 @@ namespace Host
             bool shown = anim.GetCurrentAnimatorStateInfo(0).shortNameHash == Animator.StringToHash(Displayed);
             GetComponent<UIPanel>().alpha = shown ? 1f : 0f;
             if (inverse != null) inverse.alpha = shown ? 0f : 1f;
-        }
-    }
-
-    // A prefab toggle's onChange delegate, made again on each copy: the NGUI stand-in's EventDelegate is not serialized,
-    // so Instantiate does not copy it (drop this once it is).
-    public class PrefabToggleDelegate : MonoBehaviour
-    {
-        public MonoBehaviour target;
-        public string method;
-
-        void Awake()
-        {
-            var toggle = GetComponent<UIToggle>();
-            if (!toggle.onChange.Exists(d => d.target == target && d.methodName == method)) SceneKit.Wire(toggle.onChange, target, method);
         }
     }
 

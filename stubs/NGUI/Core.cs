@@ -9,15 +9,16 @@ namespace AnimationOrTween
     public enum Direction { Reverse = -1, Toggle = 0, Forward = 1 }
 }
 
-// A callback, or a target behaviour plus the name of a parameterless method called by reflection.
+// A callback, or a target behaviour plus the name of a parameterless method called by reflection (the serialized part).
+[Serializable]
 public class EventDelegate
 {
     public delegate void Callback();
 
     public bool oneShot;
     Callback mCallback;
-    MonoBehaviour mTarget;
-    string mMethodName;
+    [SerializeField] MonoBehaviour mTarget;
+    [SerializeField] string mMethodName;
 
     public EventDelegate() { }
     public EventDelegate(Callback call) { mCallback = call; }
