@@ -14,17 +14,21 @@ namespace Host
 {
     public static class FightScene
     {
-        // The fighters of the standalone Fight scene (BattleManager.DbgDataBattleManager), when no BattleLauncher sends any.
-        public static string[] Player1 = { "Kari", "Eirik", "Moira" };
-        public static string[] Player2 = { "Plunderer", "KnivesGuy", "Archer" };
+        // The fighters of the standalone Fight scene (BattleManager.DbgDataBattleManager, set in the inspector in Unity),
+        // when no BattleLauncher sends any; FIGHT_PLAYER1 / FIGHT_PLAYER2 (ids separated by commas) choose others.
+        public static string[] Player1 = Fighters("FIGHT_PLAYER1", "Kari", "Eirik", "Moira");
+        public static string[] Player2 = Fighters("FIGHT_PLAYER2", "Plunderer", "KnivesGuy", "Archer");
+
         public const int ClassSkillButtons = 5;
+
+        static string[] Fighters(string variable, params string[] defaults) =>
+            Environment.GetEnvironmentVariable(variable)?.Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries) ?? defaults;
 
         public static void Register() => EngineLoop.RegisterScene("Fight", Build);
 
         public static void Build()
         {
             BattleAssets.RegisterCharacters();
-            bool inGame = Logic.Get(true) != null;
             if (!SettingsManager.Get(true))
             {
                 var settings = Child<SettingsManager>(null, "SettingsManager");
@@ -84,6 +88,7 @@ namespace Host
             Set(ap, "_apMaxLbl", Label(ap.gameObject, "ApMax", ""));
             Set(ap, "_apUnitPrefabRef", BattleAssets.Blank);
             Set(sci, "_apGrid", ap);
+            Set(sci, "_buffIconsTable", BattleAssets.Table<DataStringTable>("_strings", new[] { "UI_Combat_Icon_Buff", "UI_Combat_Icon_Debuff" }));
             Set(sci, "_hpGauge", HpGauge(info));
             var skills = new List<BattleSkillBtn>();
             for (int i = 0; i < ClassSkillButtons; i++) skills.Add(SkillButton(info, "Skill" + (i + 1)));
@@ -100,22 +105,71 @@ namespace Host
 
             // The end-of-battle popup: injuries, wounds and loot (shown when a camp is there to receive them).
             var end = Popup<BattleEndPopup>(ui, "BattleEndPopup");
+            end.DeactivateOnHidden = false;                           // it shows only the damage and loot lines it filled
             Set(end, "_headerTitle", Label(end.gameObject, "Title", ""));
             Set(end, "_lootTitle", Label(end.gameObject, "LootTitle", ""));
             Set(end, "_lootGrid", Child<UIGrid>(end.gameObject, "Loot"));
             Set(end, "_lootedItemPrefab", BattleAssets.LootedItem);
             BattleAssets.SetInjuryTables(end);
+            var gauges = new List<CharacterStateGauge>();
+            for (int i = 0; i < 3; i++)
+            {
+                var d = Child<CharacterDamageDisplay>(end.gameObject, "Damage" + (i + 1));
+                Set(d, "_injuryDescription", Label(d.gameObject, "Injury", ""));
+                Set(d, "_noDamageDescription", Label(d.gameObject, "NoInjury", ""));
+                var gauge = Child<CharacterStateGauge>(d.gameObject, "InjuryGauge");
+                gauge.StateId = "Injury";
+                Set(d, "_injuryDisplay", gauge);
+                Set(d, "_woundDisplayHolder", Child(d.gameObject, "Wound", typeof(TraitDisplay)));
+                gauges.Add(gauge);
+            }
             Button(end.gameObject, "Continue", "Continue", end, "Hide");
             Set(manager, "_battleEndPopup", end);
 
             FillPlaceholders(world.scene);
+            // The injury gauges show the fighters they are given: no stand-in character; no colour or sprite tables or
+            // moving labels either (their code goes without them).
+            foreach (var c in world.scene.GetRootGameObjects().SelectMany(r => r.GetComponentsInChildren<CharacterEntity>(true)).ToList())
+                Object.DestroyImmediate(c.gameObject);
+            foreach (var g in gauges)
+            {
+                for (var t = g.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
+                    foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly))
+                        if (typeof(ScriptableObject).IsAssignableFrom(f.FieldType)) f.SetValue(g, null);
+                Set(g, "_lblsContainer", null);
+            }
             // The skills have no icon sprites here: their names show instead.
             foreach (var b in Object.FindObjectsOfType<BattleSkillBtn>())
             {
                 Object.DestroyImmediate(b.GetComponentsInChildren<UIButton>().First(x => x.gameObject != b.gameObject).gameObject);
                 Set(b, "_iconSprtBtn", null);
             }
-            if (inGame) Set(manager, "_uiTooltipHolder", Child(ui, "UITooltip"));
+        }
+
+        // The Game scene's BattleCharactersChoicePopup as its scene holds it (to be made before the popup wakes): a title,
+        // twelve fighter choices (each clicked through its button: BattleCharacterChoice.OnClicked; named after its
+        // character once shown), the all-selected overlay and the Validate button that closes the popup.
+        public static void ChoicePopupParts(ObdeVo.BattleCharactersChoicePopup popup)
+        {
+            var go = popup.gameObject;
+            Set(popup, "_title", Label(go, "Title", ""));
+            var grid = Child<UIGrid>(go, "Choices");
+            Set(popup, "_grid", grid);
+            for (int i = 0; i < 12; i++)
+            {
+                var c = Child(grid.gameObject, "Choice" + (i + 1), typeof(BoxCollider), typeof(UIButton), typeof(FighterName));
+                var choice = c.AddComponent<ObdeVo.BattleCharacterChoice>();
+                Set(choice, "_selectionButton", c.GetComponent<UIButton>());
+                Wire(c.GetComponent<UIButton>().onClick, choice, "OnClicked");
+                Set(choice, "_selectToggle", Child<UIToggle>(c, "Selected"));
+                Set(choice, "_lockToggles", new[] { Child<UIToggle>(c, "Locked") });
+                foreach (var (f, n) in new[] { ("_hpDisplay", "HP"), ("_apDisplay", "AP"), ("_initDisplay", "Init"), ("_effectResistDisplay", "EffectsRes") })
+                    Set(choice, f, Label(c, n, ""));
+                Set(choice, "_buffIconsTable", BattleAssets.Table<DataStringTable>("_strings", new[] { "UI_Combat_Icon_Buff", "UI_Combat_Icon_Debuff" }));
+                BattleAssets.Fill(c, false);
+            }
+            Set(popup, "_allCharactersSelectedOverlay", Child<UIToggle>(go, "AllSelected"));
+            Set(popup, "_validateButton", Button(go, "Validate", "Validate", popup, "Hide"));
         }
 
         static BattleGround Ground(GameObject world, string name, bool player1)
@@ -174,19 +228,21 @@ namespace Host
         }
     }
 
-    // Names a turn-order portrait after its fighter (as the portrait shows it), so that `click <fighter>` reaches it.
+    // Names a turn-order portrait or a fighter choice after its fighter (as its portrait shows it), so that
+    // `click <fighter>` reaches it; a second fighter of the same name is "<name> 2".
     public class FighterName : MonoBehaviour
     {
+        static string Fighter(Component c) => c.GetComponent<TurnOrderDisplayEntry>() is { } e ? e.Character?.name
+            : c.GetComponent<ObdeVo.BattleCharacterChoice>()?._BattleCharacterData?._CharacterID;
+
         void LateUpdate()
         {
-            var c = GetComponent<TurnOrderDisplayEntry>().Character;
-            string n = c != null ? c.name : "Turn";
+            string f = Fighter(this), n = f ?? "Fighter";
             int same = 0;
             foreach (Transform sibling in transform.parent)
             {
                 if (sibling == transform) break;
-                var e = sibling.GetComponent<TurnOrderDisplayEntry>();
-                if (e != null && e.Character != null && c != null && e.Character.name == c.name) same++;
+                if (f != null && Fighter(sibling) == f) same++;
             }
             if (same > 0) n += " " + (same + 1);
             if (name != n) name = n;
@@ -236,7 +292,8 @@ namespace Host
         static DataFloatToColorTable s_rowColors;
 
         // A skill of that name (ScriptableObject): what its effects (DataBattleSkillEffects) do decides its targeting.
-        // Hostile effects or none: an attack on one enemy of any row. Effects on the user only: a skill on itself.
+        // Hostile effects or none: an attack on one enemy (of either row); so is a skill whose only effect on its user is a
+        // drawback, or that its name calls a blow (Cautious Attack). Other effects on the user only: a skill on itself.
         // Friendly effects on targets: a skill on one ally. Move and Focus are the common skills (Move plays "Change Row").
         public static DataBattleSkill Skill(string name)
         {
@@ -244,12 +301,13 @@ namespace Host
             s = ScriptableObject.CreateInstance<DataBattleSkill>();
             s.name = name;
             var effects = DataBattleSkillEffects.GetEffects(name == "Move" ? "Change Row" : name);
-            bool hostile = effects == null || effects.Any(Hostile);
-            bool self = !hostile && effects.All(e => Target(e) == E_BattleSkillEffectTargeting.Self);
+            bool selfOnly = effects != null && effects.All(e => Target(e) == E_BattleSkillEffectTargeting.Self);
+            bool hostile = effects == null || effects.Any(Hostile) || (selfOnly && (effects.Any(Drawback) || s_attackWords.Any(name.Contains)));
+            bool self = !hostile && selfOnly;
             Set(s, "_sourceRow", E_BattleRow.All);
             Set(s, "_apCost", 1);
             Set(s, "_targetRow", self ? E_BattleRowTargeting.Current : E_BattleRowTargeting.Any);
-            Set(s, "_targetLane", self ? E_BattleLaneTargeting.Self : E_BattleLaneTargeting.Lane);
+            Set(s, "_targetLane", self ? E_BattleLaneTargeting.Self : E_BattleLaneTargeting.Current);
             Set(s, "_targetGround", hostile ? E_BattleGroundTargeting.Enemy : E_BattleGroundTargeting.Ally);
             Set(s, "_noAttack", !hostile);
             Set(s, "_attack", new DataBattleSkillAttack { Hit = 75, Damage = name.EndsWith(" 1") ? new Vector2(3, 5) : new Vector2(2, 4), Crit = 10 });
@@ -257,6 +315,10 @@ namespace Host
             if (name == "Move") Set(s, "_effectsIdOverride", "Change Row");
             return s_skills[name] = s;
         }
+
+        static readonly string[] s_attackWords = { "Attack", "Strike", "Throw", "Shot", "Slash", "Blow", "Swing", "Hack", "Jump", "Lunge", "Bash", "Smack", "Arrow" };
+
+        static bool Drawback(DataBattleSkillEffect e) => e is DataBattleSkillEffect_AddBuff b && (DataBattleBuffs.GetBuff((string)Field(b, "_id"))?._IsDebuff ?? false);
 
         static E_BattleSkillEffectTargeting Target(DataBattleSkillEffect e) => (E_BattleSkillEffectTargeting)Field(e, "_target");
 
@@ -335,21 +397,21 @@ namespace Host
             _ => null,
         };
 
+        // The battle infos a playable character carries in the camp (CharacterEntity._battleInfos): stats, class, passive.
+        public static DataBattleCharacterInfos PlayableInfos(string id)
+        {
+            int i = Math.Max(0, Array.IndexOf(PlayableCharacters, id));
+            var (cls, skills) = PlayableClasses[i % PlayableClasses.Length];
+            return new DataBattleCharacterInfos(null).SetStats(14, 3, 5, 20).SetClass(Class(cls, skills)).SetPassive(PlayablePassive(i));
+        }
+
         // Registers the prefab of every fighter the battle tables name (all enemies of DataStrategies and the playable
         // characters), and the tables their passives load; made once, again after EngineLoop.Reset destroyed them.
         public static void RegisterCharacters()
         {
             if (Resources.Load<BattleCharacter>("Prefabs/Battle/Characters/NPC/Plunderer") != null) return;
-            foreach (var f in new[] { "s_hud", "s_blank", "s_lootedItem", "s_visuals", "s_target", "s_cross", "s_random", "s_current", "s_rowColors" })
-                typeof(BattleAssets).GetField(f, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-            s_skills.Clear();
-            s_passives.Clear();
-            for (int i = 0; i < PlayableCharacters.Length; i++)
-            {
-                var (cls, skills) = PlayableClasses[i % PlayableClasses.Length];
-                var infos = new DataBattleCharacterInfos(null).SetStats(14, 3, 5, 20).SetClass(Class(cls, skills)).SetPassive(PlayablePassive(i));
-                EngineLoop.RegisterResource("Prefabs/Battle/Characters/PC/" + PlayableCharacters[i], Character(PlayableCharacters[i], infos));
-            }
+            foreach (var id in PlayableCharacters)
+                EngineLoop.RegisterResource("Prefabs/Battle/Characters/PC/" + id, Character(id, PlayableInfos(id)));
             var strategies = (Dictionary<string, Strategy>)typeof(DataStrategies).GetField("_strategies", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
             foreach (var id in strategies.Keys)
             {
@@ -451,9 +513,13 @@ namespace Host
 
         const BindingFlags Inst = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
-        // The prefab's own serialized references, as its file would hold them: blank objects of each field's type.
-        static void FillAsset(GameObject root)
+        // The prefab's (or a new scene part's) own serialized references, as its file would hold them: blank objects of
+        // each field's type.
+        static void FillAsset(GameObject root) => Fill(root, true);
+
+        public static void Fill(GameObject root, bool asset)
         {
+            GameObject Make(string n, Transform parent) => asset ? EngineLoop.CreateAsset(n, parent) : Child(parent.gameObject, n);
             var game = typeof(TPBehavior).Assembly;
             var done = new HashSet<MonoBehaviour>();
             for (int pass = 0; pass < 3; pass++)
@@ -466,10 +532,11 @@ namespace Host
                             if (!typeof(Object).IsAssignableFrom(f.FieldType) || f.FieldType.IsAbstract || f.IsNotSerialized || f.IsInitOnly
                                 || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || (Object)f.GetValue(mb)) continue;
                             var ft = f.FieldType;
-                            Object v = ft == typeof(GameObject) ? EngineLoop.CreateAsset(f.Name.TrimStart('_'), mb.transform)
-                                : ft == typeof(Transform) ? EngineLoop.CreateAsset(f.Name.TrimStart('_'), mb.transform).transform
+                            string n = f.Name.TrimStart('_');
+                            Object v = ft == typeof(GameObject) ? Make(n, mb.transform)
+                                : ft == typeof(Transform) ? Make(n, mb.transform).transform
                                 : typeof(Component).IsAssignableFrom(ft) && ft != typeof(Component) && ft != typeof(MonoBehaviour) && ft != typeof(Behaviour)
-                                    ? EngineLoop.CreateAsset(f.Name.TrimStart('_'), mb.transform).AddComponent(ft)
+                                    ? Make(n, mb.transform).AddComponent(ft)
                                 : typeof(ScriptableObject).IsAssignableFrom(ft) ? ScriptableObject.CreateInstance(ft) : null;
                             if (v) f.SetValue(mb, v);
                         }

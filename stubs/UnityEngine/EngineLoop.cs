@@ -312,10 +312,10 @@ namespace UnityEngine
                 if (!w.done && w.kind == 3) { w.child = null; w.kind = 0; Step(w); }
         }
 
+        // As in Unity, a nested coroutine (a yielded IEnumerator or Coroutine) goes on when the one waiting on it is stopped.
         internal static void Stop(Coroutine co)
         {
             co.done = true;
-            if (co.child != null) Stop(co.child);
         }
 
         internal static void StopWhere(MonoBehaviour mb, Predicate<Coroutine> match)
