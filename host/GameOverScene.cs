@@ -5,6 +5,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using Object = UnityEngine.Object;
 using static Host.SceneKit;
 
 namespace Host
@@ -71,13 +72,7 @@ namespace Host
             foreach (var id in Characters) RegisterFace(id);
             var ui = UiRoot();
             Overlay(ui);
-            var settings = Child<SettingsManager>(null, "SettingsManager");
-            Set(settings, "_dleSpeedMultRange", new Vector2(0.5f, 2f));
-            Set(settings, "_battleFeedbacksSpeedMultRange", new Vector2(0.5f, 2f));
-            Set(settings, "_sequenceSpeedMultRange", new Vector2(0.1f, 1f));
-            Set(settings, "_scrollSpeedMultRange", new Vector2(0.1f, 1f));
-            var sound = Child<SoundManager>(null, "SoundManager");
-            sound.MusicAudioSources = new[] { Child<AudioSource>(sound.gameObject, "Music"), Child<AudioSource>(sound.gameObject, "EndPopupMusic") };
+            Audio();
 
             // Steam's achievements (internal to the game): without a running Steam client they unlock nothing.
             Child(null, "SteamStatsAndAchievements", typeof(GameOverManager).Assembly.GetType("SteamStatsAndAchievements"));
@@ -112,6 +107,19 @@ namespace Host
 
             Set(manager, "_charactersEndingPopup", EndingPopup(ui));
             FillPlaceholders(ui.scene);
+        }
+
+        // The settings and the sound manager with its two playlists (the general one and the end popup's).
+        public static SoundManager Audio()
+        {
+            var settings = Child<SettingsManager>(null, "SettingsManager");
+            Set(settings, "_dleSpeedMultRange", new Vector2(0.5f, 2f));
+            Set(settings, "_battleFeedbacksSpeedMultRange", new Vector2(0.5f, 2f));
+            Set(settings, "_sequenceSpeedMultRange", new Vector2(0.1f, 1f));
+            Set(settings, "_scrollSpeedMultRange", new Vector2(0.1f, 1f));
+            var sound = Child<SoundManager>(null, "SoundManager");
+            sound.MusicAudioSources = new[] { Child<AudioSource>(sound.gameObject, "Music"), Child<AudioSource>(sound.gameObject, "EndPopupMusic") };
+            return sound;
         }
 
         // The characters' endings: a bio page and a stats page side by side, slid by the tabs; arrows change the character.
@@ -197,27 +205,42 @@ namespace Host
             return player;
         }
 
-        // A character's neutral face: the expression animator's parts, blank.
+        // A character's neutral face with the parts the expression animator stops (mouth animation, eyebrows, blinking
+        // eyes): made blank, or completed if the Game scene registered a simpler one.
         static void RegisterFace(string id)
         {
             string path = "Prefabs/Interface/Dialogues/Faces/" + id + "/" + id + "_Neutral";
-            if (Resources.Load(path) != null) return;
-            var face = EngineLoop.CreateAsset(id + "_Neutral");
-            face.AddComponent<UI2DSprite>().sprite2D = new Sprite { name = id + "_Face" };
-            face.AddComponent<Animator>();
-            var eyes = EngineLoop.CreateAsset("Eyes", face.transform);
-            eyes.AddComponent<UI2DSprite>();
-            Set(eyes.AddComponent<EyesBlink>(), "_sprites", new[] { new Sprite { name = id + "_EyesOpen" }, new Sprite { name = id + "_EyesClosed" } });
-            Set(eyes.GetComponent<EyesBlink>(), "_blinksDelayRange", new Vector2(2f, 5f));
-            Set(eyes.GetComponent<EyesBlink>(), "_blinksDurationRange", new Vector2(0.1f, 0.2f));
-            var mouth = EngineLoop.CreateAsset("Mouth", face.transform);
-            mouth.AddComponent<UI2DSprite>().sprite2D = new Sprite { name = id + "_Mouth" };
-            var anim = face.AddComponent<DialogExpressionAnim>();
-            Set(anim, "_mouth2dSprt", mouth.GetComponent<UI2DSprite>());
-            Set(anim, "_mouthAnimation", mouth.AddComponent<UI2DSpriteAnimation>());
-            Set(anim, "_eyebrowsAnimator", EngineLoop.CreateAsset("Eyebrows", face.transform).AddComponent<Animator>());
-            EngineLoop.RegisterResource(path, face);
+            var face = Resources.Load(path) as GameObject;
+            if (face == null)
+            {
+                face = EngineLoop.CreateAsset(id + "_Neutral");
+                face.AddComponent<UI2DSprite>().sprite2D = new Sprite { name = id + "_Face" };
+                EngineLoop.RegisterResource(path, face);
+            }
+            var anim = face.GetComponent<DialogExpressionAnim>() ?? face.AddComponent<DialogExpressionAnim>();
+            if (face.GetComponent<Animator>() == null) face.AddComponent<Animator>();
+            var mouth = (UI2DSprite)Get(anim, "_mouth2dSprt");
+            if (mouth == null)
+            {
+                mouth = EngineLoop.CreateAsset("Mouth", face.transform).AddComponent<UI2DSprite>();
+                mouth.sprite2D = new Sprite { name = id + "_Mouth" };
+                Set(anim, "_mouth2dSprt", mouth);
+            }
+            if ((Object)Get(anim, "_mouthAnimation") == null) Set(anim, "_mouthAnimation", mouth.gameObject.AddComponent<UI2DSpriteAnimation>());
+            if ((Object)Get(anim, "_eyebrowsAnimator") == null) Set(anim, "_eyebrowsAnimator", EngineLoop.CreateAsset("Eyebrows", face.transform).AddComponent<Animator>());
+            if (face.GetComponentInChildren<EyesBlink>() == null)
+            {
+                var eyes = EngineLoop.CreateAsset("Eyes", face.transform);
+                eyes.AddComponent<UI2DSprite>();
+                var blink = eyes.AddComponent<EyesBlink>();
+                Set(blink, "_sprites", new[] { new Sprite { name = id + "_EyesOpen" }, new Sprite { name = id + "_EyesClosed" } });
+                Set(blink, "_blinksDelayRange", new Vector2(2f, 5f));
+                Set(blink, "_blinksDurationRange", new Vector2(0.1f, 0.2f));
+            }
         }
+
+        static object Get(object obj, string field)
+            => obj.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(obj);
     }
 
     // The movie clip of an end video prefab, given to its UITexture when the prefab is instantiated.
