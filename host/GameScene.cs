@@ -10,6 +10,18 @@ using Object = UnityEngine.Object;
 
 namespace Host
 {
+    // A side-bar entry's caption: the name of the character it shows (the scene's portrait, in words).
+    public class SideBarCaption : MonoBehaviour
+    {
+        public UILabel label;
+
+        void Update()
+        {
+            var entry = GetComponentInParent<CharacterSideBarEntry>();
+            if (entry != null && entry._Character != null) label.text = entry._Character.name;
+        }
+    }
+
     public static class GameScene
     {
         public static readonly string[] StartingCharacters = { "Eirik", "Kari", "Knut" };
@@ -18,24 +30,31 @@ namespace Host
         // The level file in LevelData's code (type c/b/m/f/l/v and severity digit): the camp and each room type around it.
         public const string LevelMap = "f1 m1 b2\nl1 c1 f2\nb1 m2 v3";
 
-        // The camp entities: name, class, action, effect-list id, slots, built at start.
-        static readonly (string name, Type entity, Type action, string effects, int slots, bool built)[] s_campEntities =
+        // The camp entities: name, class, action, effect-list id, skill, slots, built at start.
+        static readonly (string name, Type entity, Type action, string effects, string skill, int slots, bool built)[] s_campEntities =
         {
-            ("Shelter", typeof(ShelterCampEntity), typeof(CampEntityAction), "CAMP_StayInShelter", 6, true),
-            ("NightFireCamp", typeof(NightFireCampEntity), null, null, 6, true),
-            ("WaterSupplies", typeof(WaterSuppliesCampEntity), typeof(CampEntityAction), "CAMP_FetchWater", 2, true),
-            ("Exploration", typeof(CampEntity), typeof(ExplorationEntityAction), "CAMP_Explore", 2, true),
-            ("FruitsHarvesting", typeof(CampEntity), typeof(CampEntityAction), "CAMP_Harvest", 2, true),
-            ("Herbalist", typeof(CampEntity), typeof(CampEntityAction), "CAMP_FetchHerbsDefault", 2, true),
-            ("Hunting", typeof(CampEntity), typeof(CampEntityAction), "CAMP_Hunt", 2, true),
-            ("CookingPot", typeof(CookingPotCampEntity), typeof(CookingPotEntityAction), "CAMP_CookRecipe_RoastedMeat", 1, true),
-            ("Workshop", typeof(CraftingCampEntity), typeof(CampEntityAction), "CAMP_Craft", 2, true),
-            ("Forge", typeof(CraftingCampEntity), typeof(CampEntityAction), "CAMP_Forge", 1, false),
-            ("Tavern", typeof(TavernCampEntity), typeof(CampEntityAction), "CAMP_DrinkRelax", 2, false),
-            ("MedicalTent", typeof(InfirmaryCampEntity), typeof(CampEntityAction), "CAMP_HealDefaultPatientPart", 3, false),
-            ("Crops", typeof(GardenCampEntity), typeof(CampEntityAction), "CAMP_TendToGarden", 2, false),
-            ("MeatDryer", typeof(CampEntity), null, null, 0, false),
-            ("Pens", typeof(PensCampEntity), typeof(CampEntityAction), "CAMP_CareForTheSheeps", 2, false),
+            ("Shelter", typeof(ShelterCampEntity), typeof(CampEntityAction), "CAMP_StayInShelter", null, 6, true),
+            ("NightFireCamp", typeof(NightFireCampEntity), null, null, null, NightFireSlots, true),
+            ("WaterSupplies", typeof(WaterSuppliesCampEntity), typeof(CampEntityAction), "CAMP_FetchWater", "Constitution", 2, true),
+            ("Exploration", typeof(CampEntity), typeof(ExplorationEntityAction), "CAMP_Explore", "Exploration", 2, true),
+            ("FruitsHarvesting", typeof(CampEntity), typeof(CampEntityAction), "CAMP_Harvest", "Harvesting", 2, true),
+            ("Herbalist", typeof(CampEntity), typeof(CampEntityAction), "CAMP_FetchHerbsDefault", "Harvesting", 2, true),
+            ("Hunting", typeof(CampEntity), typeof(CampEntityAction), "CAMP_Hunt", "Hunting", 2, true),
+            ("CookingPot", typeof(CookingPotCampEntity), typeof(CookingPotEntityAction), "CAMP_CookRecipe_RoastedMeat", "Crafting", 1, true),
+            ("Workshop", typeof(CraftingCampEntity), typeof(CampEntityAction), "CAMP_Craft", "Crafting", 2, true),
+            ("Forge", typeof(CraftingCampEntity), typeof(CampEntityAction), "CAMP_Forge", "Strength", 1, false),
+            ("Tavern", typeof(TavernCampEntity), typeof(CampEntityAction), "CAMP_DrinkRelax", "Charisma", 2, false),
+            ("MedicalTent", typeof(InfirmaryCampEntity), typeof(CampEntityAction), "CAMP_HealDefaultPatientPart", "Medecine", 3, false),
+            ("Crops", typeof(GardenCampEntity), typeof(CampEntityAction), "CAMP_TendToGarden", "Gardening", 2, false),
+            ("MeatDryer", typeof(CampEntity), null, null, null, 0, false),
+            ("Pens", typeof(PensCampEntity), typeof(CampEntityAction), "CAMP_CareForTheSheeps", "Harvesting", 2, false),
+        };
+
+        // The popups the camp entities' context actions open (Logic.GetPopupById: "{id}Popup").
+        static readonly Dictionary<string, string> s_entityPopups = new()
+        {
+            ["Shelter"] = "Shelter", ["FruitsHarvesting"] = "FruitsHarvesting", ["Hunting"] = "Hunting", ["CookingPot"] = "Cooking",
+            ["Tavern"] = "Tavern", ["MedicalTent"] = "MedicalTent", ["Crops"] = "Garden", ["Pens"] = "Pens", ["MeatDryer"] = "Dryer",
         };
 
         public static void Register() => EngineLoop.RegisterScene("Game", Build);
@@ -44,10 +63,10 @@ namespace Host
         {
             RegisterResources();
             var ui = UiRoot();
-            var overlay = Overlay(ui);
+            Overlay(ui);
 
             // The managers, SaveManager first (its Start loads the save before Logic's Start reads it).
-            var save = Root<SaveManager>();
+            Root<SaveManager>();
             Root<DemoManager>();
             Root<TPShowFPS>();
             var settings = Root<SettingsManager>();
@@ -59,7 +78,11 @@ namespace Host
             Root<SoundManager>();
             Root<GameFlags>();
             Root<Inventory>();
-            Root<WaterSupplies>();
+            var water = Root<WaterSupplies>();
+            Set(water, "_supplies", new[] { WaterSupply(E_WaterType.PotableWater, 10f, 4f), WaterSupply(E_WaterType.NonPotableWater, 10f, 4f) });
+            Set(water, "_potableMaxValueUpgrades", FloatTable((0f, 5f), (1f, 5f), (2f, 10f)));
+            Set(water, "_nonPotableMaxValueUpgrades", FloatTable((0f, 5f), (1f, 5f), (2f, 10f)));
+            Set(water, "_waterQuantityToHydration", FloatTable((0f, 0f), (0.5f, 0.5f), (1f, 1f), (2f, 2f), (3f, 3f), (100f, 4f)));
             Root<FireIntensityManager>();
             Root<Cooking>();
             Root<Crafting>();
@@ -73,17 +96,18 @@ namespace Host
             var chars = Root<CharactersManager>();
             Set(chars, "_startingCharactersIds", StartingCharacters.ToArray());
             Set(chars, "_MaxNbCharactersTable", IntTable((0f, 6), (1f, 8), (2f, 10), (3f, 12)));
-            Root<LevelData>();
+            Root<LevelData>()._extendedDebug = new TPDebug { Logs = false };   // its entity distribution logs every room
             var day = Root<DayManager>();
             Set(day, "_nightHungerEffectListID", "Night_Hunger_Effects");
             Set(day, "_nightFatigueEffectListID", "Night_Fatigue_Effects");
             Set(day, "_nightDepressionEffectListID", "Night_Depression_Effects");
             Set(day, "_nightThirstChangeDuration", 0.5f);
             Set(day, "_waitAfterNightThirstChange", 0.2f);
-            var effectsLog = Root<EffectsLog>();
+            Root<EffectsLog>();
 
             // The world camera scrolling over the rooms.
             var cam = Child(null, "WorldCamera", typeof(Camera), typeof(ParallaxScrollingCam));
+            cam.tag = "MainCamera";
 
             // Logic, the hub.
             var logic = Child<Logic>(null, "Logic");
@@ -141,7 +165,6 @@ namespace Host
                 var sb = Child(hud, "CampScreen" + i, typeof(BoxCollider), typeof(UIButton)).AddComponent<CampScreenScrollBtn>();
                 b.CampScreenBtns[i] = sb;
             }
-            b.AdvanceTimeBtn.gameObject.SetActive(false);
 
             var m = logic.CampHudMiscRef;
             m.CharactersSideBar = Child<CharactersSideBar>(hud, "CharactersSideBar");
@@ -150,20 +173,42 @@ namespace Host
             m.CampEntitiesOnlyArh = Child(m.AllArh, "CampEntitiesOnlyArh");
             m.CampEntitiesSlotsOnlyArh = Child(m.AllArh, "CampEntitiesSlotsOnlyArh");
             m.NightTimeArhContainer = Child(m.AllArh, "NightTimeArhContainer");
+            // Each camp entity's HUD (the estimated results of its action), found by the entity's name, shown once it has a target.
+            foreach (var e in s_campEntities.Where(e => e.action != null))
+            {
+                var arh = Child<AutoRefreshingHud_CampEntity>(m.CampEntitiesOnlyArh, e.name);
+                Set(arh, "_actionNameLbl", Label(arh.gameObject, "Action", ""));
+                Set(arh, "_cantExecuteNotif", Child(arh.gameObject, "CantExecute", typeof(BoxCollider)));
+                Set(arh, "_actionFocusContainer", Child(arh.gameObject, "Focus", typeof(BoxCollider)));
+                arh.gameObject.SetActive(false);
+            }
+            for (int i = 0; i < NightFireSlots; i++) Child<ThirstDisplay>(m.NightTimeArhContainer, "Thirst" + i);
             logic.MapButtonNotif = Child<Notification>(b.MapBtn.gameObject, "Notif");
             logic.CampConditionBtnNotif = Child<Notification>(b.RepairsBtn.gameObject, "Notif");
 
-            Set(logic, "_initOverlayGO", Child(ui, "InitOverlay"));
+            var initOverlay = Child(ui, "InitOverlay");
+            Set(logic, "_initOverlayGO", initOverlay);
             Set(logic, "_newGameTransitionOverlayGO", Child(ui, "NewGameTransitionOverlay"));
             Set(logic, "_absoluteOverlayGO", Child(ui, "AbsoluteOverlay"));
-            var loading = Child(ui, "LoadingMessage");
+            var loading = Child(initOverlay, "LoadingMessage");
             Set(logic, "_newGameLoadingMessageHolder", loading);
             Set(logic, "_newGameLoadingMessageLbl", Label(loading, "Text", ""));
 
+            try { CampEntitiesScene.Build(logic); }
+            catch (Exception e) { Debug.LogException(e); }
+            WorldScene.Build(logic);
             Fill(ui.scene.GetRootGameObjects(), true);
         }
 
         static T Root<T>() where T : Component => Child<T>(null, typeof(T).Name);
+
+        static DataWaterSupplies WaterSupply(E_WaterType type, float max, float value)
+        {
+            var w = new DataWaterSupplies { WaterType = type };
+            Set(w, "_maxValue", max);
+            Set(w, "_value", value);
+            return w;
+        }
 
         // What some popups look for among their children.
         static void PopupParts(Logic.PopupsRefs p)
@@ -172,6 +217,82 @@ namespace Host
             var rotten = Child<UIGrid>(p.RottenFoodPopup.gameObject, "RottenFoodDisplays");
             Child<RottenFoodDisplay>(rotten.gameObject, "RottenFoodDisplay");
             Set(p.RottenFoodPopup, "_rottenFoodDisplaysHolder", rotten);
+            Label(p.RottenFoodPopup.gameObject, "Title", "Some food has rotted");
+            Button(p.RottenFoodPopup.gameObject, "Ok", "OK", p.RottenFoodPopup, "Hide");
+
+            // A character's death and a camp entity's end (its action used up): read, then close.
+            Label(p.CharacterDeathPopup.gameObject, "Title", "A death in the camp");
+            Button(p.CharacterDeathPopup.gameObject, "Ok", "OK", p.CharacterDeathPopup, "Hide");
+            Set(p.EntityRemovePopup, "_title", Label(p.EntityRemovePopup.gameObject, "Title", ""));
+            Set(p.EntityRemovePopup, "_description", Label(p.EntityRemovePopup.gameObject, "Description", ""));
+            Set(p.EntityRemovePopup, "_effectDescription", Label(p.EntityRemovePopup.gameObject, "Effect", ""));
+            Button(p.EntityRemovePopup.gameObject, "Ok", "OK", p.EntityRemovePopup, "Hide");
+
+            // The camp's condition: a tab per camp screen, and per camp entity its condition and a repair button.
+            var condition = p.CampEntitiesConditionPopup.gameObject;
+            Label(condition, "Title", "Condition of the camp");
+            var tabs = Child(condition, "Tabs");
+            var pages = new GameObject[3];
+            for (int i = 0; i < 3; i++)
+            {
+                var tab = Toggle(tabs, "Screen" + (i + 1), "Screen " + (i + 1), null, null, 5);
+                var page = pages[i] = Child(condition, "Page" + (i + 1));
+                page.SetActive(false);   // a page (and its entities' rows) wakes when its tab is on
+                tab.onChange.Add(new EventDelegate(() => page.SetActive(tab.value)));
+            }
+            Set(p.CampEntitiesConditionPopup, "_tabsHolder", tabs);
+            int n = 0;
+            foreach (var e in s_campEntities)
+            {
+                if (e.action == null) { n++; continue; }
+                var row = Child(pages[n++ % 3], e.name, typeof(CampEntityConditionDisplay));
+                var manager = row.AddComponent<CampEntityConditionManager>();
+                Set(manager, "_campEntityName", e.name);
+                Set(manager, "_nameDisplay", Label(row, "Name", e.name));
+                Set(manager, "_repairButton", Button(row, "Repair", "Repair " + e.name, null, null));
+                Set(manager, "_focusEntityButton", Button(row, "Focus", "Show " + e.name, null, null));
+            }
+            Button(condition, "Close", "Close", p.CampEntitiesConditionPopup, "Hide");
+
+            // Sharing the water at night: a ration per night-fire slot, the two stocks, the dragged ration, "done".
+            var water = p.ShareTheWaterPopup.gameObject;
+            Label(water, "Title", "Share the water");
+            for (int i = 0; i < NightFireSlots; i++) WaterRation(water, "Ration" + i, E_WaterType.PotableWater, false).gameObject.AddComponent<FollowElement>();
+            WaterRation(water, "PotableStock", E_WaterType.PotableWater, true);
+            WaterRation(water, "NonPotableStock", E_WaterType.NonPotableWater, true);
+            Set(p.ShareTheWaterPopup, "_dragWaterRation", WaterRation(water, "DraggedRation", E_WaterType.PotableWater, false));
+            Set(p.ShareTheWaterPopup, "_finishSharing", Button(water, "FinishSharing", "Done", p.ShareTheWaterPopup, "EndWaterSharing"));
+
+            // Sharing the food: a slot per food of the inventory, "done".
+            var food = p.ShareTheFoodPopup.gameObject;
+            Label(food, "Title", "Share the food");
+            var perishable = Child<UIGrid>(food, "Food");
+            foreach (var item in DataLookup._ItemsDic.Where(i => i.Value._Type == E_ItemType.Food))
+            {
+                var slot = Child(perishable.gameObject, item.Key, typeof(BoxCollider), typeof(UIButton));
+                Label(slot, "Name", item.Key);
+                var stock = EngineLoop.CreateAsset("ItemStock").AddComponent<ItemStock>();
+                Set(stock, "_assignedItemId", item.Key);
+                Fill(new[] { stock.gameObject }, false);
+                var share = slot.AddComponent<FoodSharingSlot>();
+                Set(share, "_assignedItemId", item.Key);
+                Set(share, "_itemStock", stock);
+                Set(share, "_itemStockContainer", slot);
+            }
+            Set(p.ShareTheFoodPopup, "_perishableFoodGrid", perishable);
+            Set(p.ShareTheFoodPopup, "_nonPerishableFoodGrid", Child<UIGrid>(food, "NonPerishableFood"));
+            Button(food, "FinishSharing", "Done", p.ShareTheFoodPopup, "Hide");
+        }
+
+        const int NightFireSlots = 6;
+
+        static WaterRation WaterRation(GameObject parent, string name, E_WaterType type, bool stocked)
+        {
+            var r = Child(parent, name, typeof(BoxCollider), typeof(UIWidget)).AddComponent<WaterRation>();
+            Set(r, "_waterType", type);
+            Set(r, "_stocked", stocked);
+            Set(r, "_waterQuantityLabel", Label(r.gameObject, "Quantity", ""));
+            return r;
         }
 
         // The characters' side bar: an entry per character (its name, its activity and its skill), tutorial indicators.
@@ -180,6 +301,8 @@ namespace Host
             var entry = EngineLoop.CreateAsset("CharacterEntry");
             entry.AddComponent<UIWidget>();
             entry.AddComponent<BoxCollider>();
+            entry.AddComponent<UIButton>();
+            entry.AddComponent<SideBarCaption>().label = Label(entry, "Name", "");
             var e = entry.AddComponent<CharacterSideBarEntry>();
             Set(e, "_activityLbl", Label(entry, "Activity", ""));
             Child<CharacterSkillDisplay>(entry, "Skill");
@@ -251,7 +374,7 @@ namespace Host
                             made.AddRange(FillObject(v, owner, scene, nest + 1));
                         continue;
                     }
-                    if ((Object)v || typeof(Room).IsAssignableFrom(ft) || typeof(Entity).IsAssignableFrom(ft) || ft.IsAbstract || ft == typeof(Object) || ft == typeof(Component) || ft == typeof(MonoBehaviour) || ft == typeof(Behaviour)) continue;
+                    if ((Object)v || typeof(Room).IsAssignableFrom(ft) || typeof(Entity).IsAssignableFrom(ft) || typeof(CampEntityAction).IsAssignableFrom(ft) || typeof(CampEntitySlot).IsAssignableFrom(ft) || typeof(CAction).IsAssignableFrom(ft) || ft == typeof(DataSkill) || ft.IsAbstract || ft == typeof(Object) || ft == typeof(Component) || ft == typeof(MonoBehaviour) || ft == typeof(Behaviour)) continue;
                     string n = f.Name.TrimStart('_');
                     if (ft == typeof(GameObject)) f.SetValue(holder, Child(owner, n));
                     else if (ft == typeof(Transform)) f.SetValue(holder, Child(owner, n).transform);
@@ -259,7 +382,15 @@ namespace Host
                     {
                         Component c;
                         if (IsSingleton(ft)) { if (!scene) continue; c = (Component)Object.FindObjectOfType(ft) ?? Child(null, ft.Name, ft).GetComponent(ft); }
+                        else if (ft == typeof(ItemStock))
+                        {
+                            if (holder is ItemQuantityDisplay) continue;   // its stock is optional
+                            // an item stock is a prefab the displays copy: an asset, not a live object without an item
+                            c = EngineLoop.CreateAsset(n).AddComponent<ItemStock>();
+                            Fill(new[] { c.gameObject }, false);
+                        }
                         else made.Add(c = Child(owner, n, ft).GetComponent(ft));
+                        if (c is UIProgressBar bar && bar.foregroundWidget == null) bar.foregroundWidget = Child<UISprite>(c.gameObject, "Foreground");
                         f.SetValue(holder, c);
                     }
                     else if (typeof(ScriptableObject).IsAssignableFrom(ft)) f.SetValue(holder, DataAsset(ft, n));
@@ -287,7 +418,12 @@ namespace Host
                     Type e = ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) ? ft.GetGenericArguments()[0] : null;
                     if (e == null || !e.IsClass || e.Assembly != s_game || e.GetConstructor(Type.EmptyTypes) == null) continue;
                     var list = (System.Collections.IList)(f.GetValue(so) ?? Activator.CreateInstance(ft));
-                    if (list.Count == 0) list.Add(Activator.CreateInstance(e));
+                    if (list.Count == 0)
+                    {
+                        var row = Activator.CreateInstance(e);
+                        foreach (var th in new[] { "ValueThreshold", "Threshold" }) e.GetField(th)?.SetValue(row, 1e9f);
+                        list.Add(row);
+                    }
                     f.SetValue(so, list);
                 }
             return so;
@@ -344,7 +480,7 @@ namespace Host
             {
                 ("Body", new[] { "Fatigue", "Hunger", "Injury" }, new[] { "Constitution", "Strength", "Agility" }),
                 ("Mind", new[] { "Depression", "Sickness" }, new[] { "Courage", "Charisma", "Wisdom" }),
-                ("Craft", new[] { "Fatigue", "Depression" }, new[] { "Scavenging", "Harvesting", "Hunting", "Fishing", "Crafting", "Medecine", "Exploration", "Stealth", "Forestry", "Gardening", "Mining" }),
+                ("Craft", new[] { "Fatigue", "Depression" }, new[] { "Scavenging", "Harvesting", "Hunting", "Fishing", "Crafting", "Cooking", "Beast Handling", "Medecine", "Exploration", "Stealth", "Forestry", "Gardening", "Mining" }),
             };
             static DataSkillCategory[] s_categories;
             static DataSkill[] s_skills;
@@ -406,7 +542,7 @@ namespace Host
                     if (r is CampRoom)
                     {
                         Set(r, "_campEntitiesExecutionOrder", s_campEntities.Select(e => e.name).ToArray());
-                        Set(r, "_defaultCampEntities", new[] { "Shelter" });
+                        Set(r, "_defaultCampEntities", new[] { "WaterSupplies", "FruitsHarvesting", "Exploration", "Shelter" });
                     }
                     Asset("Prefabs/Rooms/RoomsTemplates/" + name, room);
                     if (!Resources.Load("Prefabs/Rooms/RoomsContentTemplates/RoomContent_" + type))
@@ -430,7 +566,7 @@ namespace Host
                 ("DLE_CampEntityCondition", typeof(CampEntityConditionDisplay)), ("DLE_BigCharacterLvlUp", typeof(CharacterLevelUpDisplay)),
                 ("DLE_CharacterLvlUp", typeof(CharacterLevelUpDisplay)), ("DLE_BigCharSkillGauge", typeof(CharacterSkillDisplay)),
                 ("DLE_CharSkillGauge", typeof(CharacterSkillDisplay)), ("DLE_BigCharStateGauge", typeof(CharacterStateGauge)),
-                ("DLE_CharStateMiniGauge", typeof(CharacterStateGauge)), ("ContaminationDisplay", typeof(ContaminationDisplay)),
+                ("DLE_CharStateMiniGauge", typeof(CharacterStateGauge)), ("DLE_CharStateMiniGauge_Shelter", typeof(CharacterStateGauge)), ("ContaminationDisplay", typeof(ContaminationDisplay)),
                 ("CraftingGauge", typeof(CraftingGauge)), ("DLE_BigGiveFire", typeof(FireIntensityDisplay)), ("DLE_GiveFire", typeof(FireIntensityDisplay)),
                 ("DLE_HealSheep", typeof(GenericTweeningGauge)), ("DLE_Plowing", typeof(GenericTweeningGauge)), ("ExplorationGauge", typeof(GenericTweeningGauge)),
                 ("DLE_Battle", typeof(GenericTweeningInfo)), ("DLE_BigHealTrait", typeof(HealTraitDisplay)), ("DLE_HealTrait", typeof(HealTraitDisplay)),
@@ -485,16 +621,116 @@ namespace Host
                 EntityParts(ego);
                 for (int i = 0; i < e.slots; i++)
                 {
-                    var slot = Child(ego, "Slot" + i, typeof(SpriteRenderer), typeof(BoxCollider2D),
+                    var slot = Child(ego, "Slot" + i, typeof(SpriteRenderer), typeof(BoxCollider2D), typeof(UIButton),
                         e.entity == typeof(ShelterCampEntity) ? typeof(ShelterSlot) : typeof(CampEntitySlot));
                     slot.transform.localPosition = new Vector3(i * 20f, 0f, 0f);
                 }
-                if (e.action != null)
+                var colliders = ego.transform.Find("Colliders").gameObject;
+                colliders.AddComponent<UIButton>();
+                Caption.On(colliders, "Name", e.name + " (camp)");
+                var cactions = ego.transform.Find("CActions").gameObject;
+                if (s_entityPopups.TryGetValue(e.name, out var popupId))
+                    Set(cactions.AddComponent<CA_OpenCampEntityPopup>(), "_popupId", popupId);
+                if (e.name == "WaterSupplies" || e.name == "NightFireCamp") cactions.AddComponent<CA_OpenWaterSupplies>();
+                if (e.name == "Workshop") cactions.AddComponent<CA_OpenCraftingPopup>();
+                if (e.name == "Forge") cactions.AddComponent<CA_OpenForgingPopup>();
+                var entity = (CampEntity)ego.AddComponent(e.entity);
+                if (e.name == "Exploration")
+                {
+                    // Exploring in the normal or in the stealth mode: the changing action and the context actions switching it.
+                    cactions.AddComponent<CA_OpenMapInExplorationMode>();
+                    var modes = new[] { false, true }.Select(stealth =>
+                    {
+                        var mode = Child<ExplorationEntityAction>(ego, stealth ? "ExploreStealthily" : "Explore");
+                        mode.FlagValue = stealth;
+                        Set(mode, "_effectsListId", e.effects);
+                        Set(mode, "_associatedSkill", Skills.All.First(k => k.name == (stealth ? "Stealth" : "Exploration")));
+                        return (CampEntityAction)mode;
+                    }).ToArray();
+                    var changing = ego.AddComponent<CampEntityChangingAction>();
+                    Set(changing, "_actions", modes);
+                    for (int i = 0; i < modes.Length; i++)
+                    {
+                        var change = cactions.AddComponent<CA_ChangeCurrentCampAction>();
+                        Set(change, "_targetChangingAction", changing);
+                        Set(change, "_newActionIndex", i);
+                        Set(change, "_selectedOverlaySpriteName", "UI_CAction_Selected");
+                    }
+                }
+                if (entity is NightFireCampEntity fire)
+                {
+                    Set(fire, "_placementOrder", Enumerable.Range(0, e.slots).ToArray());
+                    Set(fire, "_fireIntensityToLightIntensity", AnimationCurve.Linear(0f, 0f, 1f, 1f));
+                    Set(fire, "_flickerLowValueRange", new Vector2(0.8f, 0.9f));
+                    Set(fire, "_flickerLowDurationRange", new Vector2(0.1f, 0.3f));
+                    Set(fire, "_flickerHighDurationRange", new Vector2(0.3f, 1f));
+                    Set(fire, "UsesConditionSystem", false);
+                }
+                if (e.name is "Hunting" or "FruitsHarvesting" or "Herbalist")
+                {
+                    // Grounds that wear out with use and recover a little each night.
+                    entity.UsesAttritionSystem = true;
+                    Set(entity, "_attritionUseChangeRange", new Vector2(-8f, -4f));
+                    Set(entity, "_attritionNightChangeRange", new Vector2(1f, 3f));
+                }
+                if (entity is GardenCampEntity garden)
+                {
+                    // Three plots, as many as the garden popup's parcels: their plants and ground, and where their logs show.
+                    var f = typeof(GardenCampEntity).GetField("_plots", BindingFlags.Instance | BindingFlags.NonPublic);
+                    var pt = f.FieldType.GetElementType();
+                    var plots = Array.CreateInstance(pt, 3);
+                    for (int i = 0; i < 3; i++)
+                    {
+                        var plotGo = Child(ego, "Plot" + i);
+                        var plot = Activator.CreateInstance(pt, true);
+                        foreach (var c in new[] { "VegetablesContainer", "HempContainer", "WheatContainer" })
+                        {
+                            var holder = Child(plotGo, c);
+                            Child(holder, "Plant", typeof(SpriteRenderer));
+                            pt.GetField(c).SetValue(plot, holder);
+                        }
+                        pt.GetField("PlotGroundRenderer").SetValue(plot, Child<SpriteRenderer>(plotGo, "Ground"));
+                        foreach (var t in pt.GetFields().Where(x => typeof(ScriptableObject).IsAssignableFrom(x.FieldType)))
+                            t.SetValue(plot, DataAsset(t.FieldType, t.Name));
+                        plots.SetValue(plot, i);
+                    }
+                    f.SetValue(garden, plots);
+                    Set(garden, "_parcelsDleTargets", Enumerable.Range(0, 3).Select(i => ego.transform.Find("Plot" + i)).ToArray());
+                }
+                if (entity is InfirmaryCampEntity infirmary)
+                {
+                    // Slot 0 for the medic, the others for patients; the medic's and the remedies' parts of the healing.
+                    var slotsOf = ego.GetComponentsInChildren<CampEntitySlot>(true);
+                    Set(infirmary, "_medicSlot", slotsOf[0]);
+                    Set(infirmary, "_patientsSlots", slotsOf.Skip(1).ToArray());
+                    foreach (var (field, list) in new[] { ("_actionOnMedic", "CAMP_HealMedicPart"), ("_actionAmmo", "CAMP_HealAmmoPart") })
+                    {
+                        var part = Child<CampEntityAction>(ego, list);
+                        Set(part, "_effectsListId", list);
+                        Set(infirmary, field, part);
+                    }
+                }
+                if (entity is PensCampEntity pens)
+                {
+                    // Four pens, each with places where its sheep appear.
+                    var f = typeof(PensCampEntity).GetField("_sheepPossiblePositionsTr", BindingFlags.Instance | BindingFlags.NonPublic);
+                    var places = Array.CreateInstance(f.FieldType.GetElementType(), 4);
+                    for (int i = 0; i < 4; i++)
+                    {
+                        var pen = Child(ego, "PenPlaces" + i);
+                        var row = Activator.CreateInstance(f.FieldType.GetElementType(), true);
+                        row.GetType().GetField("transforms").SetValue(row, Enumerable.Range(0, 3).Select(j => Child(pen, "Sheep" + j, typeof(SpriteRenderer)).transform).ToArray());
+                        places.SetValue(row, i);
+                    }
+                    f.SetValue(pens, places);
+                    Set(pens, "_pensDleTargets", Enumerable.Range(0, 4).Select(i => Child(ego, "PenDle" + i).transform).ToArray());
+                }
+                if (e.action != null && e.name != "Exploration")
                 {
                     var action = (CampEntityAction)ego.AddComponent(e.action);
                     Set(action, "_effectsListId", e.effects);
+                    Set(action, "_associatedSkill", Skills.All.FirstOrDefault(k => k.name == e.skill));
                 }
-                ego.AddComponent(e.entity);
                 ego.SetActive(e.built);
             }
             return go;
@@ -510,6 +746,8 @@ namespace Host
             pose.AddComponent<BoxCollider2D>();
             pose.AddComponent<SpriterDotNetUnity.SpriterDotNetBehaviour>();
             Child(pose, "CHARACTER_UI_ROOT");
+            pose.AddComponent<UIButton>();
+            Caption.On(pose, "Name", id + " (camp)");
             var c = go.AddComponent<CharacterEntity>();
             var skills = ScriptableObject.CreateInstance<DataCharacterSkills>();
             skills.Skills = Skills.All.Select(s => new DataCharacterSkill(s, 30f + (id.GetHashCode() & 15), 0f)).ToList();
@@ -520,6 +758,13 @@ namespace Host
             Set(traits, "_randomInitialTraitsPool", new List<string>());
             Set(traits, "_levelUpTraitsPool", new List<string>());
             Set(c, "_traitsData", traits);
+            // Context actions on a character: its sheet, an item, rest in the shelter, back to its last camp entity.
+            var actions = go.transform.Find("CActions").gameObject;
+            actions.AddComponent<CA_OpenCharacterSheet>();
+            actions.AddComponent<CA_OpenUseItemPopup>();
+            actions.AddComponent<CA_SendToCampEntity>();
+            c.SendToLastEntityAction = actions.AddComponent<CA_SendToCampEntity>();
+            c.SendToLastEntityAction.ComputeName = true;
             c.PosesGOs = new[] { pose };
             Set(c, "VisualsContainerTR", visuals.transform);
             Set(c, "_mainCharacter", id == "Eirik");

@@ -1,8 +1,10 @@
 // The start program: does the engine's part for the game. It registers the scenes, loads the first one, runs the player
 // loop and feeds it the player's input, one command a line, from standard input or from a file named as argument:
-//   key <KeyCode>            the key is pressed for one frame
+//   key <KeyCode>[+<KeyCode>] the key (or keys together, e.g. LeftShift+B) is pressed for one frame
 //   click [<button>]         a mouse click on the button (by name, Parent/name, handler or caption); alone: on nothing
-//   type <text>              typed into the selected input field
+//   rclick <button>          the same with the right mouse button (picks a character up to drop it on a slot)
+//   drag <from> <to>         a left-button drag from one control onto another (a character onto a slot, a ration, food)
+//   type <text>              typed into the selected input field (or the OnGUI text field, e.g. the debug console)
 //   set <control> <value>    a slider's value (0..1), a toggle's (on/off), a popup list's or an input's
 //   wait <seconds>           game time passes
 //   show                     what the screen shows: the visible labels, then the controls with their state
@@ -71,10 +73,13 @@ namespace Host
             switch (cmd.ToLowerInvariant())
             {
                 case "key":
-                    if (Enum.TryParse(arg, true, out KeyCode key)) EngineLoop.PressKey(key);
+                    var keys = arg.Split('+');
+                    if (keys.All(k => Enum.TryParse(k, true, out KeyCode _))) foreach (var k in keys) EngineLoop.PressKey(Enum.Parse<KeyCode>(k, true));
                     else _out.WriteLine("no such key: " + arg);
                     break;
                 case "click": Click(arg); break;
+                case "rclick": UICamera.currentTouchID = -2; Click(arg); UICamera.currentTouchID = -1; break;
+                case "drag": Drag(arg); break;
                 case "type": TypeText(arg); break;
                 case "set": SetValue(arg); break;
                 case "wait":
@@ -87,7 +92,7 @@ namespace Host
                     Frame();
                     return false;
                 default:
-                    _out.WriteLine("unknown command " + cmd + " (key, click, type, set, wait, show, quit)");
+                    _out.WriteLine("unknown command " + cmd + " (key, click, rclick, drag, type, set, wait, show, quit)");
                     return true;
             }
             for (int i = 0; i < FramesPerCommand && !EngineLoop.QuitRequested; i++) Frame();
@@ -224,7 +229,7 @@ namespace Host
             var go = Find(name, gui);
             if (go == null)
             {
-                if (!gui || Controls().Any(g => Matches(g, name))) return;
+                if (!gui || Controls().Any(g => Matches(g, name) && Visible(g))) return;
                 GUI.pressedButton = name;
                 Frame();
                 _out.WriteLine(GUI.pressedButton == null ? "pressed the GUI button " + name : "no button named " + name);
@@ -235,6 +240,29 @@ namespace Host
             UICamera.Notify(go, "OnClick", null);
         }
 
+        // NGUI's events for a drag: the press, the drag's start and a move (up and to the right), the target under the mouse,
+        // the drag's end, the release. Names may hold spaces: the dragged control is the longest start of the line naming one
+        // on screen; the target may show only once the drag has started (camp slots) or lie outside an open popup.
+        void Drag(string arg)
+        {
+            var (from, to) = Enumerable.Range(1, Math.Max(0, arg.Length - 2)).Reverse().Where(i => arg[i] == ' ')
+                .Select(i => (arg.Substring(0, i), arg.Substring(i + 1))).FirstOrDefault(s => Controls().Any(g => Matches(g, s.Item1) && Visible(g)));
+            if (from == null) { _out.WriteLine("drag <from> <to>: nothing on screen to drag in " + arg); return; }
+            var go = Find(from);
+            if (go == null) return;
+            if (!Enabled(go)) { _out.WriteLine("refused: " + go.name + " is disabled"); return; }
+            EngineLoop.PressMouseButton(0);
+            UICamera.Notify(go, "OnPress", true);
+            UICamera.Notify(go, "OnDragStart", null);
+            UICamera.Notify(go, "OnDrag", new Vector2(4f, 3f));
+            Frame();
+            var target = Controls().FirstOrDefault(g => Matches(g, to) && Visible(g));
+            if (target != null) UICamera.Notify(target, "OnDragOver", go);
+            else _out.WriteLine(to + " is not on screen: dropped on nothing");
+            UICamera.Notify(go, "OnDragEnd", null);
+            UICamera.Notify(go, "OnPress", false);
+        }
+
         void TypeText(string text)
         {
             var sel = UICamera.selectedObject;
@@ -242,6 +270,7 @@ namespace Host
             if (input == null)
             {
                 var inputs = Object.FindObjectsOfType<UIInput>().Where(i => Visible(i.gameObject) && Blocker(i.gameObject) == null).ToList();
+                if (inputs.Count != 1 && Object.FindObjectsOfType<MonoBehaviour>().Any(m => m.isActiveAndEnabled && OnGui(m.GetType()) != null)) { EngineLoop.TypeText(text); return; }
                 if (inputs.Count != 1) { _out.WriteLine("no input field selected"); return; }
                 input = inputs[0];
             }

@@ -54,7 +54,7 @@ public class UIButton : UIButtonColor
 {
     public static UIButton current;
     public List<EventDelegate> onClick = new List<EventDelegate>();
-    string mNormalSprite;
+    [SerializeField] string mNormalSprite;
 
     public string normalSprite
     {
@@ -79,7 +79,7 @@ public class UIToggle : MonoBehaviour
     public int group;
     public bool optionCanBeNone;
     public List<EventDelegate> onChange = new List<EventDelegate>();
-    bool mIsActive;
+    [SerializeField] bool mIsActive;
 
     void OnEnable() { list.Add(this); }
     void OnDisable() { list.Remove(this); }
@@ -116,7 +116,7 @@ public class UIProgressBar : MonoBehaviour
     public FillDirection fillDirection = FillDirection.LeftToRight;
     public UIWidget foregroundWidget;
     public List<EventDelegate> onChange = new List<EventDelegate>();
-    float mValue = 1f;
+    [SerializeField] float mValue = 1f;
 
     public float value
     {
@@ -145,7 +145,7 @@ public class UIInput : MonoBehaviour
     public bool isSelected;
     public List<EventDelegate> onChange = new List<EventDelegate>();
     public List<EventDelegate> onSubmit = new List<EventDelegate>();
-    string mValue = "";
+    [SerializeField] string mValue = "";
 
     public string value { get => mValue; set => Set(value); }
 
@@ -175,7 +175,7 @@ public class UIPopupList : MonoBehaviour
     public UIAtlas atlas;
     public List<string> items = new List<string>();
     public List<EventDelegate> onChange = new List<EventDelegate>();
-    string mValue;
+    [SerializeField] string mValue;
 
     public string value { get => mValue; set => Set(value); }
 

@@ -99,20 +99,20 @@ public class UI2DSprite : UIBasicSprite
 
 public class UITexture : UIBasicSprite
 {
-    Texture mTexture;
+    [SerializeField] Texture mTexture;
     public override Texture mainTexture { get => mTexture; set => mTexture = value; }
 }
 
 public class UILabel : UIWidget
 {
-    string mText = "";
+    [SerializeField] string mText = "";
     public string text { get => mText; set => mText = value ?? ""; }
     public string processedText => mText;
 }
 
 public class UIPanel : UIRect
 {
-    float mAlpha = 1f;
+    [SerializeField] float mAlpha = 1f;
     public int depth;
     public Vector4 baseClipRegion = new Vector4(0f, 0f, 1280f, 720f);
     public override float alpha { get => mAlpha; set => mAlpha = Mathf.Clamp01(value); }

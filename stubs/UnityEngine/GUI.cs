@@ -70,7 +70,7 @@ namespace UnityEngine
         public static void EndScrollView() { }
         public static void Label(string text, params GUILayoutOption[] options) { }
         public static bool Button(string text, params GUILayoutOption[] options) => GUI.Press(text);
-        public static string TextField(string text, params GUILayoutOption[] options) => text;
+        public static string TextField(string text, params GUILayoutOption[] options) => text + Input.inputString;
         public static void Space(float pixels) { }
     }
 

@@ -144,6 +144,7 @@ namespace UnityEngine
         public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
         public static Object Load(string path, Type type)
         {
+            if (path == null) return null;
             if (s_registered.TryGetValue(path, out var o) && o)
             {
                 if (type.IsInstanceOfType(o)) return o;

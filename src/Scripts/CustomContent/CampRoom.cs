@@ -46,6 +46,8 @@ public class CampRoom : Room
 		if (_roomContent != null) {
 			SetCurrentScreenFromCamPos();
 		}
+
+		PlaceCharactersInCamp();
 	}
 
 	public override void GenerateVisualContent()
@@ -143,17 +145,54 @@ public class CampRoom : Room
 				continue;
 			}
 
-			if (campEntity._AssignedCharacters.Contains(character)) {
+			if (character.CurrentSlot != null && campEntity._AssignedCharacters.Contains(character)) {
 				return;
 			}
 
 			if (campEntity._AvailableSlots.Count > 0) {
-				campEntity.PlaceCharacterInFirstSlotAvailable(character);
+				character.CurrentSlot = campEntity._AvailableSlots[0];
 				return;
 			}
 		}
 
 		TPDebug.LogWarning(string.Format("PlaceCharacterInFirstDefaultSlotAvailable() => no free default slot for {0}.", character.name), this);
+	}
+
+	/// <summary>
+	/// Once the camp entities are inited (the camp opens): puts each character not yet placed back in its saved slot ("{Entity}|{index}") if free, else in the first default slot.
+	/// </summary>
+	public void PlaceCharactersInCamp()
+	{
+		List<CharacterEntity> characters = CharactersManager.Get()._Characters;
+		for (int i = 0; i < characters.Count; i++) {
+			CharacterEntity character = characters[i];
+			if (character == null || character._IsDead || character.CurrentSlot != null) {
+				continue;
+			}
+
+			CampEntitySlot slot = GetSlot(character._SavedData.SlotId);
+			if (slot != null && slot.AssignedCharacter == null && slot._OwnerEntity.gameObject.activeInHierarchy) {
+				character.CurrentSlot = slot;
+			}
+			else {
+				PlaceCharacterInFirstDefaultSlotAvailable(character);
+			}
+		}
+	}
+
+	public CampEntitySlot GetSlot(string slotId)
+	{
+		string[] parts = string.IsNullOrEmpty(slotId) ? null : slotId.Split('|');
+		int index;
+		if (parts == null || parts.Length != 2 || !int.TryParse(parts[1], out index)) {
+			return null;
+		}
+
+		CampEntity campEntity = GetCampEntity(parts[0]);
+		if (campEntity == null || campEntity._Slots == null || index < 0 || index >= campEntity._Slots.Count) {
+			return null;
+		}
+		return campEntity._Slots[index];
 	}
 	#endregion
 

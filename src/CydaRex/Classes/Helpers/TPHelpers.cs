@@ -186,7 +186,7 @@ public static class TPHelpers
     #region Types & Enums
     public static string TypeName<T>()
     {
-        return typeof(T).Name;
+        return typeof(T).Name.ToLower();
     }
 
     public static object GetDefault(Type type)

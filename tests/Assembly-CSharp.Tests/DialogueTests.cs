@@ -1,0 +1,120 @@
+using System.Collections.Generic;
+using System.Reflection;
+using PixelCrushers.DialogueSystem;
+using UnityEngine;
+using Xunit;
+
+// The rules under dialogues: which effect list a line runs, and which night dialogues can still play.
+public class DialogueTests : EngineTestBase
+{
+    const BindingFlags Any = BindingFlags.Instance | BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public;
+
+    public DialogueTests()
+    {
+        new GameObject("GameFlags").AddComponent<GameFlags>().Init();
+    }
+
+    // The effect list DialoguePopup picks for line 3 of conversation 7.
+    static string EffectsListFor(DialoguePopup popup, params Field[] fields)
+    {
+        var entry = new DialogueEntry { id = 3, conversationID = 7, fields = new List<Field>(fields) };
+        typeof(DialoguePopup).GetMethod("ParseEffectList", Any).Invoke(popup, new object[] { new Subtitle { dialogueEntry = entry } });
+        return (string)typeof(DialoguePopup).GetField("_effectsListId", Any).GetValue(popup);
+    }
+
+    [Fact]
+    public void ALineRunsItsOverrideListElseItsDialogueListElseItsEntityList()
+    {
+        var go = new GameObject("DialoguePopup");
+        go.SetActive(false);
+        var popup = go.AddComponent<DialoguePopup>();
+        var lists = (Dictionary<string, DataUsableItemEffectList>)typeof(DataDialoguesEffects).GetField("_effectsLists", Any).GetValue(null);
+
+        Assert.Equal("ENTITY_D0007_003", EffectsListFor(popup));
+        lists["DIALOGUE_D0007_003"] = DataLookup.GetEffectsList("Night_DecreaseFire");
+        try
+        {
+            Assert.Equal("DIALOGUE_D0007_003", EffectsListFor(popup));
+            Assert.Equal("Night_DecreaseFire", EffectsListFor(popup, new Field("Override Effects List", "Night_DecreaseFire")));
+        }
+        finally { lists.Remove("DIALOGUE_D0007_003"); }
+    }
+
+    [Fact]
+    public void ANightDialoguePlayedInASavedGameStaysPlayedUntilANewGameResetsIt()
+    {
+        WorldTests.Day(1);
+        try
+        {
+            Assert.Contains(DataNightDialogues.GetMandatoryDialoguesForThisNight(), d => d._Id == 101);
+
+            DataNightDialogues.ResetDialogues(new HashSet<int> { 101 });   // a save where it was played
+            Assert.DoesNotContain(DataNightDialogues.GetMandatoryDialoguesForThisNight(), d => d._Id == 101);
+            Assert.Contains(101, DataNightDialogues.GetAlreadyPlayedDialoguesIds());
+
+            GameFlags.Get().GetFlag("DIALOGUE_FREYJA-1").value = false;    // its condition no longer holds
+            DataNightDialogues.ResetDialogues(null);
+            Assert.Empty(DataNightDialogues.GetMandatoryDialoguesForThisNight());
+            Assert.DoesNotContain(101, DataNightDialogues.GetAlreadyPlayedDialoguesIds());
+        }
+        finally { DataNightDialogues.ResetDialogues(null); }
+    }
+}
+
+// J56, J57: dialogues from the start, as a player reads them.
+public class DialogueTestsInGame : EngineTestBase
+{
+    readonly System.IO.StringWriter _screen = new System.IO.StringWriter();
+
+    // The line is typed out, then the player clicks to go on.
+    static void Next(Host.Player player)
+    {
+        var popup = Logic.Get().PopupsRef.DialoguePopup;
+        player.RunUntil(() => Host.Player.Visible(popup.transform.Find("TextBox/ClickToContinue").gameObject));
+        player.Do("click Continue");
+    }
+
+    [Fact]
+    public void J56_AForcedLockIsASkillCheckWhoseBranchRunsItsLinesEffectsOrItsBattleAtTheEnd()
+    {
+        var player = InGame.Start(_screen);
+        var popup = Logic.Get().PopupsRef.DialoguePopup;
+        var stats = CharactersManager.Get()._Characters[0]._SavedData.Statistics;
+        int tinder = Inventory.Get().GetItemQuantity("Tinder");
+
+        player.Talk("VALIDATED/RoomEntities/Entity_Chest/0");
+        Next(player);
+        player.RunUntil(() => Host.Player.Visible(popup.transform.Find("Responses/Choices/Choice1").gameObject));
+        player.Do("click Choice1");                              // "Force the lock."
+        Next(player);
+        Assert.True(player.RunUntil(() => stats.SkillCheckCount == 1));
+        bool success = stats.SkillCheckSucceededCount == 1;
+        Next(player);                                            // the branch the check chose
+        if (!success) Next(player);                              // "Plunderers!"
+        player.RunUntil(() => !popup._Visible, 15f);
+
+        Assert.Contains(204, popup._PlayedDialogues);
+        Assert.Equal(success ? tinder + 1 : tinder, Inventory.Get().GetItemQuantity("Tinder"));
+        Assert.Equal(!success, BattleLauncher.Get()._BattlePending);
+    }
+
+    [Fact]
+    public void J57_TheFirstNightPlaysItsMandatoryDialogueOnceAndTheSaveRemembersIt()
+    {
+        var player = InGame.Start(_screen);
+        var popup = Logic.Get().PopupsRef.DialoguePopup;
+        for (int i = 0; i < 2; i++)                              // morning, afternoon, then the evening
+        {
+            player.Do("click EndDay");
+            player.RunUntil(() => !DayManager.Get()._AdvancingTime, 30f);
+        }
+        Assert.True(DayManager.Get()._IsBeforeNight);
+        player.Do("click EndDay");
+        Assert.True(player.RunUntil(() => popup._Visible && popup._PlayedDialogues.Contains(101), 60f));
+        Next(player);
+        player.RunUntil(() => !popup._Visible);
+
+        Assert.Contains(101, DataNightDialogues.GetAlreadyPlayedDialoguesIds());
+        Assert.DoesNotContain(DataNightDialogues.GetMandatoryDialoguesForThisNight(), d => d._Id == 101);
+    }
+}
