@@ -259,8 +259,12 @@ namespace Host
             var target = Controls().FirstOrDefault(g => Matches(g, to) && Visible(g));
             if (target != null) UICamera.Notify(target, "OnDragOver", go);
             else _out.WriteLine(to + " is not on screen: dropped on nothing");
+            // At the release the mouse is over the target, whatever the game's hover handlers notified meanwhile.
+            if (target != null) UICamera.hoveredObject = target;
+            UICamera.currentTouch = new UICamera.MouseOrTouch { current = target, last = target, pressed = go };
             UICamera.Notify(go, "OnDragEnd", null);
             UICamera.Notify(go, "OnPress", false);
+            UICamera.currentTouch = null;
         }
 
         void TypeText(string text)

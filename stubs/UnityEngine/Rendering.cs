@@ -24,12 +24,15 @@ namespace UnityEngine
         public float aspect { get => _aspect > 0f ? _aspect : pixelWidth / (float)pixelHeight; set => _aspect = value; }
         public void ResetAspect() { _aspect = -1f; }
 
+        static Camera s_main;
+        // The camera found last is kept while it is still an enabled main camera, as the search is costly.
         public static Camera main
         {
             get
             {
+                if (s_main && s_main.isActiveAndEnabled && s_main.CompareTag("MainCamera")) return s_main;
                 foreach (var c in FindObjectsOfType<Camera>())
-                    if (c.isActiveAndEnabled && c.CompareTag("MainCamera")) return c;
+                    if (c.isActiveAndEnabled && c.CompareTag("MainCamera")) return s_main = c;
                 return null;
             }
         }

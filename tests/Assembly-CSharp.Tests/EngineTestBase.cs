@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -16,10 +17,14 @@ public abstract class EngineTestBase : IDisposable
         Directory.CreateDirectory(_dataPath);
         Environment.SetEnvironmentVariable("GAME_PERSISTENT_DATA_PATH", _dataPath);
         EngineLoop.Reset();
+        UnityEngine.Random.InitState(1); // the same rolls on every run
     }
 
     public void Dispose()
     {
+        // What quitting a game does (Logic.Quit): its quests are static and hold to the static flags until cleaned.
+        if (Logic.Get(true) != null && GameFlags.Get(true) != null)
+            typeof(Logic).GetMethod("CleanPersistantData", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(Logic.Get(), null);
         EngineLoop.Reset();
         try { Directory.Delete(_dataPath, true); } catch (IOException) { }
     }

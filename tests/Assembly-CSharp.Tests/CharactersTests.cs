@@ -1,0 +1,257 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// The characters' rules (J43-J48), on a character made from its prefab in the Game scene.
+public class CharactersTests : CampTestBase
+{
+    [Fact]
+    public void XpPastTheThresholdLevelsUpAndCarriesOverToTheNextLevel()
+    {
+        var c = NewCharacter("Kari");
+        int level = c._Level;   // threshold to the next level: 2 + level
+
+        c.AddToXpAndLevelUp((2f + level) + (3f + level) + 0.5f);
+
+        Assert.Equal(level + 2, c._Level);
+        Assert.Equal(2, c._LevelUpCount);
+        Assert.Equal(0.5f, c._Xp, 3);
+    }
+
+    [Fact]
+    public void LevelsStopAtThirty()
+    {
+        var c = NewCharacter("Kari");
+
+        c.LevelUp(40);
+
+        Assert.Equal(30, c._Level);
+        Assert.Equal(30 - 1, c._LevelUpCount);
+        c.AddToXpAndLevelUp(100f);
+        Assert.Equal(30, c._Level);
+    }
+
+    [Fact]
+    public void AStateReachingAHundredKillsWithThatStateAsTheCause()
+    {
+        var c = NewCharacter("Knut");
+
+        c.AddToStateValueFromId("Hunger", 99f);
+        Assert.False(c._IsDead);
+        c.AddToStateValueFromId("Hunger", 5f);
+
+        Assert.True(c._IsDead);
+        Assert.Equal("Hunger", c._DeathCause);
+    }
+
+    [Fact]
+    public void ANightWithoutWaterDehydratesAndDrinkingPotableWaterHydrates()
+    {
+        var c = NewCharacter("Kari");
+
+        c.ApplyNightThirstEffects();
+        c.ApplyNightThirstEffects();
+        Assert.Equal(2, c._Thirst);
+        Assert.NotNull(c._TraitsManager.GetTrait("Dehydration 2"));
+        Assert.Null(c._TraitsManager.GetTrait("Dehydration 1"));
+
+        c.Drink(E_WaterType.PotableWater, 1f);   // a unit of water: one thirst level
+        Assert.Equal(1, c._Thirst);
+        Assert.NotNull(c._TraitsManager.GetTrait("Dehydration 1"));
+    }
+
+    [Fact]
+    public void ATraitExpiresWhenItsNightsHavePassed()
+    {
+        var c = NewCharacter("Knut");
+        c.AddTrait("Excited");   // lasts one night
+
+        Assert.NotNull(c._TraitsManager.GetTrait("Excited"));
+        c._TraitsManager.UpdateTraits();
+
+        Assert.Null(c._TraitsManager.GetTrait("Excited"));
+    }
+
+    [Fact]
+    public void FeedingACharacterUsesTheFoodAndRelievesHunger()
+    {
+        var c = NewCharacter("Eirik");
+        c.AddToStateValueFromId("Hunger", 50f);
+        Inventory.Get().AddItem("Roasted Meat", 2);
+
+        c.Feed("Roasted Meat");
+
+        Assert.Equal(1, Inventory.Get().GetItemQuantity("Roasted Meat"));
+        Assert.InRange(c._HungerStateValue, 28f, 38f);
+    }
+
+    [Fact]
+    public void ASkillCheckSucceedsUpToTheSkillValue()
+    {
+        var c = NewCharacter("Eirik");
+        c.AddToSkillValue("Stealth", 200f);   // clamped to 100: always passes
+        Assert.True(c.SkillCheck("Stealth"));
+        c.AddToSkillValue("Stealth", -400f);  // 0: passes only on a zero draw
+
+        int passed = 0;
+        for (int i = 0; i < 50; i++) if (c.SkillCheck("Stealth")) passed++;
+
+        Assert.True(passed <= 1);
+        Assert.Equal(51, c._SavedData.Statistics.SkillCheckCount);
+    }
+
+    [Fact]
+    public void ALevelUpOffersTraitsFromThePoolAndTakingOneUsesItUp()
+    {
+        var c = NewCharacter("Kari");
+        Assert.Null(c.GetLevelUpTraitsSelection());
+        c.LevelUp(1);
+
+        var choices = c.GetLevelUpTraitsSelection();
+        Assert.Equal(5, choices.Length);
+        c.SelectTrait(choices[0]._ID);
+
+        Assert.NotNull(c._TraitsManager.GetTrait(choices[0]._ID));
+        Assert.Equal(0, c._LevelUpCount);
+    }
+
+    // ---------------- one test per job, as the player does it ----------------
+    static string Text(Component popup, string path) => popup.transform.Find("Content/" + path).GetComponent<UILabel>().text;
+
+    [Fact]
+    public void J42_TheCharacterSheetShowsACharacterAndGoesToTheNext()
+    {
+        WaitForCamp();
+        var sheet = _logic.PopupsRef.CharacterSheetPopup;
+        sheet.Display(Characters[0]);
+        Frames(15);
+        Assert.Equal(Characters[0]._Name, Text(sheet, "Name"));
+
+        Click(sheet, "NextCharacter");
+
+        Assert.Equal(Characters[1]._Name, Text(sheet, "Name"));
+    }
+
+    [Fact]
+    public void J43_TheNightHungerListMakesEveryoneHungrier()
+    {
+        WaitForCamp();
+        DataLookup.GetEffectsList("Night_Hunger_Effects").Execute(Characters);
+        Assert.All(Characters, c => Assert.True(c._HungerStateValue > 0f));
+    }
+
+    void SeatEveryoneAtTheFire()
+    {
+        CharactersManager.Get().BackupAllSlotsAndGoToFireCamp(false);
+        Frames(5);
+    }
+
+    [Fact]
+    public void J44_ARationDroppedOnAThirstyCharacterIsDrunk()
+    {
+        WaitForCamp();
+        SeatEveryoneAtTheFire();
+        var c = _logic.GetCampEntity("NightFireCamp")._Slots[0].AssignedCharacter;
+        c.ApplyNightThirstEffects();
+        Water(E_WaterType.PotableWater).Value = 3f;
+        var popup = _logic.PopupsRef.ShareTheWaterPopup;
+        Show(popup);
+
+        UICamera.Notify(popup.transform.Find("PotableStock").gameObject, "OnClick", null);
+        Click(popup, "Seat1");
+        UICamera.Notify(popup.transform.Find("FinishSharing").gameObject, "OnClick", null);
+        Frames(200);
+
+        Assert.Equal(0, c._Thirst);
+        Assert.Equal(2f, Water(E_WaterType.PotableWater).Value);
+    }
+
+    [Fact]
+    public void J45_FoodDroppedOnAHungryCharacterIsEaten()
+    {
+        WaitForCamp();
+        SeatEveryoneAtTheFire();
+        var c = _logic.GetCampEntity("NightFireCamp")._Slots[0].AssignedCharacter;
+        c.AddToStateValueFromId("Hunger", 50f);
+        Inventory.Get().AddItem("Roasted Meat", 1);
+        var popup = _logic.PopupsRef.ShareTheFoodPopup;
+        Show(popup);
+
+        UICamera.Notify(popup.GetComponentsInChildren<FoodSharingSlot>(true).First(f => f._AssignedItem == "Roasted Meat").gameObject, "OnClick", null);
+        Click(popup, "Seat1");
+
+        Assert.Equal(0, Items("Roasted Meat"));
+        Assert.True(c._HungerStateValue < 50f);
+    }
+
+    [Fact]
+    public void J46_ALevelUpIsSpentOnATraitChosenInTheSheet()
+    {
+        WaitForCamp();
+        var c = Characters[0];
+        c.LevelUp(1);
+        var sheet = _logic.PopupsRef.CharacterSheetPopup;
+        sheet.DisplayAndOpenLvlUp(c);
+        Frames(30);
+
+        var choice = sheet.GetComponentInChildren<LevelUpPopup>(true).transform.Find("Trait0");
+        UICamera.Notify(choice.gameObject, "OnClick", null);
+        Frames(2);
+        var trait = choice.GetComponentInChildren<TraitDisplay>(true).TraitData;
+        UICamera.Notify(sheet.GetComponentInChildren<LevelUpPopup>(true).transform.Find("ValidateTrait").gameObject, "OnClick", null);
+        Frames(30);
+
+        Assert.NotNull(c._TraitsManager.GetTrait(trait._ID));
+        Assert.Equal(0, c._LevelUpCount);
+    }
+
+    [Fact]
+    public void J47_ADiseaseIsHealedWhenItsHealRollPasses()
+    {
+        WaitForCamp();
+        var c = Characters[0];
+        c.AddTrait("Fever");
+        c.RemoveRandomTrait(E_TraitType.Diseases, 100f);   // heal roll in percent, pushed past any draw
+        Assert.Null(c._TraitsManager.GetTrait("Fever"));
+    }
+
+    [Fact]
+    public void J48_ADeadCharacterLeavesTheCampAndADismissedOneToo()
+    {
+        WaitForCamp();
+        var dead = Characters[1];
+        dead.AddToStateValueFromId("Hunger", 100f);
+        _logic.StartCoroutine(CharactersManager.Get().TryFinalizeCharacterDeath(dead));
+        Frames(300);
+        Assert.DoesNotContain(dead, Characters);
+        Assert.True(_logic.PopupsRef.CharacterDeathPopup._Visible);
+        _logic.PopupsRef.CharacterDeathPopup.Hide();
+        Frames(30);
+
+        var kicked = Characters.First(x => !x._MainCharacter);
+        DataUIE.RemoveCharacter(kicked.name, "Kicked").Execute(null);
+        Frames(300);
+        Assert.DoesNotContain(kicked, Characters);
+    }
+
+    [Fact]
+    public void J49_AnItemUsedFromTheInventoryActsOnTheCharacter()
+    {
+        WaitForCamp();
+        var c = Characters[0];
+        c.AddToStateValueFromId("Depression", 50f);
+        Inventory.Get().AddItem("Beer", 1);
+        int beers = Items("Beer");
+        var inv = _logic.PopupsRef.InventoryPopup;
+        inv.Display(c);
+        Frames(15);
+
+        var slot = inv.GetComponentsInChildren<ItemSlot>().First(x => x.AssignedItemId == "Beer");
+        slot.GetComponent<UIToggle>().value = true;
+        Frames(2);
+        Click(inv, "UseItemMode/UseItem");
+
+        Assert.Equal(beers - 1, Items("Beer"));
+        Assert.True(c._SicknessStateValue > 0f || c._DepressionStateValue < 50f);
+    }
+}

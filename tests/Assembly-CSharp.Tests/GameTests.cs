@@ -1,0 +1,416 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Host;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+// The Game scene's session and camp jobs (J12-J23) from the start, as a player types them, then the rules they rest on:
+// slot assignment and swap, the save's round trip, the steps of the day and the order of the night.
+public class GameTests : EngineTestBase, System.IDisposable
+{
+    readonly StringWriter _out = new StringWriter();
+    Player _player;
+
+    public GameTests() { Scenes.RegisterAll(); }
+
+    // The game's quests are static and follow the flags of the game that inited them, until it leaves for the menu: a new
+    // process starts without them.
+    void System.IDisposable.Dispose()
+    {
+        ObdeVo.DataQuests.Clear();
+        Dispose();
+    }
+
+    // The application quits and starts again: an empty engine, the game's static state as a new process has it.
+    void Restart()
+    {
+        ObdeVo.DataQuests.Clear();
+        EngineLoop.Reset();
+        Scenes.RegisterAll();
+    }
+
+    static DayManager Day => DayManager.Get();
+    static Logic Game => Logic.Get();
+    static Logic.PopupsRefs Popups => Logic.Get().PopupsRef;
+    static CharacterEntity Character(string id) => CharactersManager.Get()._Characters.First(c => c.name == id);
+    static string Slot(string id) => Character(id).CurrentSlot?._Id;
+    static int Items(string id) => Inventory.Get().GetItemQuantity(id);
+    static bool SaveExists(int checkpoint) => ES2.Exists(SaveManager.GetSaveFilePath(1, checkpoint));
+    static T Saved<T>(string tag, int checkpoint = -1) => ES2.Load<T>(SaveManager.GetSavePrefix(1, checkpoint) + tag);
+
+    // A popup open and faded in far enough for its buttons to be on screen.
+    static bool Shown(MonoBehaviour popup) => (bool)popup.GetType().GetProperty("_Visible").GetValue(popup) && Player.Visible(popup.gameObject);
+
+    static void Until(System.Func<bool> done, float seconds)
+    {
+        for (int i = 0; i < seconds * 30 && !done(); i++) Frames(1);
+    }
+
+    void Do(params string[] commands)
+    {
+        foreach (var c in commands) _player.Do(c);
+    }
+
+    // A new game in profile 1 as the menu starts it (J07), the DLE and camera sequences at their fastest (options), until
+    // the camp is ready: the skip-intro save written, or the start dialogue shown.
+    void NewGame(bool skipIntro = true)
+    {
+        MenuSaveManager.SavePlayerProfileData_Internal(1, new SavedData_PlayerProfile { Name = "Tester", Difficulty = 1 });
+        PlayerPrefs.SetInt("LoadProfileIndex", 1);
+        PlayerPrefs.SetInt("LoadCheckpointIndex", -2);
+        PlayerPrefs.SetInt("SkipIntro", skipIntro ? 1 : 0);
+        PlayerPrefs.SetInt("SkipTuto", 1);
+        PlayerPrefs.SetFloat("DleSpeed", 2f);
+        PlayerPrefs.SetFloat("CamSequenceSpeed", 1f);
+        Random.InitState(1);
+        _player = new Player(_out);
+        _player.Start("Game");
+        Until(() => SaveExists(-1) || (Logic.Get(true) != null && Shown(Popups.DialoguePopup)), 60f);
+    }
+
+    // The player clicks AdvanceTime (EndDay from the evening) and waits for the time to have advanced.
+    void AdvanceTime()
+    {
+        Do(Day._IsBeforeNight ? "click EndDay" : "click AdvanceTime");
+        Until(() => !Day._AdvancingTime, 60f);
+    }
+
+    // The rest of the day and the night as the player goes through them: each dialogue read, the water and the food shared
+    // as they stand, rotten food acknowledged, until the next morning's weather popup is closed. `atStep` sees each stop.
+    void PlayTheNight(System.Action<string> atStep = null)
+    {
+        while (!Day._IsBeforeNight) AdvanceTime();
+        Do("click EndDay");
+        var p = Popups;
+        for (int i = 0; i < 30 && Day._AdvancingTime; i++)
+        {
+            Until(() => !Day._AdvancingTime || Shown(p.DialoguePopup) || Shown(p.ShareTheWaterPopup) || Shown(p.ShareTheFoodPopup)
+                || Shown(p.RottenFoodPopup) || Shown(p.WeatherPopup), 60f);
+            string step = Shown(p.DialoguePopup) ? "dialogue" : Shown(p.ShareTheWaterPopup) ? "water" : Shown(p.ShareTheFoodPopup) ? "food"
+                : Shown(p.RottenFoodPopup) ? "rotten" : Shown(p.WeatherPopup) ? "weather" : null;
+            if (step == null) break;
+            atStep?.Invoke(step);
+            Do(step switch { "dialogue" => "click Continue", "water" or "food" => "click FinishSharing", "rotten" => "click Ok", _ => "click Close" });
+        }
+        Until(() => !Day._AdvancingTime, 10f);
+    }
+
+    // ---------------- J12-J23 ----------------
+
+    // J12: without skip-intro the start dialogue plays over the new camp; once read, day 1 is saved with its checkpoint.
+    [Fact]
+    public void J12_ANewGamePlaysTheStartDialogueThenSavesDayOne()
+    {
+        NewGame(skipIntro: false);
+        Assert.True(Popups.DialoguePopup._Visible);
+        Assert.False(SaveExists(-1));
+        Assert.Equal(new[] { "Eirik", "Kari", "Knut" }, CharactersManager.Get()._Characters.Select(c => c.name));
+        Assert.Same(Game.StartRoom, Game.CurrentRoom);
+
+        for (int i = 0; i < 10 && Popups.DialoguePopup._Visible; i++) Do("click Continue", "wait 1");   // its lines, read
+        Until(() => SaveExists(-1), 10f);
+        Assert.True(SaveExists(1));
+        Assert.Equal(1, Saved<int>("CurrentDay"));
+        Assert.Equal(0, Day._TimeOfDay);
+    }
+
+    // J13: the level file's 3x3 map: a room per cell of its type and severity, the camp in the middle explored and current,
+    // the world's entities spread over the other rooms, a map tile per room.
+    [Fact]
+    public void J13_TheWorldIsBuiltFromTheLevelFile()
+    {
+        NewGame();
+        var rooms = LevelData.Get()._Rooms;
+        Assert.Equal(9, rooms.Cast<Room>().Count(r => r != null));
+        Assert.IsType<CampRoom>(rooms[1, 1]);
+        Assert.Same(rooms[1, 1], Game.StartRoom);
+        Assert.True(rooms[1, 1]._IsExplored);
+        Assert.Equal(E_RoomType.Volcano, rooms[2, 2].RoomType);
+        Assert.Equal(3, rooms[2, 2].Severity);
+        Assert.Contains(rooms.Cast<Room>(), r => r != rooms[1, 1] && r._SavedData.EntitiesNames.Count > 0);
+        Assert.Equal(9, Popups.Map.GetComponentsInChildren<MapTile>(true).Length);
+    }
+
+    // J14: a game left by quitting the application comes back from the menu's Continue where it was: Eirik still explores.
+    [Fact]
+    public void J14_ContinueInTheMenuResumesTheSavedGame()
+    {
+        NewGame();
+        Do("rclick Eirik (camp)", "click Exploration/Slot0", "quit");
+        Assert.Equal("Exploration|0", ES2.LoadDictionary<string, SavedData_Character>(SaveManager.GetSavePrefix(1, -1) + "Characters")["Eirik"].SlotId);
+
+        Restart();
+        _player = new Player(_out);
+        _player.Start("LoadingScreen");
+        Do("key Space", "click Continue", "click Validate", "click Validate", "wait 3");
+        Until(() => Logic.Get(true) != null && Game._IsInited, 60f);
+        Frames(30);
+        Assert.True(SaveManager.Get()._LoadedGame);
+        Assert.Equal("Exploration|0", Slot("Eirik"));
+    }
+
+    // J15: the morning after a night saves the current game and the new day's checkpoint, the day-1 one kept.
+    [Fact]
+    public void J15_TheNewDayIsSavedWithItsCheckpoint()
+    {
+        NewGame();
+        Day.Load(1, 2);   // the evening
+        PlayTheNight();
+
+        Assert.True(SaveExists(1));
+        Assert.True(SaveExists(2));
+        Assert.Equal(2, Saved<int>("CurrentDay"));
+        Assert.Equal(2, Saved<int>("CurrentDay", 2));
+        Assert.Equal(0, Saved<int>("CurrentTimeOfDay", 2));
+    }
+
+    // J16: Escape opens the options; their main-menu button saves the game and goes through the loading screen to the menu.
+    [Fact]
+    public void J16_TheOptionsMainMenuButtonSavesAndLeavesForTheMenu()
+    {
+        NewGame();
+        ES2.Delete(SaveManager.GetSaveFilePath(1, -1));
+        Assert.False(SaveExists(-1));
+        Do("key Escape");
+        Assert.True(Popups.OptionsPopup._Visible);
+
+        Do("click MainMenu", "wait 3");
+        Assert.True(SaveExists(-1));
+        Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
+    }
+
+    // J17: a character picked with the right button goes to the slot clicked next, Escape drops the pick, a drag places
+    // another, and Backspace sends everyone back to the first default entities with room.
+    [Fact]
+    public void J17_CharactersArePickedOrDraggedOntoSlotsAndBackspaceRefillsTheDefaults()
+    {
+        NewGame();
+        Do("rclick Eirik (camp)");
+        Assert.True(CampEntitiesSlotsManager.Get()._SlotPickingMode);
+        Do("key Escape");
+        Assert.False(CampEntitiesSlotsManager.Get()._SlotPickingMode);
+        Assert.Equal("WaterSupplies|0", Slot("Eirik"));
+
+        Do("rclick Eirik (camp)", "click Workshop/Slot0", "drag Kari (camp) Workshop/Slot1");
+        Assert.Equal("Workshop|0", Slot("Eirik"));
+        Assert.Equal("Workshop|1", Slot("Kari"));
+        Assert.Equal("Workshop|1", Character("Kari")._SavedData.SlotId);
+
+        Do("key Backspace");
+        Assert.Equal(new[] { "WaterSupplies|0", "WaterSupplies|1" }, new[] { Slot("Eirik"), Slot("Kari") });
+        Assert.Equal("FruitsHarvesting|0", Slot("Knut"));
+    }
+
+    // J18: a click on a character opens its context actions; "rest in the shelter" sends it there, as the side bar says.
+    [Fact]
+    public void J18_ACharactersContextActionSendsItToTheShelter()
+    {
+        NewGame();
+        Do("click Knut (camp)");
+        Assert.True(Popups.CActionsPopup._Visible);
+
+        Do("click Rest in the shelter");
+        Assert.Equal("Shelter", Character("Knut").CurrentSlot._OwnerEntity.name);
+        Assert.False(Popups.CActionsPopup._Visible);
+        var entry = Game.CampHudMiscRef.CharactersSideBar.GetComponentsInChildren<CharacterSideBarEntry>().First(e => e._Character.name == "Knut");
+        Assert.Equal("Shelter", entry.transform.Find("Activity").GetComponent<UILabel>().text);
+    }
+
+    // J19: the exploration camp's context actions switch it to stealthy exploration, its flag set.
+    [Fact]
+    public void J19_TheExplorationCampSwitchesToStealth()
+    {
+        NewGame();
+        var changing = Game.GetCampEntity("Exploration").GetComponent<CampEntityChangingAction>();
+        Assert.Equal(0, changing.CurrentActionIndex);
+
+        Do("click Exploration (camp)", "click Explore stealthily");
+        Assert.Equal(1, changing.CurrentActionIndex);
+        Assert.True(GameFlags.Get().GetFlag("CAMP_ENTITY_Exploration_StealthMode").value);
+    }
+
+    // J20: advancing time runs the assigned actions: Knut harvests fruits with his skill, tiring; the water carriers fetch water.
+    [Fact]
+    public void J20_AdvancingTimeRunsTheAssignedCampActions()
+    {
+        NewGame();
+        var knut = Character("Knut");
+        float fatigue = knut._FatigueStateValue, water = WaterSupplies.Get().GetSupplies(E_WaterType.NonPotableWater).Value;
+        int fruits = Items("Fresh Fruits");
+
+        AdvanceTime();
+        Assert.Equal(1, Day._TimeOfDay);
+        Assert.True(Items("Fresh Fruits") > fruits);
+        Assert.True(knut._FatigueStateValue > fatigue);
+        Assert.True(WaterSupplies.Get().GetSupplies(E_WaterType.NonPotableWater).Value > water);
+    }
+
+    // J21: a day played to its end: the night gathers everyone at the fire, and the next morning finds each back where the
+    // day had put them (Knut at the herbalist's), under the day's weather.
+    [Fact]
+    public void J21_TheNightLeadsToTheNextMorningWithEveryoneBackAtWork()
+    {
+        NewGame();
+        Do("drag Knut (camp) Herbalist/Slot0");
+        var slots = new[] { "Eirik", "Kari", "Knut" }.Select(Slot).ToArray();
+        var steps = new List<string>();
+        PlayTheNight(step =>
+        {
+            steps.Add(step);
+            if (step == "water") Assert.All(CharactersManager.Get()._Characters, c => Assert.Equal("NightFireCamp", c.CurrentSlot._OwnerEntity.name));
+        });
+
+        Assert.Equal((2, 0), (Day._DayNumber, Day._TimeOfDay));
+        Assert.Equal(new[] { "WaterSupplies|0", "WaterSupplies|1", "Herbalist|0" }, slots);
+        Assert.Equal(slots, new[] { "Eirik", "Kari", "Knut" }.Select(Slot));
+        Assert.Contains("water", steps);
+        Assert.Equal("weather", steps.Last());
+    }
+
+    // J22: the repairs popup's button on the shelter burns one wood and raises its condition.
+    [Fact]
+    public void J22_RepairingTheShelterUsesWoodAndRaisesItsCondition()
+    {
+        NewGame();
+        var shelter = Game.GetCampEntity("Shelter");
+        shelter.AddToCondition(-30f);
+        float condition = shelter.Condition;
+        int wood = Items("Wood");
+
+        Do("click Repairs", "click Screen1", "click Repair Shelter");
+        Assert.Equal(wood - 1, Items("Wood"));
+        Assert.True(shelter.Condition > condition);
+    }
+
+    // J23: a use wears the herbalist's grounds down; its action's last use removes it with a popup, its slots close and
+    // the herbalist goes back to a default entity.
+    [Fact]
+    public void J23_UseWearsTheGroundsAndTheLastUseRemovesTheAction()
+    {
+        NewGame();
+        Do("drag Knut (camp) Herbalist/Slot0");
+        var herbs = Game.GetCampEntity("Herbalist");
+        float attrition = herbs.Attrition;
+        herbs._Action.NbUses = 1;
+
+        Do("click AdvanceTime");
+        Until(() => Shown(Popups.EntityRemovePopup), 60f);
+        Do("click Ok");
+        Until(() => !Day._AdvancingTime, 60f);
+        Assert.InRange(attrition - herbs.Attrition, 4f, 8f);
+        Assert.Null(herbs._Action);
+        Assert.False(herbs._Slots[0].enabled);
+        Assert.Equal("FruitsHarvesting|0", Slot("Knut"));
+    }
+
+    // ---------------- the rules ----------------
+
+    // A character dropped on an occupied slot swaps places with its occupant; dropped on no slot, it stays; while time
+    // advances, a drag does nothing.
+    [Fact]
+    public void DroppingOnAnOccupiedSlotSwapsAndElsewhereOrWhileTimeAdvancesChangesNothing()
+    {
+        NewGame();
+        Do("drag Eirik (camp) FruitsHarvesting/Slot0");
+        Assert.Equal("FruitsHarvesting|0", Slot("Eirik"));
+        Assert.Equal("WaterSupplies|0", Slot("Knut"));
+        Assert.Same(Character("Eirik"), Game.GetCampEntity("FruitsHarvesting")._Slots[0].AssignedCharacter);
+        Assert.Same(Character("Knut"), Game.GetCampEntity("WaterSupplies")._Slots[0].AssignedCharacter);
+
+        Do("drag Kari (camp) AdvanceTime");
+        Assert.Equal("WaterSupplies|1", Slot("Kari"));
+
+        Do("click AdvanceTime", "drag Kari (camp) Workshop/Slot0");
+        Assert.Equal("WaterSupplies|1", Slot("Kari"));
+        Assert.False(CampEntitiesSlotsManager.Get()._SlotPickingMode);
+    }
+
+    // What the save holds comes back on load, part by part: rooms, camp entities, flags, characters, resources, the day, misc.
+    [Fact]
+    public void EveryPartOfTheSaveComesBackOnLoad()
+    {
+        NewGame();
+        var room = LevelData.Get()._Rooms[0, 0];
+        room.ExploredValue = room._ExplorationNeededValue / 2f;
+        Game.GetCampEntity("Shelter").AddToCondition(-25f);
+        Game.GetCampEntity("Hunting").AddToAttrition(-30f);
+        Game.GetCampEntity("Exploration").GetComponent<CampEntityChangingAction>().CurrentActionIndex = 1;
+        GameFlags.Get().GetFlag("MISC_Info_AttritionPopup").value = true;
+        Character("Kari").CurrentSlot = Game.GetCampEntity("Workshop")._Slots[1];
+        Character("Kari").AddToStateValueFromId("Hunger", 30f);
+        WaterSupplies.Get().AddToSupplies(E_WaterType.PotableWater, -2f);
+        FireIntensityManager.Get().Value = 37f;
+        Inventory.Get().AddItem("Rope", 4);
+        Day.Load(3, 1);
+        Day._WeatherManager.Weather = E_Weather.Rain;
+        Game._Timer.GlobalTimer = 5000f;
+        var expected = new object[]
+        {
+            room.ExploredValue, Game.GetCampEntity("Shelter").Condition, Game.GetCampEntity("Hunting").Attrition, 1, true, "Workshop|1",
+            Character("Kari")._HungerStateValue, WaterSupplies.Get().GetSupplies(E_WaterType.PotableWater).Value, 37f, Items("Rope"), 3, 1, E_Weather.Rain,
+        };
+        SaveManager.Get().Save(false, true);
+
+        Restart();
+        PlayerPrefs.SetInt("LoadCheckpointIndex", -1);
+        _player = new Player(_out);
+        _player.Start("Game");
+        Until(() => Logic.Get(true) != null && Game._IsInited, 60f);
+        Frames(30);
+
+        Assert.True(SaveManager.Get()._LoadedGame);
+        Assert.Equal(expected, new object[]
+        {
+            LevelData.Get()._Rooms[0, 0].ExploredValue, Game.GetCampEntity("Shelter").Condition, Game.GetCampEntity("Hunting").Attrition,
+            Game.GetCampEntity("Exploration").GetComponent<CampEntityChangingAction>().CurrentActionIndex, GameFlags.Get().GetFlag("MISC_Info_AttritionPopup").value,
+            Slot("Kari"), Character("Kari")._HungerStateValue, WaterSupplies.Get().GetSupplies(E_WaterType.PotableWater).Value, FireIntensityManager.Get().Value,
+            Items("Rope"), Day._DayNumber, Day._TimeOfDay, Day._WeatherManager.Weather,
+        });
+        Assert.InRange(Game._Timer.GlobalTimer, 5000f, 5100f);
+    }
+
+    // The day's steps: morning and afternoon each run the camp's actions before the next step; from the evening, the time
+    // goes straight to the night, no action run.
+    [Fact]
+    public void MorningAndAfternoonRunTheActionsAndTheEveningGoesStraightToTheNight()
+    {
+        NewGame();
+        var label = GameObject.Find("HUD/Day/TimeOfDay").GetComponent<UILabel>();
+        var fruits = new List<int> { Items("Fresh Fruits") };
+        Assert.Equal(Localization.Get("DayTime_0"), label.text);
+
+        AdvanceTime();
+        fruits.Add(Items("Fresh Fruits"));
+        Assert.Equal(Localization.Get("DayTime_1"), label.text);
+        AdvanceTime();
+        fruits.Add(Items("Fresh Fruits"));
+        Assert.Equal(Localization.Get("DayTime_2"), label.text);
+        Assert.True(Day._IsBeforeNight);
+
+        Do("click EndDay");
+        fruits.Add(Items("Fresh Fruits"));
+        Assert.True(Day._IsNight);
+        Assert.True(fruits[0] < fruits[1] && fruits[1] < fruits[2] && fruits[2] == fruits[3], string.Join(", ", fruits));
+    }
+
+    // The night's order: its dialogue first; then the day's hunger, before the water is shared; then the food; the fire
+    // burns down and the camp wears only after the sharing, and the new day starts with the weather.
+    [Fact]
+    public void TheNightFeedsThenSharesThenBurnsTheFireThenStartsTheDay()
+    {
+        NewGame();
+        Day.Load(1, 2);
+        FireIntensityManager.Get().Value = 50f;
+        var eirik = Character("Eirik");
+        var shelter = Game.GetCampEntity("Shelter");
+        float hunger = eirik._HungerStateValue, fire = FireIntensityManager.Get().Value, condition = shelter.Condition;
+        var seen = new List<string>();
+        PlayTheNight(step => seen.Add(step + (eirik._HungerStateValue > hunger ? " hungrier" : "") + (FireIntensityManager.Get().Value < fire ? " cooler" : "")
+            + (shelter.Condition < condition ? " worn" : "") + (Day._DayNumber == 2 ? " day 2" : "")));
+
+        Assert.Equal(new[] { "dialogue", "water hungrier", "food hungrier", "weather hungrier cooler worn day 2" },
+            seen.Where((s, i) => !s.StartsWith("rotten") && (i == 0 || s != seen[i - 1])));
+    }
+}
