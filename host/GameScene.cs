@@ -127,6 +127,8 @@ namespace Host
             logic.CustomDebug.SkipTuto = Logic.LogicDebug.E_PlayerPrefBool.UsePlayerPrefs;
 
             var hud = Child(ui, "HUD", typeof(UIPanel));
+            // The HUD and the rooms hide during a battle (BattleLauncher.DisplayScene).
+            Set(BattleLauncher.Get().gameObject.AddComponent<TPToggleGOs>(), "_gameObjects", new List<GameObject> { hud, logic.RoomsContainerTR.gameObject });
             var dayBox = Child(hud, "Day");
             Set(day, "DayNumberLabel", Label(dayBox, "DayNumber", ""));
             Set(day, "TimeOfDayLabel", Label(dayBox, "TimeOfDay", ""));
@@ -282,6 +284,9 @@ namespace Host
             Set(p.ShareTheFoodPopup, "_perishableFoodGrid", perishable);
             Set(p.ShareTheFoodPopup, "_nonPerishableFoodGrid", Child<UIGrid>(food, "NonPerishableFood"));
             Button(food, "FinishSharing", "Done", p.ShareTheFoodPopup, "Hide");
+
+            // Choosing the fighters of a battle launched from the camp (the Fight scene's builder makes its parts).
+            FightScene.ChoicePopupParts(p.BattleCharactersChoicePopup);
         }
 
         const int NightFireSlots = 6;
@@ -758,6 +763,7 @@ namespace Host
             Set(traits, "_randomInitialTraitsPool", new List<string>());
             Set(traits, "_levelUpTraitsPool", new List<string>());
             Set(c, "_traitsData", traits);
+            Set(c, "_battleInfos", BattleAssets.PlayableInfos(id));
             // Context actions on a character: its sheet, an item, rest in the shelter, back to its last camp entity.
             var actions = go.transform.Find("CActions").gameObject;
             actions.AddComponent<CA_OpenCharacterSheet>();

@@ -243,8 +243,8 @@ public class BattleTests : EngineTestBase
 
     // ---------------- from the camp ----------------
 
-    // The camp with its crew (new game, no intro, no tutorial), ready for a battle: the choice popup holds its parts
-    // (FightScene.ChoicePopupParts) and the crew their battle infos (BattleAssets.PlayableInfos).
+    // The camp with its crew (new game, no intro, no tutorial), ready for a battle (the Game scene gives the choice popup
+    // its parts and the crew their battle infos).
     void StartCamp()
     {
         GameOverTests.UseGameResources();
@@ -258,15 +258,6 @@ public class BattleTests : EngineTestBase
         _player = new Player(_screen);
         _player.Start("Game");
         for (int i = 0; i < 40 && !Logic.Get()._IsInited; i++) _player.Run(1f);
-        var popup = Logic.Get().PopupsRef.BattleCharactersChoicePopup;
-        if (popup.GetComponentInChildren<BattleCharacterChoice>(true) == null)
-        {
-            FightScene.ChoicePopupParts(popup);
-            foreach (var c in popup.GetComponentsInChildren<BattleCharacterChoice>(true)) c.Clicked += popup.OnBattleCharacterChoiceClicked;
-        }
-        foreach (var c in CharactersManager.Get()._Characters)
-            if (c._BattleInfosRaw == null || c._BattleInfosRaw._HP <= 0)
-                typeof(CharacterEntity).GetField("_battleInfos", Inst).SetValue(c, BattleAssets.PlayableInfos(c.name));
     }
 
     // J50: a battle launched from the camp loads Fight additively, the player picks the fighters, and they fight.
