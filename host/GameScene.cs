@@ -442,14 +442,14 @@ namespace Host
             return t;
         }
 
-        static DataFloatToFloatTable FloatTable(params (float threshold, float value)[] rows)
+        internal static DataFloatToFloatTable FloatTable(params (float threshold, float value)[] rows)
         {
             var t = ScriptableObject.CreateInstance<DataFloatToFloatTable>();
             Set(t, "Table", rows.Select(r => new DataFloatToFloat { ValueThreshold = r.threshold, FloatValue = r.value }).ToList());
             return t;
         }
 
-        static DataFloatToStringTable StringTable(params (float threshold, string value)[] rows)
+        internal static DataFloatToStringTable StringTable(params (float threshold, string value)[] rows)
         {
             var t = ScriptableObject.CreateInstance<DataFloatToStringTable>();
             Set(t, "Table", rows.Select(r => new DataFloatToString { ValueThreshold = r.threshold, StringValue = r.value }).ToList());

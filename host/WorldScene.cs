@@ -444,17 +444,17 @@ namespace Host
             var w = day._WeatherManager;
             Set(w, "_probabilities", new[]
             {
-                Floats((0.6f, 0f), (0.85f, 1f), (0.95f, 2f), (1f, 3f)),
-                Floats((0.4f, 0f), (0.8f, 1f), (0.85f, 2f), (1f, 3f)),
-                Floats((0.5f, 0f), (0.6f, 1f), (0.95f, 2f), (1f, 3f)),
-                Floats((0.3f, 0f), (0.8f, 1f), (0.85f, 2f), (1f, 3f)),
+                GameScene.FloatTable((0.6f, 0f), (0.85f, 1f), (0.95f, 2f), (1f, 3f)),
+                GameScene.FloatTable((0.4f, 0f), (0.8f, 1f), (0.85f, 2f), (1f, 3f)),
+                GameScene.FloatTable((0.5f, 0f), (0.6f, 1f), (0.95f, 2f), (1f, 3f)),
+                GameScene.FloatTable((0.3f, 0f), (0.8f, 1f), (0.85f, 2f), (1f, 3f)),
             });
-            Set(w, "_fatigueGainMultipliers", Floats((0f, 1f), (1f, 1.1f), (2f, 1.25f), (3f, 1.2f)));
-            Set(w, "_depressionGainMultipliers", Floats((0f, 1f), (1f, 1.2f), (2f, 1.1f), (3f, 1.25f)));
-            Set(w, "_waterEffectsIDs", Strings((0f, ""), (1f, "Weather_RainGivesWater"), (2f, ""), (3f, "Weather_StormGivesWater")));
-            Set(w, "_nightFatigueEffectsIDs", Strings((0f, ""), (1f, "Weather_Night_Fatigue_Effects_Rain"), (2f, "Weather_Night_Fatigue_Effects_Drought"), (3f, "Weather_Night_Fatigue_Effects_Storm")));
-            Set(w, "_nightDepressionEffectsIDs", Strings((0f, ""), (1f, "Weather_Night_Depression_Effects_Rain"), (2f, "Weather_Night_Depression_Effects_Drought"), (3f, "Weather_Night_Depression_Effects_Storm")));
-            Set(w, "_fireOverNightEffectsIDs", Strings((0f, ""), (1f, "Weather_Night_DecreaseFire_Rain"), (2f, "Weather_Night_DecreaseFire_Drought"), (3f, "Weather_Night_DecreaseFire_Storm")));
+            Set(w, "_fatigueGainMultipliers", GameScene.FloatTable((0f, 1f), (1f, 1.1f), (2f, 1.25f), (3f, 1.2f)));
+            Set(w, "_depressionGainMultipliers", GameScene.FloatTable((0f, 1f), (1f, 1.2f), (2f, 1.1f), (3f, 1.25f)));
+            Set(w, "_waterEffectsIDs", GameScene.StringTable((0f, ""), (1f, "Weather_RainGivesWater"), (2f, ""), (3f, "Weather_StormGivesWater")));
+            Set(w, "_nightFatigueEffectsIDs", GameScene.StringTable((0f, ""), (1f, "Weather_Night_Fatigue_Effects_Rain"), (2f, "Weather_Night_Fatigue_Effects_Drought"), (3f, "Weather_Night_Fatigue_Effects_Storm")));
+            Set(w, "_nightDepressionEffectsIDs", GameScene.StringTable((0f, ""), (1f, "Weather_Night_Depression_Effects_Rain"), (2f, "Weather_Night_Depression_Effects_Drought"), (3f, "Weather_Night_Depression_Effects_Storm")));
+            Set(w, "_fireOverNightEffectsIDs", GameScene.StringTable((0f, ""), (1f, "Weather_Night_DecreaseFire_Rain"), (2f, "Weather_Night_DecreaseFire_Drought"), (3f, "Weather_Night_DecreaseFire_Storm")));
             var colors = ScriptableObject.CreateInstance<DataFloatToColorTable>();
             Set(colors, "Table", new[] { Color.yellow, Color.blue, new Color(1f, 0.5f, 0f), Color.gray }.Select((c, i) => new DataFloatToColor { ValueThreshold = i, ColorValue = c }).ToList());
             Set(w, "_weatherToColor", colors);
@@ -485,20 +485,6 @@ namespace Host
             var sign = Child<UISprite>(holder.gameObject, none.Trim('_'));
             Label(sign.gameObject, "Text", noneText);
             Set(popup, none, sign);
-        }
-
-        static DataFloatToFloatTable Floats(params (float threshold, float value)[] rows)
-        {
-            var t = ScriptableObject.CreateInstance<DataFloatToFloatTable>();
-            Set(t, "Table", rows.Select(r => new DataFloatToFloat { ValueThreshold = r.threshold, FloatValue = r.value }).ToList());
-            return t;
-        }
-
-        static DataFloatToStringTable Strings(params (float threshold, string value)[] rows)
-        {
-            var t = ScriptableObject.CreateInstance<DataFloatToStringTable>();
-            Set(t, "Table", rows.Select(r => new DataFloatToString { ValueThreshold = r.threshold, StringValue = r.value }).ToList());
-            return t;
         }
 
         // ---------------- tribute ----------------
