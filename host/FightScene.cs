@@ -120,7 +120,11 @@ namespace Host
                 var gauge = Child<CharacterStateGauge>(d.gameObject, "InjuryGauge");
                 gauge.StateId = "Injury";
                 Set(d, "_injuryDisplay", gauge);
-                Set(d, "_woundDisplayHolder", Child(d.gameObject, "Wound", typeof(TraitDisplay)));
+                var wound = Child<TraitDisplay>(d.gameObject, "Wound");
+                Set(wound, "_traitName", Label(wound.gameObject, "Name", ""));
+                Set(wound, "_traitQualityToBgColor", BattleAssets.QualityColors);
+                Set(wound, "_traitQualityToTextColor", BattleAssets.QualityColors);
+                Set(d, "_woundDisplayHolder", wound.gameObject);
                 gauges.Add(gauge);
             }
             Button(end.gameObject, "Continue", "Continue", end, "Hide");
@@ -289,7 +293,7 @@ namespace Host
         static readonly Dictionary<string, DataBattleSkill> s_skills = new();
         static readonly Dictionary<string, DataBattlePassive> s_passives = new();
         static GameObject s_hud, s_blank, s_lootedItem, s_visuals, s_target, s_cross, s_random, s_current;
-        static DataFloatToColorTable s_rowColors;
+        static DataFloatToColorTable s_rowColors, s_qualityColors;
 
         // A skill of that name (ScriptableObject): what its effects (DataBattleSkillEffects) do decides its targeting.
         // Hostile effects or none: an attack on one enemy (of either row); so is a skill whose only effect on its user is a
@@ -565,6 +569,14 @@ namespace Host
             new DataFloatToColor { ValueThreshold = 0, ColorValue = Color.grey },
             new DataFloatToColor { ValueThreshold = 1, ColorValue = Color.red },
             new DataFloatToColor { ValueThreshold = 2, ColorValue = Color.white },
+        });
+
+        // Colours of a trait by its quality: bad (below 0) red, neutral white, good green.
+        public static DataFloatToColorTable QualityColors => s_qualityColors ? s_qualityColors : s_qualityColors = Table<DataFloatToColorTable>("Table", new List<DataFloatToColor>
+        {
+            new DataFloatToColor { ValueThreshold = -1, ColorValue = Color.red },
+            new DataFloatToColor { ValueThreshold = 0, ColorValue = Color.white },
+            new DataFloatToColor { ValueThreshold = 10, ColorValue = Color.green },
         });
 
         // Lethal damage (0..10: the share of vital health lost) to injury, wound chance, wound strength and wound trait.

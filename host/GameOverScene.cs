@@ -215,6 +215,7 @@ namespace Host
             {
                 face = EngineLoop.CreateAsset(id + "_Neutral");
                 face.AddComponent<UI2DSprite>().sprite2D = new Sprite { name = id + "_Face" };
+                Caption.On(face, "Face", "(" + id + "'s face)");
                 EngineLoop.RegisterResource(path, face);
             }
             var anim = face.GetComponent<DialogExpressionAnim>() ?? face.AddComponent<DialogExpressionAnim>();

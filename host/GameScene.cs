@@ -24,16 +24,20 @@ namespace Host
 
     public static class GameScene
     {
-        public static readonly string[] StartingCharacters = { "Eirik", "Kari", "Knut" };
+        // The first day's characters, as the tutorial and the side bar name them (CharactersManager.DBG_RandomCharacters
+        // recruits among the others).
+        public static readonly string[] StartingCharacters = { "Moira", "Blodeuwedd", "Eirik", "Kari" };
         public const int StartDialogueId = 2;
 
-        // The level file in LevelData's code (type c/b/m/f/l/v and severity digit): the camp and each room type around it.
-        public const string LevelMap = "f1 m1 b2\nl1 c1 f2\nb1 m2 v3";
+        // The level file in LevelData's code (type c/b/m/f/l/v and severity digit): the camp and each room type around it, each
+        // at a severity where DataLookup's entity distribution puts something to find.
+        public const string LevelMap = "f1 m1 b1\nl2 c1 f2\nb4 m4 v6";
 
         // The camp entities: name, class, action, effect-list id, skill, slots, built at start.
         static readonly (string name, Type entity, Type action, string effects, string skill, int slots, bool built)[] s_campEntities =
         {
             ("Shelter", typeof(ShelterCampEntity), typeof(CampEntityAction), "CAMP_StayInShelter", null, 6, true),
+            ("ShipWreck", typeof(CampEntity), typeof(CampEntityAction), "CAMP_ScavengeShipWreck", "Scavenging", 2, true),
             ("NightFireCamp", typeof(NightFireCampEntity), null, null, null, NightFireSlots, true),
             ("WaterSupplies", typeof(WaterSuppliesCampEntity), typeof(CampEntityAction), "CAMP_FetchWater", "Constitution", 2, true),
             ("Exploration", typeof(CampEntity), typeof(ExplorationEntityAction), "CAMP_Explore", "Exploration", 2, true),
@@ -48,13 +52,26 @@ namespace Host
             ("Crops", typeof(GardenCampEntity), typeof(CampEntityAction), "CAMP_TendToGarden", "Gardening", 2, false),
             ("MeatDryer", typeof(CampEntity), null, null, null, 0, false),
             ("Pens", typeof(PensCampEntity), typeof(CampEntityAction), "CAMP_CareForTheSheeps", "Harvesting", 2, false),
+            ("Fishing", typeof(CampEntity), typeof(CampEntityAction), "CAMP_Fishing", "Fishing", 2, false),
+            ("Sawmill", typeof(CampEntity), typeof(CampEntityAction), "CAMP_CutWood", "Forestry", 2, false),
+            ("Quarry", typeof(CampEntity), typeof(CampEntityAction), "CAMP_MineDefault", "Mining", 2, false),
         };
+
+        // The grounds that wear out with use and recover a little each night.
+        static readonly string[] s_wearingGrounds = { "Hunting", "FruitsHarvesting", "Herbalist", "Fishing", "Sawmill", "Quarry" };
 
         // The popups the camp entities' context actions open (Logic.GetPopupById: "{id}Popup").
         static readonly Dictionary<string, string> s_entityPopups = new()
         {
             ["Shelter"] = "Shelter", ["FruitsHarvesting"] = "FruitsHarvesting", ["Hunting"] = "Hunting", ["CookingPot"] = "Cooking",
-            ["Tavern"] = "Tavern", ["MedicalTent"] = "MedicalTent", ["Crops"] = "Garden", ["Pens"] = "Pens", ["MeatDryer"] = "Dryer",
+            ["Tavern"] = "Tavern", ["MedicalTent"] = "MedicalTent", ["Crops"] = "Garden", ["Pens"] = "Pens", ["MeatDryer"] = "Dryer", ["Fishing"] = "Fishing",
+        };
+
+        // The camp slots where the tutorial asks for a character, and the flag it waits on.
+        static readonly Dictionary<string, (string character, string flag)> s_tutorialSlots = new()
+        {
+            ["ShipWreck"] = ("Moira", "MoiraInShipwreck"), ["WaterSupplies"] = ("Blodeuwedd", "BlodeuweddInWaterRation"),
+            ["Workshop"] = ("Eirik", "EirikInWorkshop"), ["Exploration"] = ("Kari", "KariInExplorationCamp"),
         };
 
         public static void Register() => EngineLoop.RegisterScene("Game", Build);
@@ -67,7 +84,13 @@ namespace Host
 
             // The managers, SaveManager first (its Start loads the save before Logic's Start reads it).
             Root<SaveManager>();
-            Root<DemoManager>();
+            // The convention and demo builds' buttons, shown by DemoManager only in a convention build.
+            var demo = Root<DemoManager>();
+            var restart = Button(demo.gameObject, "Restart", "Restart", null, null);
+            Set(demo, "_restartButton", restart);
+            Set(demo, "_playVideoButton", Button(demo.gameObject, "PlayVideo", "Play the video", null, null));
+            Set(demo, "_newsletterButton", Button(restart.gameObject, "Newsletter", "Newsletter", null, null));
+            Set(demo, "_sceneForReload", "Game");
             Root<TPShowFPS>();
             var settings = Root<SettingsManager>();
             Set(settings, "_dleSpeedMultRange", new Vector2(0.5f, 2f));
@@ -88,7 +111,7 @@ namespace Host
             Root<Crafting>();
             Root<CampEntitiesSlotsManager>();
             Root<BattleLauncher>();
-            Root<HudDisplayManager>();
+            var hudDisplay = Root<HudDisplayManager>();
             Root<UnityAnalyticsIntegration>();
             Root<EntityHighligther>();
             Root<WorldToUiSpaceConverter>();
@@ -127,6 +150,7 @@ namespace Host
             logic.CustomDebug.SkipTuto = Logic.LogicDebug.E_PlayerPrefBool.UsePlayerPrefs;
 
             var hud = Child(ui, "HUD", typeof(UIPanel));
+            Set(hudDisplay, "_hudPanel", hud.GetComponent<UIPanel>());   // what F1 and a battle hide
             // The HUD and the rooms hide during a battle (BattleLauncher.DisplayScene).
             Set(BattleLauncher.Get().gameObject.AddComponent<TPToggleGOs>(), "_gameObjects", new List<GameObject> { hud, logic.RoomsContainerTR.gameObject });
             var dayBox = Child(hud, "Day");
@@ -142,7 +166,7 @@ namespace Host
                 if (f.FieldType == typeof(OptionsPopup)) { f.SetValue(logic.PopupsRef, MenuScenes.OptionsPopup(popups, logic)); continue; }
                 f.SetValue(logic.PopupsRef, AnyPopup(f.FieldType, popups, f.Name));
             }
-            logic.CustomDebug.FatalErrorPopup = Child<ObdeVo.FatalErrorPopup>(popups, "FatalErrorPopup");
+            logic.CustomDebug.FatalErrorPopup = (ObdeVo.FatalErrorPopup)AnyPopup(typeof(ObdeVo.FatalErrorPopup), popups, "FatalErrorPopup");
             PopupParts(logic.PopupsRef);
 
             // The HUD buttons, wired to what the scene calls.
@@ -153,6 +177,7 @@ namespace Host
             b.BackToCampBtn = Button(hud, "BackToCamp", "Back to camp", logic, "OnClickBackToCampBtn");
             b.OptionsBtn = Button(hud, "Options", "Options", logic, "OnOptionsBtnClicked");
             b.MapBtn = Button(hud, "Map", "Map", p.Map, "Display");
+            b.MapBtn.gameObject.AddComponent<UISprite>();   // where a discovered area's log flies to
             b.InventoryBtn = Button(hud, "Inventory", "Inventory", p.InventoryPopup, "DisplayInInventoryMode");
             b.OverviewBtn = Button(hud, "Overview", "Overview", null, null);
             b.OverviewBtn.onClick.Add(new EventDelegate(() => p.CampEntitiesConditionPopup.HideOthersAndDisplay(0)));
@@ -176,7 +201,7 @@ namespace Host
             m.CampEntitiesSlotsOnlyArh = Child(m.AllArh, "CampEntitiesSlotsOnlyArh");
             m.NightTimeArhContainer = Child(m.AllArh, "NightTimeArhContainer");
             // Each camp entity's HUD (the estimated results of its action), found by the entity's name, shown once it has a target.
-            foreach (var e in s_campEntities.Where(e => e.action != null))
+            foreach (var e in s_campEntities.Where(e => e.action != null && HasBuiltFlag(e.name)))
             {
                 var arh = Child<AutoRefreshingHud_CampEntity>(m.CampEntitiesOnlyArh, e.name);
                 Set(arh, "_actionNameLbl", Label(arh.gameObject, "Action", ""));
@@ -199,8 +224,57 @@ namespace Host
             try { CampEntitiesScene.Build(logic); }
             catch (Exception e) { Debug.LogException(e); }
             WorldScene.Build(logic);
+            TutorialParts(logic, ui);
             Fill(ui.scene.GetRootGameObjects(), true);
         }
+
+        // The tutorial's scene parts: ObdeVo.Tutorial's steps wait on MISC_Tutorial_* flags that the scene sets. The controls a
+        // step asks for clear its flag when used (SetFlagsOnClick), a step that only tells something shows a note until its
+        // OK, and the camp slots it names set a flag when its character is in them (RoomContentPrefab).
+        static void TutorialParts(Logic logic, GameObject ui)
+        {
+            var b = logic.ButtonsRef;
+            var p = logic.PopupsRef;
+            ClearOnClick(b.WaterFireBtn.gameObject, "WaterFire");
+            ClearOnClick(p.WaterSuppliesPopup.GetComponentsInChildren<UIButton>(true).First(x => x.name == "LightFire").gameObject, "LightFire");
+            ClearOnClick(p.WaterSuppliesPopup.GetComponentsInChildren<UIButton>(true).First(x => x.name == "PurifyWater").gameObject, "BoilWater");
+            p.WaterSuppliesPopup.Events.OnHidden.AddListener(ClearOnClick(p.WaterSuppliesPopup.gameObject, "CloseWaterFirePopup").OnClick);
+            ClearOnClick(b.RepairsBtn.gameObject, "OpenCampConditionPopup");
+            p.CampEntitiesConditionPopup.Events.OnHidden.AddListener(ClearOnClick(p.CampEntitiesConditionPopup.gameObject, "CloseCampConditionPopup").OnClick);
+            ClearOnClick(b.BackToCampBtn.gameObject, "GoBackToCamp");
+            ClearOnClick(p.InventoryPopup.GetComponentsInChildren<UIButton>(true).First(x => x.name == "UseItem").gameObject, "UseItem");
+            p.InventoryPopup.Events.OnHidden.AddListener(ClearOnClick(p.InventoryPopup.gameObject, "CloseUseItemPopup").OnClick);
+
+            var notes = Child(ui, "TutorialNotes");
+            Note(notes, "Introduction", "Tutorial: your people wait in the camp. Light the fire and boil some water first.");
+            Note(notes, "PartOneEnd", "Tutorial: the first morning is over. Advance time to the evening.");
+            Note(notes, "DisplayDayEndTuto", "Tutorial: end the day to spend the night around the fire.");
+            Note(notes, "DisplayRoomTuto", "Tutorial: an explored place. Go back to the camp from here.", false);
+            Note(p.CharacterSheetPopup.gameObject, "DisplayCharacterSheetTuto", "Tutorial: a character's states, skills and traits.");
+            Note(p.ShareTheWaterPopup.gameObject, "DisplayShareTheWaterTuto", "Tutorial: give each character a water ration.");
+            Note(p.ShareTheFoodPopup.gameObject, "DisplayShareTheFoodTuto", "Tutorial: give each character some food.");
+            Note(notes, "DisplayFightTuto1", "Tutorial: a fight. Each character acts in turn.");
+            Note(notes, "DisplayFightTuto2", "Tutorial: pick a skill, then its target.");
+        }
+
+        static SetFlagsOnClick ClearOnClick(GameObject go, string step)
+        {
+            var set = go.AddComponent<SetFlagsOnClick>();
+            Set(set, "_flagsToSetOnClick", new List<DataFlag> { new DataFlag("MISC_Tutorial_" + step, false) });
+            return set;
+        }
+
+        static void Note(GameObject parent, string step, string text, bool ok = true)
+        {
+            var holder = parent.transform.Find("TutorialNotes");   // a popup wakes its children; its notes wake with their step
+            var note = Child(holder != null ? holder.gameObject : Child(parent, "TutorialNotes"), "Tutorial" + step);
+            Set(note.AddComponent<FlaggedElement>(), "_flagsData", new List<DataFlag> { new DataFlag("MISC_Tutorial_" + step, true) });
+            Label(note, "Text", text);
+            if (ok) ClearOnClick(Button(note, "TutorialOk", "OK", null, null).gameObject, step);
+        }
+
+        // The camp's HUD and condition rows follow an entity's built flag; one without a flag (the shipwreck) has neither.
+        static bool HasBuiltFlag(string entity) => DataCampEntitiesFlags.GetFlag("CAMP_ENTITY_" + entity) != null;
 
         static T Root<T>() where T : Component => Child<T>(null, typeof(T).Name);
 
@@ -229,16 +303,18 @@ namespace Host
             Set(p.EntityRemovePopup, "_description", Label(p.EntityRemovePopup.gameObject, "Description", ""));
             Set(p.EntityRemovePopup, "_effectDescription", Label(p.EntityRemovePopup.gameObject, "Effect", ""));
             Button(p.EntityRemovePopup.gameObject, "Ok", "OK", p.EntityRemovePopup, "Hide");
+            Button(p.CraftingFinishedPopup.gameObject, "Ok", "OK", p.CraftingFinishedPopup, "Hide");   // a craft done, read
 
             // The camp's condition: a tab per camp screen, and per camp entity its condition and a repair button.
             var condition = p.CampEntitiesConditionPopup.gameObject;
             Label(condition, "Title", "Condition of the camp");
             var tabs = Child(condition, "Tabs");
             var pages = new GameObject[3];
+            var pagesHolder = Child(condition, "Pages");   // the popup wakes its children on display; the tabs, their pages
             for (int i = 0; i < 3; i++)
             {
                 var tab = Toggle(tabs, "Screen" + (i + 1), "Screen " + (i + 1), null, null, 5);
-                var page = pages[i] = Child(condition, "Page" + (i + 1));
+                var page = pages[i] = Child(pagesHolder, "Page" + (i + 1));
                 page.SetActive(false);   // a page (and its entities' rows) wakes when its tab is on
                 tab.onChange.Add(new EventDelegate(() => page.SetActive(tab.value)));
             }
@@ -246,7 +322,7 @@ namespace Host
             int n = 0;
             foreach (var e in s_campEntities)
             {
-                if (e.action == null) { n++; continue; }
+                if (e.action == null || !HasBuiltFlag(e.name)) { n++; continue; }
                 var row = Child(pages[n++ % 3], e.name, typeof(CampEntityConditionDisplay));
                 var manager = row.AddComponent<CampEntityConditionManager>();
                 Set(manager, "_campEntityName", e.name);
@@ -255,6 +331,23 @@ namespace Host
                 Set(manager, "_focusEntityButton", Button(row, "Focus", "Show " + e.name, null, null));
             }
             Button(condition, "Close", "Close", p.CampEntitiesConditionPopup, "Hide");
+
+            // The grounds' attrition: a row per camp entity that wears with use, found by name when the popup first wakes its
+            // rows (asleep until then), then following the entity's attrition.
+            var attrition = p.CampEntitiesAttritionPopup.gameObject;
+            Label(attrition, "Title", "Attrition of the grounds");
+            var rows = Child(attrition, "Rows");
+            rows.SetActive(false);
+            foreach (var e in s_campEntities.Where(e => s_wearingGrounds.Contains(e.name)))
+            {
+                var row = Child<CampEntityAttritionDisplay>(rows, e.name);
+                Set(row, "_campEntityInitByName", e.name);
+                Set(row, "_autoRefreshInfos", new AutoRefreshInfo { AutoRefresh = true });
+                foreach (var f in new[] { "_entityNameLbl", "_valueDisplay", "_useChangeDisplay", "_overnightChangeDisplay", "_efficiencyEffectDisplay" })
+                    Set(row, f, Label(row.gameObject, f.Trim('_'), ""));
+                Set(row, "_stateEffectDisplay", Label(Child(row.gameObject, "StateEffect"), "stateEffectDisplay", ""));   // shown with its box
+            }
+            Button(attrition, "Close", "Close", p.CampEntitiesAttritionPopup, "Hide");
 
             // Sharing the water at night: a ration per night-fire slot, the two stocks, the dragged ration, "done".
             var water = p.ShareTheWaterPopup.gameObject;
@@ -320,6 +413,7 @@ namespace Host
             }
             var grid = Child<UIGrid>(bar.gameObject, "Grid");
             Set(bar, "_grid", grid);
+            Set(bar, "_toggleBtn", Button(bar.gameObject, "SideBarToggle", "Characters", bar, "OnToggleBtnClicked"));
             Set(bar, "_autoReopenBtnIconSprtNames", StringsAsset("UI_Pin_On", "UI_Pin_Off"));
         }
 
@@ -554,7 +648,7 @@ namespace Host
                         Asset("Prefabs/Rooms/RoomsContentTemplates/RoomContent_" + type, RoomContentPrefab(type));
                 }
 
-            foreach (var id in StartingCharacters)
+            foreach (var id in BattleAssets.PlayableCharacters)   // every character, for recruitment
                 Asset("Prefabs/Characters/" + id + "/" + id, CharacterPrefab(id));
 
             foreach (var id in DataLookup._entitiesDistribution.Keys)
@@ -630,6 +724,12 @@ namespace Host
                         e.entity == typeof(ShelterCampEntity) ? typeof(ShelterSlot) : typeof(CampEntitySlot));
                     slot.transform.localPosition = new Vector3(i * 20f, 0f, 0f);
                 }
+                if (s_tutorialSlots.TryGetValue(e.name, out var who))
+                {
+                    var flags = ego.transform.Find("Slot0").gameObject.AddComponent<SetFlagsOnCharacterAssigned>();
+                    Set(flags, "_characterToAssignID", who.character);
+                    Set(flags, "_flagsToSet", new List<DataFlag> { new DataFlag("MISC_Tutorial_" + who.flag, true) });
+                }
                 var colliders = ego.transform.Find("Colliders").gameObject;
                 colliders.AddComponent<UIButton>();
                 Caption.On(colliders, "Name", e.name + " (camp)");
@@ -671,9 +771,8 @@ namespace Host
                     Set(fire, "_flickerHighDurationRange", new Vector2(0.3f, 1f));
                     Set(fire, "UsesConditionSystem", false);
                 }
-                if (e.name is "Hunting" or "FruitsHarvesting" or "Herbalist")
+                if (s_wearingGrounds.Contains(e.name))
                 {
-                    // Grounds that wear out with use and recover a little each night.
                     entity.UsesAttritionSystem = true;
                     Set(entity, "_attritionUseChangeRange", new Vector2(-8f, -4f));
                     Set(entity, "_attritionNightChangeRange", new Vector2(1f, 3f));
@@ -755,7 +854,7 @@ namespace Host
             Caption.On(pose, "Name", id + " (camp)");
             var c = go.AddComponent<CharacterEntity>();
             var skills = ScriptableObject.CreateInstance<DataCharacterSkills>();
-            skills.Skills = Skills.All.Select(s => new DataCharacterSkill(s, 30f + (id.GetHashCode() & 15), 0f)).ToList();
+            skills.Skills = Skills.All.Select(s => new DataCharacterSkill(s, 30f + Array.IndexOf(BattleAssets.PlayableCharacters, id), 0f)).ToList();
             Set(c, "_dataCharacterSkills", skills);
             Set(c, "_dataCharacterOpinions", ScriptableObject.CreateInstance<DataCharacterOpinions>());
             var traits = ScriptableObject.CreateInstance<DataCharacterTraits>();
@@ -774,6 +873,7 @@ namespace Host
             c.PosesGOs = new[] { pose };
             Set(c, "VisualsContainerTR", visuals.transform);
             Set(c, "_mainCharacter", id == "Eirik");
+            if (id == "Moira") Set(c, "_kickDialogueId", 106);   // Kick/MOIRA, whose line runs the game's KICK list
             Set(c, "_isMale", id != "Kari");
             return go;
         }

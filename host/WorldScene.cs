@@ -76,7 +76,7 @@ namespace Host
 
     public static class WorldScene
     {
-        public static readonly string[] Faces = { "Eirik", "Kari", "Knut", "Freyja" };
+        public static readonly string[] Faces = BattleAssets.PlayableCharacters.Concat(new[] { "Freyja" }).ToArray();
         // Room entities with a conversation of their own in the database; the others share VALIDATED/RoomEntities/Entity_Generic/0.
         public static readonly string[] TalkingEntities = { "Entity_Wheat", "Entity_StrandedBarrels", "Entity_Grave", "Entity_Chest" };
         const BindingFlags Any = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
@@ -104,6 +104,7 @@ namespace Host
             Tribute(day, hud);
             Readout.Add(hud, "Sound", () => SoundNow(logic));
             Readout.Add(hud, "Tutorial", TutorialNow);
+            Readout.Add(hud, "Animosity", () => AnimosityNow(logic._Animosity));
             DebugTools(logic, ui);
         }
 
@@ -125,11 +126,22 @@ namespace Host
             return on.Count > 0 && !on.Contains("Finished") && !on.Contains("DestroyAll") ? "Tutorial: " + string.Join(", ", on) : "";
         }
 
+        // The camp's animosity (the game shows it nowhere) and the animosity dialogues waiting for an afternoon.
+        static string AnimosityNow(Animosity a)
+        {
+            var queue = (List<DataNightDialogue>)Get(a, "_animosityDialoguesQueue");
+            if (a.Value <= 0f && queue.Count == 0) return "";
+            string waiting = queue.Count == 0 ? "" : string.Format("; animosity dialogue {0} waits {1} day(s)", queue[0]._Id, Math.Max(0, (int)Get(a, "_animosityDialogueDelay")));
+            return string.Format("Animosity: {0:0}{1}", a.Value, waiting);
+        }
+
         // ---------------- effect lists the world's content runs ----------------
-        // The lines of the conversations below (DIALOGUE_D{conversation}_{entry}) and the room entities' use (ENTITY_*).
+        // The lines of the conversations below (DIALOGUE_D{conversation}_{entry}: siding with one in a mid-day quarrel raises
+        // the animosity) and the room entities' use (ENTITY_*).
         static void EffectLists()
         {
             var dialogue = (Dictionary<string, DataUsableItemEffectList>)typeof(DataDialoguesEffects).GetField("_effectsLists", Any).GetValue(null);
+            dialogue["DIALOGUE_D0103_002"] = new DataUIEList_And(DataUIE.AddToAnimosity(new Vector2(70f, 70f)));
             dialogue["DIALOGUE_D0201_002"] = new DataUIEList_And(DataUIE.GiveItem("Wheat", new Vector2(2f, 4f)));
             dialogue["DIALOGUE_D0202_001"] = new DataUIEList_And(DataUIE.SetFlag("QUEST_GENERAL-CAMP-2", true), DataUIE.GiveItem("Rope", new Vector2(2f, 2f)));
             dialogue["DIALOGUE_D0203_001"] = new DataUIEList_And(DataUIE.NextTribute());
@@ -157,7 +169,7 @@ namespace Host
                 scavenge.NbUses = 1;
                 var colliders = e.transform.Find("Colliders").gameObject;
                 colliders.AddComponent<UIButton>();
-                Caption.On(colliders, "Name", id);
+                Caption.On(colliders, "Name", Localization.Get("Entity_Name_" + id));
             }
 
             // Rooms' ambience: a loop for the room type and one for each weather (Sun, Rain, Drought, Storm).
@@ -216,6 +228,7 @@ namespace Host
         {
             if (popup.CActionsButtonRightRefGO != null) return;
             var go = popup.gameObject;
+            popup.DeactivateOnHidden = false;   // its buttons stay active, so that ClearCActions finds and removes the last ones
             var buttons = Animated(go, "Buttons");
             Set(popup, "_animatorController", buttons.AddComponent<TPAnimatedDisplay>());
             popup.CActionsContainerTR = buttons.transform;

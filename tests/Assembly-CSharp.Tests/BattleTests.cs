@@ -119,7 +119,7 @@ public class BattleTests : EngineTestBase
         RunUntil(() => GameObject.Find("BattleResult").GetComponent<UILabel>().text != "", 10f);
 
         Assert.True(Manager._PlayerWon);
-        Assert.Equal("BattleAnnouncement_Victory", GameObject.Find("BattleResult").GetComponent<UILabel>().text);
+        Assert.Equal(Localization.Get("BattleAnnouncement_Victory"), GameObject.Find("BattleResult").GetComponent<UILabel>().text);
     }
 
     // ---------------- rules ----------------
@@ -307,6 +307,38 @@ public class BattleTests : EngineTestBase
         Assert.Equal("Game", SceneManager.GetActiveScene().name);
         Assert.False(SceneManager.GetSceneByName("Fight").isLoaded);
         Assert.False(GameFlags.Get().GetFlag("QUEST_GENERAL-STEP-1").value);
+    }
+
+    // J54: a battle lost from the camp: the fighter is injured, the defeat's loss leaves the inventory, the defeat flags
+    // are set, and Continue goes back to the camp.
+    [Fact]
+    public void ALostBattleInjuresTheFighterTakesItsLossAndSetsTheDefeatFlags()
+    {
+        StartCamp();
+        int wood = Inventory.Get().GetItemQuantity("Wood");
+        var kari = CharactersManager.Get().GetCharacter("Kari");
+        float injury = kari.GetStateValueFromId("Injury");
+        Assert.False(GameFlags.Get().GetFlag("QUEST_GENERAL-CAMP-2").value);
+        var battle = new DataBattle().AddPlayer2Character(new DataBattleCharacterInfos("Berserker").SetStats(20, 20, 99, 100))
+            .AddDefeatFlag("QUEST_GENERAL-CAMP-2", true).OverrideDefeatLoot(new PossibleLoot_Unique("Wood", new Vector2(-3, -3)));
+        BattleLauncher.Get().TryLaunchBattle(battle);
+        _player.Run(1f);
+        Do("click Kari", "click Validate");
+        _player.Run(8f);
+        for (int i = 0; i < 20 && !Manager._BattleIsOver; i++)
+        {
+            RunUntil(() => Manager.IsActionInputAllowed || Manager._BattleIsOver, 30f);
+            Do("key Alpha7");
+        }
+        RunUntil(() => Object.FindObjectOfType<BattleEndPopup>() is { _Visible: true }, 10f);
+
+        Assert.False(Manager._PlayerWon);
+        Assert.True(kari.GetStateValueFromId("Injury") > injury);
+        Assert.Equal(wood - 3, Inventory.Get().GetItemQuantity("Wood"));
+        Do("wait 1", "click Continue", "wait 8");
+        Assert.Equal("Game", SceneManager.GetActiveScene().name);
+        Assert.False(SceneManager.GetSceneByName("Fight").isLoaded);
+        Assert.True(GameFlags.Get().GetFlag("QUEST_GENERAL-CAMP-2").value);
     }
 
     // J54: a final battle (SetTriggerGameOver) won ends the game: no end popup; the game over (a good end) follows.

@@ -34,7 +34,7 @@ public class CharactersTests : CampTestBase
     [Fact]
     public void AStateReachingAHundredKillsWithThatStateAsTheCause()
     {
-        var c = NewCharacter("Knut");
+        var c = NewCharacter("Moira");
 
         c.AddToStateValueFromId("Hunger", 99f);
         Assert.False(c._IsDead);
@@ -63,7 +63,7 @@ public class CharactersTests : CampTestBase
     [Fact]
     public void ATraitExpiresWhenItsNightsHavePassed()
     {
-        var c = NewCharacter("Knut");
+        var c = NewCharacter("Blodeuwedd");
         c.AddTrait("Excited");   // lasts one night
 
         Assert.NotNull(c._TraitsManager.GetTrait("Excited"));
@@ -191,7 +191,9 @@ public class CharactersTests : CampTestBase
         var c = Characters[0];
         c.LevelUp(1);
         var sheet = _logic.PopupsRef.CharacterSheetPopup;
-        sheet.DisplayAndOpenLvlUp(c);
+        var notice = _logic.CampHudMiscRef.CharactersSideBar.GetComponentsInChildren<LvlUpNotifButton>(true).First(n => n._Character == c).transform.Find("LevelUp");
+        Assert.True(notice.gameObject.activeInHierarchy);   // the side bar's "level up!" shows
+        UICamera.Notify(notice.gameObject, "OnClick", null);
         Frames(30);
 
         var choice = sheet.GetComponentInChildren<LevelUpPopup>(true).transform.Find("Trait0");
@@ -203,6 +205,7 @@ public class CharactersTests : CampTestBase
 
         Assert.NotNull(c._TraitsManager.GetTrait(trait._ID));
         Assert.Equal(0, c._LevelUpCount);
+        Assert.False(notice.gameObject.activeSelf);
     }
 
     [Fact]

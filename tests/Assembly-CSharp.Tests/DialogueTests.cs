@@ -66,14 +66,6 @@ public class DialogueTestsInGame : EngineTestBase
 {
     readonly System.IO.StringWriter _screen = new System.IO.StringWriter();
 
-    // The line is typed out, then the player clicks to go on.
-    static void Next(Host.Player player)
-    {
-        var popup = Logic.Get().PopupsRef.DialoguePopup;
-        player.RunUntil(() => Host.Player.Visible(popup.transform.Find("TextBox/ClickToContinue").gameObject));
-        player.Do("click Continue");
-    }
-
     [Fact]
     public void J56_AForcedLockIsASkillCheckWhoseBranchRunsItsLinesEffectsOrItsBattleAtTheEnd()
     {
@@ -83,14 +75,13 @@ public class DialogueTestsInGame : EngineTestBase
         int tinder = Inventory.Get().GetItemQuantity("Tinder");
 
         player.Talk("VALIDATED/RoomEntities/Entity_Chest/0");
-        Next(player);
-        player.RunUntil(() => Host.Player.Visible(popup.transform.Find("Responses/Choices/Choice1").gameObject));
-        player.Do("click Choice1");                              // "Force the lock."
-        Next(player);
+        player.Next();
+        player.Answer(1);                                        // "Force the lock."
+        player.Next();
         Assert.True(player.RunUntil(() => stats.SkillCheckCount == 1));
         bool success = stats.SkillCheckSucceededCount == 1;
-        Next(player);                                            // the branch the check chose
-        if (!success) Next(player);                              // "Plunderers!"
+        player.Next();                                            // the branch the check chose
+        if (!success) player.Next();                              // "Plunderers!"
         player.RunUntil(() => !popup._Visible, 15f);
 
         Assert.Contains(204, popup._PlayedDialogues);
@@ -111,10 +102,33 @@ public class DialogueTestsInGame : EngineTestBase
         Assert.True(DayManager.Get()._IsBeforeNight);
         player.Do("click EndDay");
         Assert.True(player.RunUntil(() => popup._Visible && popup._PlayedDialogues.Contains(101), 60f));
-        Next(player);
+        player.Next();
         player.RunUntil(() => !popup._Visible);
 
         Assert.Contains(101, DataNightDialogues.GetAlreadyPlayedDialoguesIds());
         Assert.DoesNotContain(DataNightDialogues.GetMandatoryDialoguesForThisNight(), d => d._Id == 101);
+    }
+
+    [Fact]
+    public void J57_TakingSidesInTheMidDayQuarrelQueuesTheAnimosityDialogueForALaterAfternoon()
+    {
+        var player = InGame.Start(_screen);
+        var popup = Logic.Get().PopupsRef.DialoguePopup;
+        var animosity = Logic.Get()._Animosity;
+        player.Do("key Pause", "key PageDown", "key PageDown", "click AdvanceTime");   // day 3: Blodeuwedd and Eirik quarrel
+        Assert.True(player.RunUntil(() => popup._Visible && popup._PlayedDialogues.Contains(103), 60f));
+        player.Next();
+        player.Answer(1);                                                              // "Take Blodeuwedd's side."
+        player.Next();
+        player.RunUntil(() => !popup._Visible);
+
+        Assert.True(animosity.Value >= 50f);
+        Assert.Contains(105, DataNightDialogues.GetAlreadyPlayedDialoguesIds());      // queued, not yet played
+        Assert.False(animosity._IsAnAnimosityDialWaitingToBePlayed);                    // it waits one or two days
+
+        DayManager.Get()._OnDayStarted.Invoke();                                        // two dawns later, the next afternoon
+        DayManager.Get()._OnDayStarted.Invoke();
+        player.Do("key X", "key X", "click AdvanceTime");                               // evening, morning, then afternoon
+        Assert.True(player.RunUntil(() => popup._Visible && popup._PlayedDialogues.Contains(105), 60f));
     }
 }

@@ -109,9 +109,10 @@ public class GameOverTests : EngineTestBase
         Assert.False(GameObject.Find("Infos").transform.Find("IronManInfos").gameObject.activeSelf);
     }
 
-    // J62: the game over from the Game scene saves GameOverSave.dis, computes the crew's endings and loads GameOver.
+    // J62: a final battle won from the camp (the custom battle popup of the debug mode: FINAL-EASY-DBG) ends the game:
+    // GameOverSave.dis is saved with the crew's endings, and the GameOver scene shows them (a neutral end: the volcano lives).
     [Fact]
-    public void AGameOverInTheGameSavesTheEndingsAndLoadsTheGameOverScene()
+    public void AFinalBattleWonByTypedInputSavesTheEndingsAndLoadsTheGameOverScene()
     {
         MenuSaveManager.SavePlayerProfileData_Internal(1, new SavedData_PlayerProfile { Name = "Ending", Difficulty = 1 });
         PlayerPrefs.SetInt("LoadProfileIndex", 1);
@@ -120,16 +121,16 @@ public class GameOverTests : EngineTestBase
         PlayerPrefs.SetInt("SkipTuto", 1);
         var player = new Player(_out);
         player.Start("Game");
-        for (int i = 0; i < 30 && !Logic.Get()._IsInited; i++) player.Run(1f);
-        Assert.Equal(GameScene.StartingCharacters.Length, CharactersManager.Get()._Characters.Count);
-        GameFlags.Get().GetFlag("SOLVEIG-FREED").value = true;                  // Knut's first ending
+        for (int i = 0; i < 90 && !Logic.Get()._IsStarted; i++) player.Run(1f);
+        GameFlags.Get().GetFlag("MOIRA-VOLVA").value = true;                      // Moira's second ending
 
-        Logic.Get().GameOverInfos = DataGameOverInfos.CreateGoodGameOverInfos(DayManager.Get()._DayNumber, false);
-        Logic.Get().GameOver();
-        player.Run(1.2f);
+        player.Do("key Pause", "key LeftShift+B", "set BattleID FINAL-EASY-DBG", "click Fight", "wait 1");
+        player.Do("click Kari", "click Eirik", "click Moira", "click Validate", "wait 8");
+        for (int i = 0; i < 30 && SceneManager.GetActiveScene().name != "GameOver"; i++) player.Do("key Alpha1", "click Plunderer", "wait 2");
 
         Assert.Equal("GameOver", SceneManager.GetActiveScene().name);
         player.Run(GameOverScene.EndVideoSeconds);
+        Assert.Equal(Localization.Get("CharactersEndingPopup_Title_GoodEnd"), Text("CharactersEndingPopup/Title"));
         var names = new List<string>();
         var bios = new List<string>();
         for (int i = 0; i < GameScene.StartingCharacters.Length; i++, player.Do("key RightArrow"))
@@ -138,7 +139,7 @@ public class GameOverTests : EngineTestBase
             bios.Add(Text("BioPage/Bio"));
         }
         Assert.Equal(GameScene.StartingCharacters.Select(CharacterEntity.GetLocalizedName), names);
-        Assert.Contains(Localization.Get("CharacterEnding_Knut_1"), bios);
+        Assert.Contains(Localization.Get("CharacterEnding_Moira_2"), bios);
         Assert.Contains(Localization.Get("CharacterEnding_Eirik_0"), bios);
     }
 

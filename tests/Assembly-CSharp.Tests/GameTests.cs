@@ -55,13 +55,13 @@ public class GameTests : EngineTestBase, System.IDisposable
 
     // A new game in profile 1 as the menu starts it (J07), the DLE and camera sequences at their fastest (options), until
     // the camp is ready: the skip-intro save written, or the start dialogue shown.
-    void NewGame(bool skipIntro = true)
+    void NewGame(bool skipIntro = true, bool tutorial = false)
     {
         MenuSaveManager.SavePlayerProfileData_Internal(1, new SavedData_PlayerProfile { Name = "Tester", Difficulty = 1 });
         PlayerPrefs.SetInt("LoadProfileIndex", 1);
         PlayerPrefs.SetInt("LoadCheckpointIndex", -2);
         PlayerPrefs.SetInt("SkipIntro", skipIntro ? 1 : 0);
-        PlayerPrefs.SetInt("SkipTuto", 1);
+        PlayerPrefs.SetInt("SkipTuto", tutorial ? 0 : 1);
         PlayerPrefs.SetFloat("DleSpeed", 2f);
         PlayerPrefs.SetFloat("CamSequenceSpeed", 1f);
         Random.InitState(1);
@@ -106,7 +106,7 @@ public class GameTests : EngineTestBase, System.IDisposable
         NewGame(skipIntro: false);
         Assert.True(Popups.DialoguePopup._Visible);
         Assert.False(SaveExists(-1));
-        Assert.Equal(new[] { "Eirik", "Kari", "Knut" }, CharactersManager.Get()._Characters.Select(c => c.name));
+        Assert.Equal(new[] { "Moira", "Blodeuwedd", "Eirik", "Kari" }, CharactersManager.Get()._Characters.Select(c => c.name));
         Assert.Same(Game.StartRoom, Game.CurrentRoom);
 
         for (int i = 0; i < 10 && Popups.DialoguePopup._Visible; i++) Do("click Continue", "wait 1");   // its lines, read
@@ -128,18 +128,18 @@ public class GameTests : EngineTestBase, System.IDisposable
         Assert.Same(rooms[1, 1], Game.StartRoom);
         Assert.True(rooms[1, 1]._IsExplored);
         Assert.Equal(E_RoomType.Volcano, rooms[2, 2].RoomType);
-        Assert.Equal(3, rooms[2, 2].Severity);
+        Assert.Equal(6, rooms[2, 2].Severity);
         Assert.Contains(rooms.Cast<Room>(), r => r != rooms[1, 1] && r._SavedData.EntitiesNames.Count > 0);
         Assert.Equal(9, Popups.Map.GetComponentsInChildren<MapTile>(true).Length);
     }
 
-    // J14: a game left by quitting the application comes back from the menu's Continue where it was: Eirik still explores.
+    // J14: a game left by quitting the application comes back from the menu's Continue where it was: Moira still explores.
     [Fact]
     public void J14_ContinueInTheMenuResumesTheSavedGame()
     {
         NewGame();
-        Do("rclick Eirik (camp)", "click Exploration/Slot0", "quit");
-        Assert.Equal("Exploration|0", ES2.LoadDictionary<string, SavedData_Character>(SaveManager.GetSavePrefix(1, -1) + "Characters")["Eirik"].SlotId);
+        Do("rclick Moira (camp)", "click Exploration/Slot0", "quit");
+        Assert.Equal("Exploration|0", ES2.LoadDictionary<string, SavedData_Character>(SaveManager.GetSavePrefix(1, -1) + "Characters")["Moira"].SlotId);
 
         Restart();
         _player = new Player(_out);
@@ -148,7 +148,7 @@ public class GameTests : EngineTestBase, System.IDisposable
         Until(() => Logic.Get(true) != null && Game._IsInited, 60f);
         Frames(30);
         Assert.True(SaveManager.Get()._LoadedGame);
-        Assert.Equal("Exploration|0", Slot("Eirik"));
+        Assert.Equal("Exploration|0", Slot("Moira"));
     }
 
     // J15: the morning after a night saves the current game and the new day's checkpoint, the day-1 one kept.
@@ -187,20 +187,20 @@ public class GameTests : EngineTestBase, System.IDisposable
     public void J17_CharactersArePickedOrDraggedOntoSlotsAndBackspaceRefillsTheDefaults()
     {
         NewGame();
-        Do("rclick Eirik (camp)");
+        Do("rclick Moira (camp)");
         Assert.True(CampEntitiesSlotsManager.Get()._SlotPickingMode);
         Do("key Escape");
         Assert.False(CampEntitiesSlotsManager.Get()._SlotPickingMode);
-        Assert.Equal("WaterSupplies|0", Slot("Eirik"));
+        Assert.Equal("WaterSupplies|0", Slot("Moira"));
 
-        Do("rclick Eirik (camp)", "click Workshop/Slot0", "drag Kari (camp) Workshop/Slot1");
-        Assert.Equal("Workshop|0", Slot("Eirik"));
-        Assert.Equal("Workshop|1", Slot("Kari"));
-        Assert.Equal("Workshop|1", Character("Kari")._SavedData.SlotId);
+        Do("rclick Moira (camp)", "click Workshop/Slot0", "drag Blodeuwedd (camp) Workshop/Slot1");
+        Assert.Equal("Workshop|0", Slot("Moira"));
+        Assert.Equal("Workshop|1", Slot("Blodeuwedd"));
+        Assert.Equal("Workshop|1", Character("Blodeuwedd")._SavedData.SlotId);
 
         Do("key Backspace");
-        Assert.Equal(new[] { "WaterSupplies|0", "WaterSupplies|1" }, new[] { Slot("Eirik"), Slot("Kari") });
-        Assert.Equal("FruitsHarvesting|0", Slot("Knut"));
+        Assert.Equal(new[] { "WaterSupplies|0", "WaterSupplies|1" }, new[] { Slot("Moira"), Slot("Blodeuwedd") });
+        Assert.Equal("FruitsHarvesting|0", Slot("Eirik"));
     }
 
     // J18: a click on a character opens its context actions; "rest in the shelter" sends it there, as the side bar says.
@@ -208,13 +208,13 @@ public class GameTests : EngineTestBase, System.IDisposable
     public void J18_ACharactersContextActionSendsItToTheShelter()
     {
         NewGame();
-        Do("click Knut (camp)");
+        Do("click Eirik (camp)");
         Assert.True(Popups.CActionsPopup._Visible);
 
         Do("click Rest in the shelter");
-        Assert.Equal("Shelter", Character("Knut").CurrentSlot._OwnerEntity.name);
+        Assert.Equal("Shelter", Character("Eirik").CurrentSlot._OwnerEntity.name);
         Assert.False(Popups.CActionsPopup._Visible);
-        var entry = Game.CampHudMiscRef.CharactersSideBar.GetComponentsInChildren<CharacterSideBarEntry>().First(e => e._Character.name == "Knut");
+        var entry = Game.CampHudMiscRef.CharactersSideBar.GetComponentsInChildren<CharacterSideBarEntry>().First(e => e._Character.name == "Eirik");
         Assert.Equal("Shelter", entry.transform.Find("Activity").GetComponent<UILabel>().text);
     }
 
@@ -231,30 +231,30 @@ public class GameTests : EngineTestBase, System.IDisposable
         Assert.True(GameFlags.Get().GetFlag("CAMP_ENTITY_Exploration_StealthMode").value);
     }
 
-    // J20: advancing time runs the assigned actions: Knut harvests fruits with his skill, tiring; the water carriers fetch water.
+    // J20: advancing time runs the assigned actions: Eirik harvests fruits with his skill, tiring; the water carriers fetch water.
     [Fact]
     public void J20_AdvancingTimeRunsTheAssignedCampActions()
     {
         NewGame();
-        var knut = Character("Knut");
-        float fatigue = knut._FatigueStateValue, water = WaterSupplies.Get().GetSupplies(E_WaterType.NonPotableWater).Value;
+        var eirik = Character("Eirik");
+        float fatigue = eirik._FatigueStateValue, water = WaterSupplies.Get().GetSupplies(E_WaterType.NonPotableWater).Value;
         int fruits = Items("Fresh Fruits");
 
         AdvanceTime();
         Assert.Equal(1, Day._TimeOfDay);
         Assert.True(Items("Fresh Fruits") > fruits);
-        Assert.True(knut._FatigueStateValue > fatigue);
+        Assert.True(eirik._FatigueStateValue > fatigue);
         Assert.True(WaterSupplies.Get().GetSupplies(E_WaterType.NonPotableWater).Value > water);
     }
 
     // J21: a day played to its end: the night gathers everyone at the fire, and the next morning finds each back where the
-    // day had put them (Knut at the herbalist's), under the day's weather.
+    // day had put them (Eirik at the herbalist's), under the day's weather.
     [Fact]
     public void J21_TheNightLeadsToTheNextMorningWithEveryoneBackAtWork()
     {
         NewGame();
-        Do("drag Knut (camp) Herbalist/Slot0");
-        var slots = new[] { "Eirik", "Kari", "Knut" }.Select(Slot).ToArray();
+        Do("drag Eirik (camp) Herbalist/Slot0");
+        var slots = new[] { "Moira", "Blodeuwedd", "Eirik", "Kari" }.Select(Slot).ToArray();
         var steps = new List<string>();
         PlayTheNight(step =>
         {
@@ -263,8 +263,8 @@ public class GameTests : EngineTestBase, System.IDisposable
         });
 
         Assert.Equal((2, 0), (Day._DayNumber, Day._TimeOfDay));
-        Assert.Equal(new[] { "WaterSupplies|0", "WaterSupplies|1", "Herbalist|0" }, slots);
-        Assert.Equal(slots, new[] { "Eirik", "Kari", "Knut" }.Select(Slot));
+        Assert.Equal(new[] { "WaterSupplies|0", "WaterSupplies|1", "Herbalist|0", "FruitsHarvesting|1" }, slots);
+        Assert.Equal(slots, new[] { "Moira", "Blodeuwedd", "Eirik", "Kari" }.Select(Slot));
         Assert.Contains("water", steps);
         Assert.Equal("weather", steps.Last());
     }
@@ -284,13 +284,13 @@ public class GameTests : EngineTestBase, System.IDisposable
         Assert.True(shelter.Condition > condition);
     }
 
-    // J23: a use wears the herbalist's grounds down; its action's last use removes it with a popup, its slots close and
-    // the herbalist goes back to a default entity.
+    // J23: a use wears the grounds down, as their popup shows; the herbalist's last use removes its action with a popup,
+    // its slots close and the herbalist goes back to a default entity.
     [Fact]
     public void J23_UseWearsTheGroundsAndTheLastUseRemovesTheAction()
     {
         NewGame();
-        Do("drag Knut (camp) Herbalist/Slot0");
+        Do("drag Eirik (camp) Herbalist/Slot0");
         var herbs = Game.GetCampEntity("Herbalist");
         float attrition = herbs.Attrition;
         herbs._Action.NbUses = 1;
@@ -302,10 +302,53 @@ public class GameTests : EngineTestBase, System.IDisposable
         Assert.InRange(attrition - herbs.Attrition, 4f, 8f);
         Assert.Null(herbs._Action);
         Assert.False(herbs._Slots[0].enabled);
-        Assert.Equal("FruitsHarvesting|0", Slot("Knut"));
+        Assert.Equal("FruitsHarvesting|0", Slot("Eirik"));
+
+        Do("click Attrition", "wait 1");   // the grounds' popup shows what is left of the fruit trees Kari worked
+        Assert.Equal(Mathf.CeilToInt(Game.GetCampEntity("FruitsHarvesting").Attrition) + "%",
+            Popups.CampEntitiesAttritionPopup.transform.Find("Rows/FruitsHarvesting/valueDisplay").GetComponent<UILabel>().text);
+    }
+
+    // J59: a new game that keeps the tutorial guides the first morning: each note read and each control it names clears its
+    // step; "Advance time" stays off until the four characters are on the slots it names and the sawmill is chosen, and the
+    // morning it ends leads to the map.
+    [Fact]
+    public void J59_TheTutorialKeepsAdvanceTimeOffUntilItsFirstMorningIsDone()
+    {
+        NewGame(tutorial: true);
+        static bool Tuto(string step) => GameFlags.Get().GetFlag("MISC_Tutorial_" + step).value;
+        Assert.True(Tuto("Introduction"));
+        Do("click TutorialOk", "click WaterFire", "click LightFire", "click PurifyWater", "key Escape", "wait 1");
+        Assert.True(Tuto("WaterFirePopupTutoFinished"));
+        Do("click CampScreen0", "click SideBarToggle", "wait 1", "drag Moira (camp) ShipWreck/Slot0", "drag Blodeuwedd (camp) WaterSupplies/Slot0",
+            "drag Eirik (camp) Workshop/Slot0", "click Workshop (camp)", "click Craft", "click Category_Sawmill", "click Ok", "wait 1",
+            "click Repairs", "wait 1", "key Escape", "wait 1");
+        Assert.True(Tuto("DragKariToExplorationCamp"));
+        Assert.False(Game.ButtonsRef.AdvanceTimeBtn.isEnabled);
+
+        Do("drag Kari (camp) Exploration/Slot0");
+        Assert.True(Game.ButtonsRef.AdvanceTimeBtn.isEnabled);
+        AdvanceTime();
+        Assert.True(Tuto("OpenMap"));
+        Assert.False(Tuto("MorningDayOne"));
     }
 
     // ---------------- the rules ----------------
+
+    // The tutorial's first fight (the step the first night leaves waiting) holds the fighters until its two notes are read.
+    [Fact]
+    public void TheTutorialsFirstFightWaitsForItsTwoNotes()
+    {
+        NewGame(tutorial: true);
+        GameFlags.Get().GetFlag("MISC_Tutorial_WaitingForFight").value = true;
+        BattleLauncher.Get().TryLaunchBattle("AbandonedTent-Fight");
+        Do("wait 1", "click Kari", "click Validate", "wait 8");
+        var battle = ObdeVo.Battle.BattleManager.Get();
+        Assert.True(battle.BlockAllInput);
+        Do("click TutorialDisplayFightTuto1/TutorialOk", "click TutorialDisplayFightTuto2/TutorialOk", "wait 1");
+        Assert.True(GameFlags.Get().GetFlag("MISC_Tutorial_Finished").value);
+        Assert.False(battle.BlockAllInput);
+    }
 
     // A character dropped on an occupied slot swaps places with its occupant; dropped on no slot, it stays; while time
     // advances, a drag does nothing.
@@ -313,17 +356,17 @@ public class GameTests : EngineTestBase, System.IDisposable
     public void DroppingOnAnOccupiedSlotSwapsAndElsewhereOrWhileTimeAdvancesChangesNothing()
     {
         NewGame();
-        Do("drag Eirik (camp) FruitsHarvesting/Slot0");
-        Assert.Equal("FruitsHarvesting|0", Slot("Eirik"));
-        Assert.Equal("WaterSupplies|0", Slot("Knut"));
-        Assert.Same(Character("Eirik"), Game.GetCampEntity("FruitsHarvesting")._Slots[0].AssignedCharacter);
-        Assert.Same(Character("Knut"), Game.GetCampEntity("WaterSupplies")._Slots[0].AssignedCharacter);
+        Do("drag Moira (camp) FruitsHarvesting/Slot0");
+        Assert.Equal("FruitsHarvesting|0", Slot("Moira"));
+        Assert.Equal("WaterSupplies|0", Slot("Eirik"));
+        Assert.Same(Character("Moira"), Game.GetCampEntity("FruitsHarvesting")._Slots[0].AssignedCharacter);
+        Assert.Same(Character("Eirik"), Game.GetCampEntity("WaterSupplies")._Slots[0].AssignedCharacter);
 
-        Do("drag Kari (camp) AdvanceTime");
-        Assert.Equal("WaterSupplies|1", Slot("Kari"));
+        Do("drag Blodeuwedd (camp) AdvanceTime");
+        Assert.Equal("WaterSupplies|1", Slot("Blodeuwedd"));
 
-        Do("click AdvanceTime", "drag Kari (camp) Workshop/Slot0");
-        Assert.Equal("WaterSupplies|1", Slot("Kari"));
+        Do("click AdvanceTime", "drag Blodeuwedd (camp) Workshop/Slot0");
+        Assert.Equal("WaterSupplies|1", Slot("Blodeuwedd"));
         Assert.False(CampEntitiesSlotsManager.Get()._SlotPickingMode);
     }
 
@@ -338,8 +381,8 @@ public class GameTests : EngineTestBase, System.IDisposable
         Game.GetCampEntity("Hunting").AddToAttrition(-30f);
         Game.GetCampEntity("Exploration").GetComponent<CampEntityChangingAction>().CurrentActionIndex = 1;
         GameFlags.Get().GetFlag("MISC_Info_AttritionPopup").value = true;
-        Character("Kari").CurrentSlot = Game.GetCampEntity("Workshop")._Slots[1];
-        Character("Kari").AddToStateValueFromId("Hunger", 30f);
+        Character("Blodeuwedd").CurrentSlot = Game.GetCampEntity("Workshop")._Slots[1];
+        Character("Blodeuwedd").AddToStateValueFromId("Hunger", 30f);
         WaterSupplies.Get().AddToSupplies(E_WaterType.PotableWater, -2f);
         FireIntensityManager.Get().Value = 37f;
         Inventory.Get().AddItem("Rope", 4);
@@ -349,7 +392,7 @@ public class GameTests : EngineTestBase, System.IDisposable
         var expected = new object[]
         {
             room.ExploredValue, Game.GetCampEntity("Shelter").Condition, Game.GetCampEntity("Hunting").Attrition, 1, true, "Workshop|1",
-            Character("Kari")._HungerStateValue, WaterSupplies.Get().GetSupplies(E_WaterType.PotableWater).Value, 37f, Items("Rope"), 3, 1, E_Weather.Rain,
+            Character("Blodeuwedd")._HungerStateValue, WaterSupplies.Get().GetSupplies(E_WaterType.PotableWater).Value, 37f, Items("Rope"), 3, 1, E_Weather.Rain,
         };
         SaveManager.Get().Save(false, true);
 
@@ -365,7 +408,7 @@ public class GameTests : EngineTestBase, System.IDisposable
         {
             LevelData.Get()._Rooms[0, 0].ExploredValue, Game.GetCampEntity("Shelter").Condition, Game.GetCampEntity("Hunting").Attrition,
             Game.GetCampEntity("Exploration").GetComponent<CampEntityChangingAction>().CurrentActionIndex, GameFlags.Get().GetFlag("MISC_Info_AttritionPopup").value,
-            Slot("Kari"), Character("Kari")._HungerStateValue, WaterSupplies.Get().GetSupplies(E_WaterType.PotableWater).Value, FireIntensityManager.Get().Value,
+            Slot("Blodeuwedd"), Character("Blodeuwedd")._HungerStateValue, WaterSupplies.Get().GetSupplies(E_WaterType.PotableWater).Value, FireIntensityManager.Get().Value,
             Items("Rope"), Day._DayNumber, Day._TimeOfDay, Day._WeatherManager.Weather,
         });
         Assert.InRange(Game._Timer.GlobalTimer, 5000f, 5100f);
@@ -403,11 +446,11 @@ public class GameTests : EngineTestBase, System.IDisposable
         NewGame();
         Day.Load(1, 2);
         FireIntensityManager.Get().Value = 50f;
-        var eirik = Character("Eirik");
+        var moira = Character("Moira");
         var shelter = Game.GetCampEntity("Shelter");
-        float hunger = eirik._HungerStateValue, fire = FireIntensityManager.Get().Value, condition = shelter.Condition;
+        float hunger = moira._HungerStateValue, fire = FireIntensityManager.Get().Value, condition = shelter.Condition;
         var seen = new List<string>();
-        PlayTheNight(step => seen.Add(step + (eirik._HungerStateValue > hunger ? " hungrier" : "") + (FireIntensityManager.Get().Value < fire ? " cooler" : "")
+        PlayTheNight(step => seen.Add(step + (moira._HungerStateValue > hunger ? " hungrier" : "") + (FireIntensityManager.Get().Value < fire ? " cooler" : "")
             + (shelter.Condition < condition ? " worn" : "") + (Day._DayNumber == 2 ? " day 2" : "")));
 
         Assert.Equal(new[] { "dialogue", "water hungrier", "food hungrier", "weather hungrier cooler worn day 2" },

@@ -171,6 +171,37 @@ internal static class InGame
         return done();
     }
 
+    // The line is typed out, then the player clicks to go on.
+    internal static void Next(this Host.Player player)
+    {
+        var popup = Logic.Get().PopupsRef.DialoguePopup;
+        player.RunUntil(() => Host.Player.Visible(popup.transform.Find("TextBox/ClickToContinue").gameObject));
+        player.Do("click Continue");
+    }
+
+    // The dialogue's answer `choice` is clicked once the answers are up.
+    internal static void Answer(this Host.Player player, int choice)
+    {
+        var popup = Logic.Get().PopupsRef.DialoguePopup;
+        player.RunUntil(() => Host.Player.Visible(popup.transform.Find("Responses/Choices/Choice" + choice).gameObject));
+        player.Do("click Choice" + choice);
+    }
+
+    // The map tile of the room of that type and severity.
+    internal static string Tile(E_RoomType type, int severity)
+    {
+        var pos = LevelData.Get()._Rooms.Cast<Room>().First(r => r.RoomType == type && r.Severity == severity).MapPosition;
+        return string.Format("Tile_{0},{1}", pos.x, pos.y);
+    }
+
+    // With every room unlocked (F5 in debug mode), the party travels to that room.
+    internal static void TravelTo(this Host.Player player, string tile)
+    {
+        player.Do("key Pause", "key F5", "click Map", "click " + tile);
+        player.Run(3f);
+        player.Do("click " + tile);   // the map closes on the room the party is in
+    }
+
     // A conversation started as its entity's "Inspect" does, read to the line where it waits for a click.
     internal static void Talk(this Host.Player player, string title)
     {
@@ -216,38 +247,51 @@ public class WorldTestsInGame : EngineTestBase
     }
 
     [Fact]
-    public void J41_AnEntityUsedUpGivesItsLootAndLeavesTheRoom()
+    public void J41_AnEntityInspectedThenUsedUpGivesItsLootAndLeavesTheRoom()
     {
         var player = InGame.Start(_screen);
-        player.Do("key Pause", "key F5", "click Map", "click Tile_1,0");
-        player.Run(3f);
-        var room = RoomAt(1, 0);
-        var entity = room._Entities[0];
+        player.TravelTo(InGame.Tile(E_RoomType.Meadow, 1));
+        var room = Logic.Get().CurrentRoom;
+        var wheat = room._Entities.First(e => e.name == "Entity_Wheat");
         int wood = Inventory.Get().GetItemQuantity("Wood");
 
-        player.Do("click Tile_1,0", "click " + entity.name + "/Colliders", "click Slot1/CActionButton", "click Choice1", "click Validate");
+        player.Do("click Wild wheat", "click Slot0/CActionButton", "click Choice1", "click Validate");   // Inspect
+        player.Next();
+        player.Answer(1);                                                                                 // "Cut an armful."
+        player.Next();
+        player.RunUntil(() => !Logic.Get().PopupsRef.DialoguePopup._Visible);
+        Assert.True(Inventory.Get().GetItemQuantity("Wheat") >= 2);
+
+        player.Do("click Wild wheat");
+        var actions = Logic.Get().PopupsRef.CActionsPopup.GetComponentsInChildren<CActionButton>().Where(b => Host.Player.Visible(b.gameObject));
+        Assert.Equal(new[] { "Inspect", "Scavenge" }, actions.Select(b => b.CAction._Name));
+        player.Do("click Slot1/CActionButton", "click Choice1", "click Validate");                       // Scavenge, once
         player.Run(1f);
 
         Assert.InRange(Inventory.Get().GetItemQuantity("Wood") - wood, 2, 4);
-        Assert.DoesNotContain(entity, room._Entities);
-        Assert.DoesNotContain(entity.name, room._SavedData.EntitiesNames);
+        Assert.DoesNotContain(wheat, room._Entities);
+        Assert.DoesNotContain("Entity_Wheat", room._SavedData.EntitiesNames);
     }
 
     [Fact]
-    public void J58_AQuestValidatedByADialogueShowsOnTheHudAndInTheLogWhichCanHideIt()
+    public void J58_AQuestValidatedInPlayShowsDoneOnTheHudAndInTheLogWhichCanHideIt()
     {
         var player = InGame.Start(_screen);
-        player.Talk("VALIDATED/RoomEntities/Entity_StrandedBarrels/0");
-        player.Do("click Continue");
-        var banner = GameObject.Find("QuestChange");
-        Assert.True(player.RunUntil(() => Host.Player.Visible(banner)));
-        Assert.Contains(banner.GetComponentsInChildren<UILabel>(), l => l.text == Localization.Get("Quest_Desc_General1"));
+        player.TravelTo(InGame.Tile(E_RoomType.Beach, 1));
+        player.Do("click Stranded barrels", "click Slot0/CActionButton", "click Choice1", "click Validate");
+        player.Next();                                                     // the barrels' line sets QUEST_GENERAL-CAMP-2
 
-        player.RunUntil(() => !Logic.Get().IsAnyPopupVisible && !Host.Player.Visible(banner), 12f);
+        // The new game's quests may still be passing on the banner: wait for General1 shown done (struck out, checked).
+        var banner = GameObject.Find("QuestChange").transform;
+        string general1 = Localization.Get("Quest_Desc_General1");
+        Assert.True(player.RunUntil(() => Host.Player.Visible(banner.gameObject) && banner.Find("Quest/Text").GetComponent<UILabel>().text == "[s]" + general1 + "[/s]"
+            && Host.Player.Visible(banner.Find("Quest/Done").gameObject), 20f));
+
+        player.RunUntil(() => !Logic.Get().IsAnyPopupVisible && !Host.Player.Visible(banner.gameObject), 20f);
         player.Do("click QuestsLog", "set HideCompleted on");
         var shown = Object.FindObjectOfType<QuestsPopup>().GetComponentsInChildren<QuestEntry>().Where(e => Host.Player.Visible(e.gameObject)).Select(e => e.Quest._Description).ToList();
         Assert.Contains(Localization.Get("Quest_Desc_General2"), shown);
-        Assert.DoesNotContain(Localization.Get("Quest_Desc_General1"), shown);
+        Assert.DoesNotContain(general1, shown);
         Assert.Equal(1, PlayerPrefs.GetInt("HideCompletedQuests"));
     }
 

@@ -25,6 +25,14 @@ public class ItemStock : TPBehavior
         }
     }
 
+    protected void OnDestroy()
+    {
+        if (_autoRefreshInfo.AutoRefresh && TPSingleton<Inventory>.Get(true))
+        {
+            TPSingleton<Inventory>.Get()._OnInventoryChanged.RemoveListener(OnInventoryChanged);
+        }
+    }
+
     #endregion
     #region Init
 
