@@ -298,6 +298,7 @@ namespace Host
 
             // A character's death and a camp entity's end (its action used up): read, then close.
             Label(p.CharacterDeathPopup.gameObject, "Title", "A death in the camp");
+            Set(p.CharacterDeathPopup, "_opinionReactionsTable", StringTable((-30f, "Relieved"), (30f, "Indifferent"), (100f, "Mourns")));   // by opinion
             Button(p.CharacterDeathPopup.gameObject, "Ok", "OK", p.CharacterDeathPopup, "Hide");
             Set(p.EntityRemovePopup, "_title", Label(p.EntityRemovePopup.gameObject, "Title", ""));
             Set(p.EntityRemovePopup, "_description", Label(p.EntityRemovePopup.gameObject, "Description", ""));
@@ -840,7 +841,9 @@ namespace Host
             return go;
         }
 
-        // A starting character: CharacterEntity with its skills, opinions and traits data, and its standing pose.
+        static readonly string[] s_women = { "Blodeuwedd", "Gudrun", "Kari", "LadyTomoe", "Moira", "Parvaneh", "Solveig" };
+
+        // A character: CharacterEntity with its skills, opinions and traits data, and its standing pose.
         static GameObject CharacterPrefab(string id)
         {
             var go = EngineLoop.CreateAsset(id);
@@ -874,7 +877,7 @@ namespace Host
             Set(c, "VisualsContainerTR", visuals.transform);
             Set(c, "_mainCharacter", id == "Eirik");
             if (id == "Moira") Set(c, "_kickDialogueId", 106);   // Kick/MOIRA, whose line runs the game's KICK list
-            Set(c, "_isMale", id != "Kari");
+            Set(c, "_isMale", !s_women.Contains(id));
             return go;
         }
     }

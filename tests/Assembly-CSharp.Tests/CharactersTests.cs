@@ -231,10 +231,11 @@ public class CharactersTests : CampTestBase
         _logic.PopupsRef.CharacterDeathPopup.Hide();
         Frames(30);
 
-        var kicked = Characters.First(x => !x._MainCharacter);
-        DataUIE.RemoveCharacter(kicked.name, "Kicked").Execute(null);
-        Frames(300);
+        // Moira dismissed from her sheet: her dismissal conversation's line runs the game's KICK list.
+        var kicked = Characters.First(x => x.name == "Moira");
+        new Host.Player(new System.IO.StringWriter()).Do("click Moira (camp)", "click Character sheet", "click Dismiss", "wait 2", "click Continue", "wait 10");
         Assert.DoesNotContain(kicked, Characters);
+        Assert.Equal("Kicked", kicked._DeathCause);
     }
 
     [Fact]
