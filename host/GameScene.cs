@@ -677,7 +677,10 @@ namespace Host
                 var go = EngineLoop.CreateAsset(prefab);
                 go.AddComponent<UIWidget>();
                 Label(go, "Label", "");
-                go.AddComponent(display);
+                var shown = go.AddComponent(display);
+                FieldInfo tween = null;
+                for (var t = display; tween == null && t != null; t = t.BaseType) tween = t.GetField("_tweenParams", Inst);
+                if (tween != null) tween.SetValue(shown, new TweenParams { DestroyOnTweenEnd = true });   // a log entry goes once shown
                 Asset("Prefabs/Interface/DynamicLogs/" + prefab, go);
             }
         }
