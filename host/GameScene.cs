@@ -31,7 +31,7 @@ namespace Host
 
         // The level file in LevelData's code (type c/b/m/f/l/v and severity digit): the camp and each room type around it, each
         // at a severity where DataLookup's entity distribution puts something to find.
-        public const string LevelMap = "f1 m1 b1\nl2 c1 f2\nb4 m4 v6";
+        public const string LevelMap = "m2 m1 b1\nl2 c1 f2\nb4 m4 v6";
 
         // The camp entities: name, class, action, effect-list id, skill, slots, built at start.
         static readonly (string name, Type entity, Type action, string effects, string skill, int slots, bool built)[] s_campEntities =

@@ -12,7 +12,9 @@ namespace Host
     // The build settings: a builder for every scene the game loads.
     public static class Scenes
     {
-        public const string First = "LoadingScreen";
+        // The first scene: the main menu. (From the loading screen, the game would go back to the last scene it loaded, and
+        // to a new game's Game scene after a new game, starting it again over the profile's save.)
+        public const string First = "MainMenu";
 
         public static void RegisterAll()
         {

@@ -60,6 +60,7 @@ public class GameTests : EngineTestBase, System.IDisposable
         MenuSaveManager.SavePlayerProfileData_Internal(1, new SavedData_PlayerProfile { Name = "Tester", Difficulty = 1 });
         PlayerPrefs.SetInt("LoadProfileIndex", 1);
         PlayerPrefs.SetInt("LoadCheckpointIndex", -2);
+        PlayerPrefs.SetString("SceneToLoad", "Game");
         PlayerPrefs.SetInt("SkipIntro", skipIntro ? 1 : 0);
         PlayerPrefs.SetInt("SkipTuto", tutorial ? 0 : 1);
         PlayerPrefs.SetFloat("DleSpeed", 2f);
@@ -143,7 +144,7 @@ public class GameTests : EngineTestBase, System.IDisposable
 
         Restart();
         _player = new Player(_out);
-        _player.Start("LoadingScreen");
+        _player.Start(Scenes.First);
         Do("key Space", "click Continue", "click Validate", "click Validate", "wait 3");
         Until(() => Logic.Get(true) != null && Game._IsInited, 60f);
         Frames(30);
