@@ -235,14 +235,15 @@ namespace Host
         {
             var b = logic.ButtonsRef;
             var p = logic.PopupsRef;
+            static GameObject In(Component popup, string button) => popup.GetComponentsInChildren<UIButton>(true).First(x => x.name == button).gameObject;
             ClearOnClick(b.WaterFireBtn.gameObject, "WaterFire");
-            ClearOnClick(p.WaterSuppliesPopup.GetComponentsInChildren<UIButton>(true).First(x => x.name == "LightFire").gameObject, "LightFire");
-            ClearOnClick(p.WaterSuppliesPopup.GetComponentsInChildren<UIButton>(true).First(x => x.name == "PurifyWater").gameObject, "BoilWater");
+            ClearOnClick(In(p.WaterSuppliesPopup, "LightFire"), "LightFire");
+            ClearOnClick(In(p.WaterSuppliesPopup, "PurifyWater"), "BoilWater");
             p.WaterSuppliesPopup.Events.OnHidden.AddListener(ClearOnClick(p.WaterSuppliesPopup.gameObject, "CloseWaterFirePopup").OnClick);
             ClearOnClick(b.RepairsBtn.gameObject, "OpenCampConditionPopup");
             p.CampEntitiesConditionPopup.Events.OnHidden.AddListener(ClearOnClick(p.CampEntitiesConditionPopup.gameObject, "CloseCampConditionPopup").OnClick);
             ClearOnClick(b.BackToCampBtn.gameObject, "GoBackToCamp");
-            ClearOnClick(p.InventoryPopup.GetComponentsInChildren<UIButton>(true).First(x => x.name == "UseItem").gameObject, "UseItem");
+            ClearOnClick(In(p.InventoryPopup, "UseItem"), "UseItem");
             p.InventoryPopup.Events.OnHidden.AddListener(ClearOnClick(p.InventoryPopup.gameObject, "CloseUseItemPopup").OnClick);
 
             var notes = Child(ui, "TutorialNotes");
@@ -817,6 +818,7 @@ namespace Host
                         Set(part, "_effectsListId", list);
                         Set(infirmary, field, part);
                     }
+                    Set(infirmary, "_opinionBonusTowardMedic", new Vector2(2f, 5f));   // the patients' thanks
                 }
                 if (entity is PensCampEntity pens)
                 {
