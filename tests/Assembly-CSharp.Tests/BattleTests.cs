@@ -275,19 +275,22 @@ public class BattleTests : EngineTestBase
         Assert.Equal(3, Object.FindObjectsOfType<BattleCharacter>().Count(c => !c.IsHumanControlled));
     }
 
-    // Kari alone fights the battle from the camp and strikes the Plunderer until it falls.
-    void WinWithKari(DataBattle battle)
+    // Kari alone fights the battle from the camp, playing the same turn each time until the battle is over.
+    void FightWithKari(DataBattle battle, int turns, params string[] turn)
     {
         BattleLauncher.Get().TryLaunchBattle(battle);
         _player.Run(1f);
         Do("click Kari", "click Validate");
         _player.Run(8f);
-        for (int i = 0; i < 40 && !Manager._BattleIsOver; i++)
+        for (int i = 0; i < turns && !Manager._BattleIsOver; i++)
         {
             RunUntil(() => Manager.IsActionInputAllowed || Manager._BattleIsOver, 30f);
-            Do("key Alpha1", "click Plunderer", "wait 2");
+            Do(turn);
         }
     }
+
+    // Kari strikes the Plunderer until it falls.
+    void WinWithKari(DataBattle battle) => FightWithKari(battle, 40, "key Alpha1", "click Plunderer", "wait 2");
 
     // J54: a battle won from the camp: the end popup shows the injuries and the loot, the loot reaches the inventory,
     // the victory flags are set, and Continue goes back to the camp with the Fight scene unloaded.
@@ -321,15 +324,7 @@ public class BattleTests : EngineTestBase
         Assert.False(GameFlags.Get().GetFlag("QUEST_GENERAL-CAMP-2").value);
         var battle = new DataBattle().AddPlayer2Character(new DataBattleCharacterInfos("Berserker").SetStats(20, 20, 99, 100))
             .AddDefeatFlag("QUEST_GENERAL-CAMP-2", true).OverrideDefeatLoot(new PossibleLoot_Unique("Wood", new Vector2(-3, -3)));
-        BattleLauncher.Get().TryLaunchBattle(battle);
-        _player.Run(1f);
-        Do("click Kari", "click Validate");
-        _player.Run(8f);
-        for (int i = 0; i < 20 && !Manager._BattleIsOver; i++)
-        {
-            RunUntil(() => Manager.IsActionInputAllowed || Manager._BattleIsOver, 30f);
-            Do("key Alpha7");
-        }
+        FightWithKari(battle, 20, "key Alpha7");   // she only ends her turns
         RunUntil(() => Object.FindObjectOfType<BattleEndPopup>() is { _Visible: true }, 10f);
 
         Assert.False(Manager._PlayerWon);
