@@ -1,5 +1,5 @@
 // The world's part of the Game scene: what Unity holds as assets for the map, the rooms' entities and their context
-// actions, dialogues (faces, backgrounds, music, the effect lists their lines run), quests, the weather, the tribute,
+// actions, dialogues (faces, backgrounds, music), quests, the weather, the tribute,
 // music and ambience, and the debug tools (console, custom battle and dialogue popups), in plainest working form.
 using System;
 using System.Collections;
@@ -91,7 +91,6 @@ namespace Host
             var roots = logic.gameObject.scene.GetRootGameObjects();
             T Single<T>() where T : Component => roots.Select(r => r.GetComponent<T>()).FirstOrDefault(c => c);
 
-            EffectLists();
             Resources();
             Map(p.Map);
             ContextActions(p.CActionsPopup);
@@ -103,8 +102,6 @@ namespace Host
             Weather(day, p.WeatherPopup, hud);
             Tribute(day, hud);
             Readout.Add(hud, "Sound", () => SoundNow(logic));
-            Readout.Add(hud, "Tutorial", TutorialNow);
-            Readout.Add(hud, "Animosity", () => AnimosityNow(logic._Animosity));
             DebugTools(logic, ui);
         }
 
@@ -116,39 +113,6 @@ namespace Host
                 if (f != null) return f.GetValue(o);
             }
             return null;
-        }
-
-        // The tutorial's hints on screen: the steps whose flag is up (what the scene's FlaggedElements show).
-        static string TutorialNow()
-        {
-            var on = new List<string>();
-            DataMiscFlags.DoForEachFlag((id, flag) => { if (flag.value && id.StartsWith("MISC_Tutorial_")) on.Add(id.Substring(14)); });
-            return on.Count > 0 && !on.Contains("Finished") && !on.Contains("DestroyAll") ? "Tutorial: " + string.Join(", ", on) : "";
-        }
-
-        // The camp's animosity (the game shows it nowhere) and the animosity dialogues waiting for an afternoon.
-        static string AnimosityNow(Animosity a)
-        {
-            var queue = (List<DataNightDialogue>)Get(a, "_animosityDialoguesQueue");
-            if (a.Value <= 0f && queue.Count == 0) return "";
-            string waiting = queue.Count == 0 ? "" : string.Format("; animosity dialogue {0} waits {1} day(s)", queue[0]._Id, Math.Max(0, (int)Get(a, "_animosityDialogueDelay")));
-            return string.Format("Animosity: {0:0}{1}", a.Value, waiting);
-        }
-
-        // ---------------- effect lists the world's content runs ----------------
-        // The lines of the conversations below (DIALOGUE_D{conversation}_{entry}: siding with one in a mid-day quarrel raises
-        // the animosity) and the room entities' use (ENTITY_*).
-        static void EffectLists()
-        {
-            var dialogue = (Dictionary<string, DataUsableItemEffectList>)typeof(DataDialoguesEffects).GetField("_effectsLists", Any).GetValue(null);
-            dialogue["DIALOGUE_D0103_002"] = new DataUIEList_And(DataUIE.AddToAnimosity(new Vector2(70f, 70f)));
-            dialogue["DIALOGUE_D0201_002"] = new DataUIEList_And(DataUIE.GiveItem("Wheat", new Vector2(2f, 4f)));
-            dialogue["DIALOGUE_D0202_001"] = new DataUIEList_And(DataUIE.SetFlag("QUEST_GENERAL-CAMP-2", true), DataUIE.GiveItem("Rope", new Vector2(2f, 2f)));
-            dialogue["DIALOGUE_D0203_001"] = new DataUIEList_And(DataUIE.NextTribute());
-            dialogue["DIALOGUE_D0204_006"] = new DataUIEList_And(DataUIE.GiveItem("Stone", new Vector2(2f, 3f)), DataUIE.GiveItem("Tinder", new Vector2(1f, 1f)));
-            dialogue["DIALOGUE_D0204_007"] = new DataUIEList_And(DataUIE.RegisterBattle("PLUNDx2"));
-            var entity = (Dictionary<string, DataUsableItemEffectList>)typeof(DataEntitiesEffects).GetField("_effectsLists", Any).GetValue(null);
-            entity["ENTITY_Scavenge"] = new DataUIEList_And(DataUIE.GiveItem("Wood", new Vector2(2f, 4f)), DataUIE.GiveItem("Rope", new Vector2(0f, 1f)));
         }
 
         // ---------------- assets loaded through Resources ----------------

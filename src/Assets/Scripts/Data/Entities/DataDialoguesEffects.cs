@@ -1,10 +1,23 @@
 using System.Collections.Generic;
+using UnityEngine;
 
 // Effect lists that dialogue lines run ("DIALOGUE_D0000_000"), looked up by DataLookup.
 // (Assets/Scripts/Data/DataDialoguesEffects.cs holds another program's lists and is left out of the build.)
 public static class DataDialoguesEffects
 {
-	private static readonly Dictionary<string, DataUsableItemEffectList> _effectsLists = new Dictionary<string, DataUsableItemEffectList>();
+	private static readonly Dictionary<string, DataUsableItemEffectList> _effectsLists = new Dictionary<string, DataUsableItemEffectList>()
+	{
+		// Siding with one in a mid-day quarrel raises the animosity.
+		{"DIALOGUE_D0103_002", new DataUIEList_And(DataUIE.AddToAnimosity(new Vector2(70f, 70f)))},
+		// Room entities' conversations: the wheat, the stranded barrels, the grave (the tribute), the chest.
+		{"DIALOGUE_D0201_002", new DataUIEList_And(DataUIE.GiveItem("Wheat", new Vector2(2f, 4f)))},
+		{"DIALOGUE_D0202_001", new DataUIEList_And(DataUIE.SetFlag("QUEST_GENERAL-CAMP-2", true),
+		                                                DataUIE.GiveItem("Rope", new Vector2(2f, 2f)))},
+		{"DIALOGUE_D0203_001", new DataUIEList_And(DataUIE.NextTribute())},
+		{"DIALOGUE_D0204_006", new DataUIEList_And(DataUIE.GiveItem("Stone", new Vector2(2f, 3f)),
+		                                                DataUIE.GiveItem("Tinder", new Vector2(1f, 1f)))},
+		{"DIALOGUE_D0204_007", new DataUIEList_And(DataUIE.RegisterBattle("PLUNDx2"))},
+	};
 
 	public static DataUsableItemEffectList GetEffectsList(string listId)
 	{
