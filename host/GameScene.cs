@@ -207,6 +207,14 @@ namespace Host
                 Set(arh, "_actionNameLbl", Label(arh.gameObject, "Action", ""));
                 Set(arh, "_cantExecuteNotif", Child(arh.gameObject, "CantExecute", typeof(BoxCollider)));
                 Set(arh, "_actionFocusContainer", Child(arh.gameObject, "Focus", typeof(BoxCollider)));
+                if (e.skill == null)
+                {
+                    // An action without a skill (resting in the shelter): the card's skill part stays hidden.
+                    var skill = Child(arh.gameObject, "Skill");
+                    skill.SetActive(false);
+                    Set(arh, "_associatedSkillLbl", Label(skill, "associatedSkillLbl", ""));
+                    Set(arh, "_associatedSkillBgSprt", Child<UISprite>(skill, "associatedSkillBgSprt"));
+                }
                 arh.gameObject.SetActive(false);
             }
             for (int i = 0; i < NightFireSlots; i++) Child<ThirstDisplay>(m.NightTimeArhContainer, "Thirst" + i);
@@ -840,6 +848,9 @@ namespace Host
                     var action = (CampEntityAction)ego.AddComponent(e.action);
                     Set(action, "_effectsListId", e.effects);
                     Set(action, "_associatedSkill", Skills.All.FirstOrDefault(k => k.name == e.skill));
+                    Set(action, "_titleOnActionRemoved", "CampEntity_Action_Removed_Title");   // the used-up popup's texts
+                    Set(action, "_descriptionOnActionRemoved", "CampEntity_Action_Removed_Desc");
+                    Set(action, "_effectOnActionRemoved", "CampEntity_Action_Removed_Effect");
                 }
                 ego.SetActive(e.built);
             }

@@ -81,7 +81,7 @@ public static class Localization
         return rows;
     }
 
-    // The entry for the current language, else the first language's, else the key.
+    // The entry for the current language, else the first language's (an empty one too, as NGUI gives it), else the key.
     public static string Get(string key)
     {
         if (string.IsNullOrEmpty(key)) return key;
@@ -89,7 +89,7 @@ public static class Localization
         if (!mDictionary.TryGetValue(key, out string[] vals)) return key;
         int index = mLanguages != null ? Array.IndexOf(mLanguages, language) : -1;
         if (index >= 0 && index < vals.Length && vals[index].Length > 0) return vals[index];
-        return vals.Length > 0 && vals[0].Length > 0 ? vals[0] : key;
+        return vals.Length > 0 ? vals[0] : key;
     }
 
     public static string Format(string key, params object[] parameters)

@@ -85,6 +85,7 @@ public class DialogueTestsInGame : EngineTestBase
         player.RunUntil(() => !popup._Visible, 15f);
 
         Assert.Contains(204, popup._PlayedDialogues);
+        Assert.DoesNotContain(EngineLoop.Errors, e => e.Contains("not found in loc file"));   // the skill check's line has its (empty) text
         Assert.Equal(success ? tinder + 1 : tinder, Inventory.Get().GetItemQuantity("Tinder"));
         Assert.Equal(!success, BattleLauncher.Get()._BattlePending);
     }

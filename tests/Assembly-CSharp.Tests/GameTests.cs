@@ -260,7 +260,9 @@ public class GameTests : EngineTestBase, System.IDisposable
         PlayTheNight(step =>
         {
             steps.Add(step);
-            if (step == "water") Assert.All(CharactersManager.Get()._Characters, c => Assert.Equal("NightFireCamp", c.CurrentSlot._OwnerEntity.name));
+            if (step != "water") return;
+            Assert.All(CharactersManager.Get()._Characters, c => Assert.Equal("NightFireCamp", c.CurrentSlot._OwnerEntity.name));
+            Assert.Equal("Share the water", GameObject.Find("nightTimeStepsTitle").GetComponent<UILabel>().text);
         });
 
         Assert.Equal((2, 0), (Day._DayNumber, Day._TimeOfDay));
@@ -298,6 +300,7 @@ public class GameTests : EngineTestBase, System.IDisposable
 
         Do("click AdvanceTime");
         Until(() => Shown(Popups.EntityRemovePopup), 60f);
+        Assert.Equal("Used up", Popups.EntityRemovePopup.transform.Find("Title").GetComponent<UILabel>().text);
         Do("click Ok");
         Until(() => !Day._AdvancingTime, 60f);
         Assert.InRange(attrition - herbs.Attrition, 4f, 8f);

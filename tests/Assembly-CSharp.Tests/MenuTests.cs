@@ -205,13 +205,18 @@ public class MenuTests : EngineTestBase
     {
         SeedProfile(2, 1);
         MenuSaveManager.SavePlayerProfileData_Internal(3, new SavedData_PlayerProfile { Name = "Sigrid", Difficulty = 1, IronMan = true });
+        PlayerPrefs.SetInt("LoadProfileIndex", 2);
         var player = MainPage();
-        player.Do("click NewGame");
+        player.Do("click Continue");
+        string screen = Show(player);
+        Assert.Contains("[Slot1] \"Profile 1 - Empty\"", screen);
+        Assert.Contains("[Slot2] \"Bjorn - Easy\"", screen);
+        Assert.Contains("[Slot3] \"Sigrid - Normal | Iron Man | No save\"", screen);
 
-        Assert.Contains("Empty", Text("ProfilesPage/Slot1/Info"));
-        Assert.Equal("Bjorn - " + DifficultySettings.GetDifficultyDisplayName(0), Text("ProfilesPage/Slot2/Info"));
-        Assert.StartsWith("Sigrid - " + DifficultySettings.GetDifficultyDisplayName(1) + " | ", Text("ProfilesPage/Slot3/Info"));
-        Assert.Contains(Localization.Get("NoSave"), Text("ProfilesPage/Slot3/Info"));
+        player.Do("click ProfilesPage/Validate");
+        screen = Show(player);
+        Assert.Contains("[CurrentSave] \"Day 9, Morning - 3 survivors | " + Stamp(-1) + "\"", screen);
+        Assert.Contains("\"Day 1, Morning - 3 survivors | " + Stamp(1) + "\"", screen);
     }
 
     [Fact]

@@ -63,7 +63,7 @@ public class FireIntensityDisplay : GenericTweeningGauge
 
 	public void Init(float val)
 	{
-		Init("ToChangeToFireIntensityLoc", Mathf.FloorToInt(val), 100.0f, 0.0f);
+		Init(Localization.Get("ToChangeToFireIntensityLoc"), Mathf.FloorToInt(val), 100.0f, 0.0f);
 	}
 
 	protected void InitValueTextNormalColor()
