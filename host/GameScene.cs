@@ -91,6 +91,18 @@ namespace Host
             Set(demo, "_playVideoButton", Button(demo.gameObject, "PlayVideo", "Play the video", null, null));
             Set(demo, "_newsletterButton", Button(restart.gameObject, "Newsletter", "Newsletter", null, null));
             Set(demo, "_sceneForReload", "Game");
+            Set(demo, "_inactivityTimer", 120f);   // idle time before the build settings' screensaver plays
+            // The newsletter sign-up it offers: an e-mail field whose Enter, like Validate, appends a valid address to the file in
+            // the build's StreamingAssets folder. Hidden, as every popup starts.
+            var newsletter = Popup<NewsletterSignUpPopup>(ui, "NewsletterSignUpPopup");
+            Label(newsletter.gameObject, "Text", "Sign up for the newsletter");
+            var email = Input(newsletter.gameObject, "Email", null, null, null);
+            Set(newsletter, "_inputField", email);
+            newsletter.SelectedUiComponent = email.gameObject;
+            Set(newsletter, "_validateButton", Button(newsletter.gameObject, "Validate", "Sign up", newsletter, "SubmitEmail"));
+            Set(newsletter, "_saveFileName", "Newsletter.csv");
+            System.IO.Directory.CreateDirectory(Application.streamingAssetsPath);
+            Set(demo, "_newsletterPopup", newsletter);
             Root<TPShowFPS>();
             var settings = Root<SettingsManager>();
             Set(settings, "_dleSpeedMultRange", new Vector2(0.5f, 2f));
@@ -113,6 +125,7 @@ namespace Host
             Root<BattleLauncher>();
             var hudDisplay = Root<HudDisplayManager>();
             Root<UnityAnalyticsIntegration>();
+            Child(null, "SteamStatsAndAchievements", typeof(Logic).Assembly.GetType("SteamStatsAndAchievements"));   // internal to the game
             Root<EntityHighligther>();
             Root<WorldToUiSpaceConverter>();
             Root<DialogFacesStorage>();

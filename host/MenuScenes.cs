@@ -28,6 +28,7 @@ namespace Host
 
         public static void MainMenu()
         {
+            PlatformScene.Build();   // the first scene: Steam and the build settings, kept across scenes
             var ui = UiRoot();
             var logic = Child<MenuLogic>(null, "MenuLogic");
             Child<MenuSaveManager>(null, "MenuSaveManager");
