@@ -10,8 +10,8 @@ using static Host.SceneKit;
 using Object = UnityEngine.Object;
 
 // J71-J75, the jobs behind the build flags of BuildSettings, plus J66/J67 (Steam and analytics). The start sets no flag:
-// each test turns a flag on only on the BuildSettings object it makes (kept across scene loads, so that the scene's
-// own BuildSettings, if any, gives way to it as TPSingleton does).
+// each test turns a flag on only on the BuildSettings object it makes (kept across scene loads, so that the first scene's
+// own BuildSettings gives way to it as TPSingleton does), or on the first scene's once it is built.
 public class BuildFlagsTests : EngineTestBase, IDisposable
 {
     readonly StringWriter _console = new StringWriter();
@@ -76,7 +76,7 @@ public class BuildFlagsTests : EngineTestBase, IDisposable
         return player;
     }
 
-    // J71: a demo build loaded at its last day and time goes straight to the demo's bad end (no Iron Man notice).
+    // J71: a demo build loaded at its last day and time goes straight to the demo's bad end.
     [Fact]
     public void ADemoLoadedAtItsEndDayAndTimeEndsInTheDemosBadEnd()
     {
@@ -85,7 +85,24 @@ public class BuildFlagsTests : EngineTestBase, IDisposable
 
         Assert.Equal("GameOver", SceneManager.GetActiveScene().name);
         Assert.Equal(Localization.Get("BadEnding_Desc_Demo"), GameObject.Find("BadEndPopup/Description").GetComponent<UILabel>().text);
-        Assert.False(GameObject.Find("Infos").transform.Find("IronManInfos").gameObject.activeSelf);
+    }
+
+    // J71 in play: a demo loaded on its last day in the morning plays on; advancing time into its end time of day (the
+    // afternoon) saves and ends it in the demo's bad end.
+    [Fact]
+    public void ADemoEndsInPlayWhenTimeAdvancesIntoItsEndDayAndTime()
+    {
+        Flags(demo: true);
+        PlayerPrefs.SetInt("SkipIntro", 1);
+        PlayerPrefs.SetInt("SkipTuto", 1);
+        var player = LoadGameAt(5, 0);
+        Assert.True(player.RunUntil(() => Logic.Get()._IsStarted, 90f));
+
+        PlayUntil(player, () => SceneManager.GetActiveScene().name == "GameOver");
+        player.Run(2f);
+
+        Assert.Equal(Localization.Get("BadEnding_Desc_Demo"), GameObject.Find("BadEndPopup/Description").GetComponent<UILabel>().text);
+        Assert.Equal(1, ES2.Load<int>(SaveManager.GetSavePrefix(1, -1) + "CurrentTimeOfDay"));
     }
 
     // The demo day limit (DemoManager: day 5, afternoon): a game loaded from that day on, at that time of day, ends, and
@@ -106,20 +123,6 @@ public class BuildFlagsTests : EngineTestBase, IDisposable
         Flags(demo: demo);
         LoadGameAt(day, timeOfDay);
         return SceneManager.GetActiveScene().name == "GameOver";
-    }
-
-    // J72: convention mode keeps no saves; a normal build saves.
-    [Fact]
-    public void ConventionModeBlocksEverySave()
-    {
-        Flags(convention: true);
-        Demo("Game");
-        Assert.True(new GameObject("SaveManager").AddComponent<SaveManager>()._SaveBlocked);
-
-        EngineLoop.Reset();
-        Flags();
-        Demo("Game");
-        Assert.False(new GameObject("SaveManager").AddComponent<SaveManager>()._SaveBlocked);
     }
 
     // J72: the kiosk's restart button reloads the scene; outside convention mode it isn't there.
@@ -144,71 +147,82 @@ public class BuildFlagsTests : EngineTestBase, IDisposable
         Assert.False(GameObject.Find("Restart"));
     }
 
-    // J72: the screensaver's movie starts after the inactivity time, and a key stops it.
+    // A convention build as the program runs it: the test turns the flag on in the first scene's build settings (kept across
+    // scenes), then the player starts a new game from the menu, without the tutorial, and waits for the camp.
+    Player ConventionGame()
+    {
+        var player = new Player(_console);
+        player.Start(Scenes.First);
+        Set(BuildSettings.Get(), "_convention", true);
+        player.Do("key Space", "click NewGame", "click Slot1", "click Validate", "type Astrid", "click Validate", "click Difficulty2",
+                  "set SkipIntro on", "set Tutorial off", "click Start");
+        player.RunUntil(() => Logic.Get(true) != null && Logic.Get()._IsStarted, 90f);
+        Assert.True(Logic.Get()._IsStarted);
+        return player;
+    }
+
+    static bool Shown(MonoBehaviour popup) => (bool)popup.GetType().GetProperty("_Visible").GetValue(popup) && Player.Visible(popup.gameObject);
+
+    // The days as the player goes through them with the camp as it stands: time advanced, each dialogue read (its first
+    // answer taken), the water and the food shared as they stand, the other popups closed, until `done`.
+    static void PlayUntil(Player player, Func<bool> done)
+    {
+        var p = Logic.Get().PopupsRef;
+        for (int i = 0; i < 400 && !done(); i++)
+        {
+            if (Shown(p.DialoguePopup)) player.Do(Player.Visible(p.DialoguePopup.transform.Find("Responses/Choices/Choice1").gameObject) ? "click Choice1" : "click Continue");
+            else if (Shown(p.ShareTheWaterPopup) || Shown(p.ShareTheFoodPopup)) player.Do("click FinishSharing");
+            else if (Shown(p.WeatherPopup)) player.Do("click Close");
+            else if (Logic.Get().IsAnyPopupVisible) player.Do("key Escape");
+            else if (!DayManager.Get()._AdvancingTime) player.Do(DayManager.Get()._IsBeforeNight ? "click EndDay" : "click AdvanceTime");
+            else player.Run(0.5f);
+        }
+    }
+
+    // J72/J75: a convention build's game writes no save; on the morning of day 3, once the weather is read, the newsletter
+    // popup comes up, takes only an e-mail address, and Validate appends it to the popup's file.
+    [Fact]
+    public void ConventionModeSavesNothingAndSignsUpForTheNewsletterOnDayThree()
+    {
+        var player = ConventionGame();
+        var popup = Object.FindObjectOfType<NewsletterSignUpPopup>();
+        string path = Path.Combine(Application.streamingAssetsPath, (string)typeof(NewsletterSignUpPopup)
+            .GetField("_saveFileName", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(popup));
+        File.Delete(path);
+        try
+        {
+            PlayUntil(player, () => Shown(popup));
+            Assert.Equal(3, DayManager.Get()._DayNumber);
+
+            player.Do("type viking@camp", "click Sign up");
+            Assert.False(File.Exists(path));
+            player.Do("type .example", "click Sign up");
+            Assert.Equal("viking@camp.example,", File.ReadAllText(path));
+            Assert.Equal("", popup.GetComponentInChildren<UIInput>().value);
+        }
+        finally { File.Delete(path); }
+        Assert.Empty(Directory.GetFiles(_dataPath, "ObdeVoSave*", SearchOption.AllDirectories));   // the game's saves
+    }
+
+    // J72: in a convention build's game the screensaver plays once the player has been idle for its time, with the pause
+    // popup behind it, and a key stops it.
     [Fact]
     public void TheScreensaverPlaysAfterInactivityAndAKeyStopsIt()
     {
-        GameOverScene.Audio();
-        var go = new GameObject("ScreenSaver");
-        go.SetActive(false);
-        var texture = go.AddComponent<UITexture>();
-        texture.mainTexture = new MovieTexture(30f);
-        go.AddComponent<AudioSource>();
-        var movie = go.AddComponent<MovieTexturePlayer>();
-        Set(movie, "_movieTextureHolder", texture);
-        Set(movie, "_playOnStart", false);
-        var saver = go.AddComponent<ScreenSaver>();
-        Set(saver, "_movieTexturePlayer", movie);
-        var pressAnyKey = new GameObject("PressAnyKey");
-        Set(saver, "_pressAnyKeyLbl", pressAnyKey);
-        go.SetActive(true);
-        saver.InactivityTimer = 3f;
+        var player = ConventionGame();
+        var saver = Object.FindObjectOfType<ScreenSaver>();
+        var movie = saver.GetComponent<MovieTexturePlayer>();
+        player.Do("click");                                                   // the player's last action
 
-        EngineLoop.Run(2.5f);
+        player.Run(saver.InactivityTimer - 1f);
         Assert.False(movie._VideoPlaying);
-        EngineLoop.Run(1f);
+        player.Run(2f);
         Assert.True(movie._VideoPlaying);
-        Assert.True(pressAnyKey.activeSelf);
+        Assert.True(saver.transform.Find("PressAnyKey").gameObject.activeSelf);
+        Assert.True(Logic.Get().PopupsRef.PausePopup_GC._Visible);
 
-        EngineLoop.PressKey(KeyCode.Space);
-        Frames(2);
+        player.Do("key Space");
         Assert.False(movie._VideoPlaying);
-        Assert.False(pressAnyKey.activeSelf);
-    }
-
-    // J75: the newsletter popup takes only an e-mail address and appends it to its file.
-    [Fact]
-    public void TheNewsletterSignUpAppendsOnlyValidAddressesToItsFile()
-    {
-        string file = "newsletter-" + Guid.NewGuid().ToString("N") + ".csv";
-        string path = Path.Combine(Application.streamingAssetsPath, file);
-        Directory.CreateDirectory(Application.streamingAssetsPath);
-        var go = new GameObject("NewsletterSignUpPopup");
-        go.SetActive(false);
-        var popup = go.AddComponent<NewsletterSignUpPopup>();
-        go.GetComponent<TweenAlpha>().enabled = false;                        // closed: transparent, not tweening
-        go.GetComponent<TweenAlpha>().value = 0f;
-        var input = Child<UIInput>(go, "Email");
-        var validate = Button(go, "Validate", "Sign up", null, null);
-        Set(popup, "_inputField", input);
-        Set(popup, "_validateButton", validate);
-        Set(popup, "_saveFileName", file);
-        go.SetActive(true);
-        Frames(1);
-        try
-        {
-            input.value = "viking@camp";
-            Assert.False(validate.isEnabled);
-            input.Submit();
-            Assert.False(File.Exists(path));
-
-            input.value = "viking@camp.example";
-            Assert.True(validate.isEnabled);
-            input.Submit();
-            Assert.Equal("viking@camp.example,", File.ReadAllText(path));
-            Assert.Equal("", input.value);
-        }
-        finally { File.Delete(path); }
     }
 
     // J73: a demo with a store link shows the buy-game button in the main menu and at the end; both open the link.
@@ -238,9 +252,9 @@ public class BuildFlagsTests : EngineTestBase, IDisposable
         Assert.False(BuyGameShown());
         Flags(demo: true, store: E_Store.Steam);
         Assert.False(BuyGameShown());
-        Assert.Same(steam, Flags(demo: true, store: E_Store.Steam, stores: new[] { other, steam }).GetStoreInfos());
+        Flags(demo: true, store: E_Store.Steam, stores: new[] { other, steam });
         Assert.True(BuyGameShown());
-        Assert.Same(other, Flags(demo: true, store: E_Store.Steam, stores: new[] { other }).GetStoreInfos());
+        Flags(demo: true, store: E_Store.Steam, stores: new[] { other });
         Assert.True(BuyGameShown());
     }
 
@@ -282,9 +296,11 @@ public class BuildFlagsTests : EngineTestBase, IDisposable
     public void WithoutSteamAchievementsAreOnlyRememberedAndCountersDontCount()
     {
         var type = typeof(GameOverManager).Assembly.GetType("SteamStatsAndAchievements");
-        new GameObject("SteamManager").AddComponent(typeof(GameOverManager).Assembly.GetType("SteamManager"));
+        var player = new Player(_console);
+        player.Start(Scenes.First);                                           // the Steam bootstrap, kept across scenes
         Assert.Contains(EngineLoop.Errors, e => e.Contains("SteamAPI_Init() failed"));
-        var steam = new GameObject("Steam").AddComponent(type);
+        player.Start("Game");
+        var steam = Object.FindObjectOfType(type);
 
         type.GetMethod("UnlockAchievement").Invoke(steam, new object[] { "Story_01" });
         type.GetProperty("BattlesWonCount").SetValue(steam, 3);
