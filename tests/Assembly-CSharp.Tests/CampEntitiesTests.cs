@@ -127,8 +127,9 @@ public class CampEntitiesTests : CampTestBase
         CampEntitiesScene.Tab(Cooking.Get(), "_cookingBaseCritChancesTable", (1f, crit));
     }
 
+    // A failed roll turns the queued food into crap meals and burns the fire down; a critical one gives a tasty dish.
     [Fact]
-    public void AFailedCookingRollGivesACrapMealAndBurnsTheFire()
+    public void ACookingRollGivesCrapMealsWhenItFailsAndATastyDishWhenCritical()
     {
         CookingTables(-1f, 0f);
         FireIntensityManager.Get().Value = 60f;
@@ -140,19 +141,14 @@ public class CampEntitiesTests : CampTestBase
         Assert.Equal(0, Items("Roasted Meat"));
         Assert.InRange(FireIntensityManager.Get().Value, 40f, 48f);
         Assert.Empty(Cooking.Get().GetFoodToBeCookedList());
-    }
 
-    [Fact]
-    public void ACriticalCookingRollGivesATastyDish()
-    {
         CookingTables(2f, 2f);
-        FireIntensityManager.Get().Value = 60f;
         Cooking.Get().AddFoodToBeCooked("Roasted Meat", 1);
 
         Cooking.Get().Cook(new List<CharacterEntity>());
 
         Assert.Equal(1, Items("Tasty Roasted Meat"));
-        Assert.Equal(0, Items("Crap Meal"));
+        Assert.Equal(2, Items("Crap Meal"));
     }
 
     [Fact]
@@ -178,8 +174,9 @@ public class CampEntitiesTests : CampTestBase
         return parcel;
     }
 
+    // A night's growth follows the weather's humidity and slows far from the plant's best humidity.
     [Fact]
-    public void ARainyNightWetsTheParcelAndGrowsItsPlant()
+    public void ANightWetsOrDriesTheParcelAndGrowsItsPlantSlowerFarFromItsBestHumidity()
     {
         var parcel = Parcel(0f, 60f, 100f, 1);   // wheat: best humidity 60, growth 15..25 a night
         Weather(E_Weather.Rain);
@@ -188,12 +185,8 @@ public class CampEntitiesTests : CampTestBase
 
         Assert.InRange(parcel._Humidity, 75f, 85f);
         Assert.InRange(parcel._SavedData.Growth, 15f, 25f);
-    }
 
-    [Fact]
-    public void AParcelFarFromItsBestHumidityGrowsSlower()
-    {
-        var parcel = Parcel(0f, 0f, 100f, 1);    // 60 off the best humidity: growth malus 45%
+        parcel = Parcel(0f, 0f, 100f, 1);        // 60 off the best humidity: growth malus 45%
         Weather(E_Weather.Drought);
 
         _logic.PopupsRef.GardenPopup.ApplyNightEffects();

@@ -73,19 +73,6 @@ public class CharactersTests : CampTestBase
     }
 
     [Fact]
-    public void FeedingACharacterUsesTheFoodAndRelievesHunger()
-    {
-        var c = NewCharacter("Eirik");
-        c.AddToStateValueFromId("Hunger", 50f);
-        Inventory.Get().AddItem("Roasted Meat", 2);
-
-        c.Feed("Roasted Meat");
-
-        Assert.Equal(1, Inventory.Get().GetItemQuantity("Roasted Meat"));
-        Assert.InRange(c._HungerStateValue, 28f, 38f);
-    }
-
-    [Fact]
     public void ASkillCheckSucceedsUpToTheSkillValue()
     {
         var c = NewCharacter("Eirik");
@@ -132,12 +119,20 @@ public class CharactersTests : CampTestBase
         Assert.Equal(Characters[1]._Name, Text(sheet, "Name"));
     }
 
+    // J43: the night's day effects (DayManager.ApplyDayEffects): its hunger list adds 15 to 20 hunger to everyone, and each
+    // gets thirstier by a level (dehydration is certain at normal difficulty).
     [Fact]
     public void J43_TheNightHungerListMakesEveryoneHungrier()
     {
         WaitForCamp();
+        var hunger = Characters.ToDictionary(c => c, c => c._HungerStateValue);
+        var thirst = Characters.ToDictionary(c => c, c => c._Thirst);
+
         DataLookup.GetEffectsList("Night_Hunger_Effects").Execute(Characters);
-        Assert.All(Characters, c => Assert.True(c._HungerStateValue > 0f));
+        foreach (var c in Characters) c.ApplyNightThirstEffects();
+
+        Assert.All(Characters, c => Assert.InRange(c._HungerStateValue - hunger[c], 15f, 20f));
+        Assert.All(Characters, c => Assert.Equal(thirst[c] + 1, c._Thirst));
     }
 
     void SeatEveryoneAtTheFire()
@@ -166,6 +161,7 @@ public class CharactersTests : CampTestBase
         Assert.Equal(2f, Water(E_WaterType.PotableWater).Value);
     }
 
+    // J45: one of the two roasted meats, dropped on a hungry character, is eaten and relieves 12 to 22 hunger.
     [Fact]
     public void J45_FoodDroppedOnAHungryCharacterIsEaten()
     {
@@ -173,15 +169,16 @@ public class CharactersTests : CampTestBase
         SeatEveryoneAtTheFire();
         var c = _logic.GetCampEntity("NightFireCamp")._Slots[0].AssignedCharacter;
         c.AddToStateValueFromId("Hunger", 50f);
-        Inventory.Get().AddItem("Roasted Meat", 1);
+        float hunger = c._HungerStateValue;
+        Inventory.Get().AddItem("Roasted Meat", 2);
         var popup = _logic.PopupsRef.ShareTheFoodPopup;
         Show(popup);
 
         UICamera.Notify(popup.GetComponentsInChildren<FoodSharingSlot>(true).First(f => f._AssignedItem == "Roasted Meat").gameObject, "OnClick", null);
         Click(popup, "Seat1");
 
-        Assert.Equal(0, Items("Roasted Meat"));
-        Assert.True(c._HungerStateValue < 50f);
+        Assert.Equal(1, Items("Roasted Meat"));
+        Assert.InRange(hunger - c._HungerStateValue, 12f, 22f);
     }
 
     [Fact]
@@ -244,18 +241,19 @@ public class CharactersTests : CampTestBase
         WaitForCamp();
         var c = Characters[0];
         c.AddToStateValueFromId("Depression", 50f);
-        Inventory.Get().AddItem("Beer", 1);
-        int beers = Items("Beer");
+        float depression = c._DepressionStateValue;
+        Inventory.Get().AddItem("Angelica Potion", 1);
+        int potions = Items("Angelica Potion");
         var inv = _logic.PopupsRef.InventoryPopup;
         inv.Display(c);
         Frames(15);
 
-        var slot = inv.GetComponentsInChildren<ItemSlot>().First(x => x.AssignedItemId == "Beer");
+        var slot = inv.GetComponentsInChildren<ItemSlot>().First(x => x.AssignedItemId == "Angelica Potion");
         slot.GetComponent<UIToggle>().value = true;
         Frames(2);
         Click(inv, "UseItemMode/UseItem");
 
-        Assert.Equal(beers - 1, Items("Beer"));
-        Assert.True(c._SicknessStateValue > 0f || c._DepressionStateValue < 50f);
+        Assert.Equal(potions - 1, Items("Angelica Potion"));
+        Assert.Equal(depression - 20f, c._DepressionStateValue, 3);   // ITEM_Angelica Potion: depression -20
     }
 }

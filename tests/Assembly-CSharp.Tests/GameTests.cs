@@ -233,19 +233,33 @@ public class GameTests : EngineTestBase, System.IDisposable
     }
 
     // J20: advancing time runs the assigned actions: Eirik harvests fruits with his skill, tiring; the water carriers fetch water.
+    // Morning and afternoon each run the camp's actions before the next step; from the evening, the time goes straight to the
+    // night, no action run.
     [Fact]
     public void J20_AdvancingTimeRunsTheAssignedCampActions()
     {
         NewGame();
         var eirik = Character("Eirik");
         float fatigue = eirik._FatigueStateValue, water = WaterSupplies.Get().GetSupplies(E_WaterType.NonPotableWater).Value;
-        int fruits = Items("Fresh Fruits");
+        var label = GameObject.Find("HUD/Day/TimeOfDay").GetComponent<UILabel>();
+        var fruits = new List<int> { Items("Fresh Fruits") };
+        Assert.Equal(Localization.Get("DayTime_0"), label.text);
 
         AdvanceTime();
+        fruits.Add(Items("Fresh Fruits"));
         Assert.Equal(1, Day._TimeOfDay);
-        Assert.True(Items("Fresh Fruits") > fruits);
+        Assert.Equal(Localization.Get("DayTime_1"), label.text);
         Assert.True(eirik._FatigueStateValue > fatigue);
         Assert.True(WaterSupplies.Get().GetSupplies(E_WaterType.NonPotableWater).Value > water);
+        AdvanceTime();
+        fruits.Add(Items("Fresh Fruits"));
+        Assert.Equal(Localization.Get("DayTime_2"), label.text);
+        Assert.True(Day._IsBeforeNight);
+
+        Do("click EndDay");
+        fruits.Add(Items("Fresh Fruits"));
+        Assert.True(Day._IsNight);
+        Assert.True(fruits[0] < fruits[1] && fruits[1] < fruits[2] && fruits[2] == fruits[3], string.Join(", ", fruits));
     }
 
     // J21: a day played to its end: the night gathers everyone at the fire, and the next morning finds each back where the
@@ -413,30 +427,6 @@ public class GameTests : EngineTestBase, System.IDisposable
             Items("Rope"), Day._DayNumber, Day._TimeOfDay, Day._WeatherManager.Weather,
         });
         Assert.InRange(Game._Timer.GlobalTimer, 5000f, 5100f);
-    }
-
-    // The day's steps: morning and afternoon each run the camp's actions before the next step; from the evening, the time
-    // goes straight to the night, no action run.
-    [Fact]
-    public void MorningAndAfternoonRunTheActionsAndTheEveningGoesStraightToTheNight()
-    {
-        NewGame();
-        var label = GameObject.Find("HUD/Day/TimeOfDay").GetComponent<UILabel>();
-        var fruits = new List<int> { Items("Fresh Fruits") };
-        Assert.Equal(Localization.Get("DayTime_0"), label.text);
-
-        AdvanceTime();
-        fruits.Add(Items("Fresh Fruits"));
-        Assert.Equal(Localization.Get("DayTime_1"), label.text);
-        AdvanceTime();
-        fruits.Add(Items("Fresh Fruits"));
-        Assert.Equal(Localization.Get("DayTime_2"), label.text);
-        Assert.True(Day._IsBeforeNight);
-
-        Do("click EndDay");
-        fruits.Add(Items("Fresh Fruits"));
-        Assert.True(Day._IsNight);
-        Assert.True(fruits[0] < fruits[1] && fruits[1] < fruits[2] && fruits[2] == fruits[3], string.Join(", ", fruits));
     }
 
     // The night's order: its dialogue first; then the day's hunger, before the water is shared; then the food; the fire

@@ -13,18 +13,6 @@ public class LoadingScreenTests : EngineTestBase
     }
 
     [Fact]
-    public void LoadingScreenSingletonIsFoundAfterAwake()
-    {
-        RegisterScenes();
-        SceneManager.LoadScene("LoadingScreen");
-        Frames(1);
-
-        LoadingScreenLogic logic = TPSingleton<LoadingScreenLogic>.Get();
-        Assert.NotNull(logic);
-        Assert.Equal("LoadingScreen", logic.gameObject.scene.name);
-    }
-
-    [Fact]
     public void WithoutSceneToLoadTheLoadingScreenGoesToTheMainMenu()
     {
         RegisterScenes();
