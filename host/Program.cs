@@ -1,10 +1,11 @@
 // The start program: does the engine's part for the game. It registers the scenes, loads the first one, runs the player
 // loop and feeds it the player's input, one command a line, from standard input or from a file named as argument:
 //   key <KeyCode>[+<KeyCode>] the key (or keys together, e.g. LeftShift+B) is pressed for one frame
-//   click [<button>]         a mouse click on the button (by name, Parent/name, handler or caption); alone: on nothing
+//   click [<button>]         a mouse click on the button (by name, Parent/name, handler or caption; an OnGUI button by its
+//                            text, an OnGUI text field by its control name); alone: on nothing
 //   rclick <button>          the same with the right mouse button (picks a character up to drop it on a slot)
 //   drag <from> <to>         a left-button drag from one control onto another (a character onto a slot, a ration, food)
-//   type <text>              typed into the selected input field (or the OnGUI text field, e.g. the debug console)
+//   type <text>              typed into the selected input field (or the focused OnGUI text field, else the debug console's)
 //   set <control> <value>    a slider's value (0..1), a toggle's (on/off), a popup list's or an input's
 //   wait <seconds>           game time passes
 //   show                     what the screen shows: the visible labels, then the controls with their state
@@ -230,10 +231,11 @@ namespace Host
             if (go == null)
             {
                 if (!gui || Controls().Any(g => Matches(g, name) && Visible(g))) return;
-                GUI.pressedButton = name;
+                GUI.pressedButton = GUI.clickedField = name;
                 Frame();
-                _out.WriteLine(GUI.pressedButton == null ? "pressed the GUI button " + name : "no button named " + name);
-                GUI.pressedButton = null;
+                _out.WriteLine(GUI.pressedButton == null ? "pressed the GUI button " + name
+                    : GUI.clickedField == null ? "clicked the GUI field " + name : "no button or field named " + name);
+                GUI.pressedButton = GUI.clickedField = null;
                 return;
             }
             if (!Enabled(go)) { _out.WriteLine("refused: " + go.name + " is disabled"); return; }
@@ -274,7 +276,16 @@ namespace Host
             if (input == null)
             {
                 var inputs = Object.FindObjectsOfType<UIInput>().Where(i => Visible(i.gameObject) && Blocker(i.gameObject) == null).ToList();
-                if (inputs.Count != 1 && Object.FindObjectsOfType<MonoBehaviour>().Any(m => m.isActiveAndEnabled && OnGui(m.GetType()) != null)) { EngineLoop.TypeText(text); return; }
+                if (inputs.Count != 1 && Object.FindObjectsOfType<MonoBehaviour>().Any(m => m.isActiveAndEnabled && OnGui(m.GetType()) != null))
+                {
+                    // Into the focused OnGUI field; with none, a click first on the unnamed one (the debug console's).
+                    if (GUI.focusedField == null) GUI.clickedField = "";
+                    EngineLoop.TypeText(text);
+                    Frame();
+                    if (GUI.focusedField == null) _out.WriteLine("no input field selected");
+                    GUI.clickedField = null;
+                    return;
+                }
                 if (inputs.Count != 1) { _out.WriteLine("no input field selected"); return; }
                 input = inputs[0];
             }
@@ -330,7 +341,7 @@ namespace Host
                 _out.WriteLine("  [" + c.name + "]" + (caption.Length > 0 ? " \"" + caption + "\"" : "") + state + (handlers.Length > 0 ? "  -> " + handlers : ""));
             }
             if (Object.FindObjectsOfType<MonoBehaviour>().Any(m => m.isActiveAndEnabled && OnGui(m.GetType()) != null))
-                _out.WriteLine("  (an OnGUI box is drawn: click its buttons by their text)");
+                _out.WriteLine("  (an OnGUI box is drawn: click its buttons by their text, its fields by their name)");
         }
     }
 }

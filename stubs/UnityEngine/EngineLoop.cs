@@ -120,7 +120,7 @@ namespace UnityEngine
             s_pendingDestroy.Clear(); s_timedDestroy.Clear(); s_assets.Clear(); s_destroying.Clear();
             s_deferDepth = 0; s_inFrame = false; s_quitSent = false; QuitRequested = false;
             s_sceneBuilders.Clear(); s_sceneOrder.Clear(); Resources.Reset();
-            SceneManager.Reset(); Time.Reset(); Input.Reset(); PlayerPrefs.Reload(); Errors.Clear();
+            SceneManager.Reset(); Time.Reset(); Input.Reset(); GUI.Reset(); PlayerPrefs.Reload(); Errors.Clear();
         }
 
         static string FindResourcesFolder()

@@ -89,15 +89,20 @@ public class MenuTests : EngineTestBase
     }
 
     [Fact]
-    public void J04TheQuickLoaderStartsANewGameWithoutProfile()
+    public void J04TheQuickLoaderLoadsTheProfileAndCheckpointTypedInItsFields()
     {
+        SeedProfile(1, 2);
         var player = new Player(_out);
         player.Start("TempLoadingMenu");
-        player.Do("click New Game (no profile)");
+        player.Do("click ProfileID");
+        player.Do("type 1");
+        player.Do("click CheckpointID");
+        player.Do("type 2");
+        player.Do("click Load");
         player.Do("wait 2");
 
-        Assert.Equal(-1, PlayerPrefs.GetInt("LoadProfileIndex"));
-        Assert.Equal(-2, PlayerPrefs.GetInt("LoadCheckpointIndex"));
+        Assert.Equal(1, PlayerPrefs.GetInt("LoadProfileIndex"));
+        Assert.Equal(2, PlayerPrefs.GetInt("LoadCheckpointIndex"));
         Assert.Equal("Game", Scene);
     }
 
