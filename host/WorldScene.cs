@@ -467,6 +467,7 @@ namespace Host
             Set(w, "_waterEffectsIDs", GameScene.StringTable((0f, ""), (1f, "Weather_RainGivesWater"), (2f, ""), (3f, "Weather_StormGivesWater")));
             Set(w, "_nightFatigueEffectsIDs", GameScene.StringTable((0f, ""), (1f, "Weather_Night_Fatigue_Effects_Rain"), (2f, "Weather_Night_Fatigue_Effects_Drought"), (3f, "Weather_Night_Fatigue_Effects_Storm")));
             Set(w, "_nightDepressionEffectsIDs", GameScene.StringTable((0f, ""), (1f, "Weather_Night_Depression_Effects_Rain"), (2f, "Weather_Night_Depression_Effects_Drought"), (3f, "Weather_Night_Depression_Effects_Storm")));
+            Set(w, "_campEntityDamageDueToStormRange", new Vector2(-10f, -5f));
             Set(w, "_fireOverNightEffectsIDs", GameScene.StringTable((0f, ""), (1f, "Weather_Night_DecreaseFire_Rain"), (2f, "Weather_Night_DecreaseFire_Drought"), (3f, "Weather_Night_DecreaseFire_Storm")));
             var colors = ScriptableObject.CreateInstance<DataFloatToColorTable>();
             Set(colors, "Table", new[] { Color.yellow, Color.blue, new Color(1f, 0.5f, 0f), Color.gray }.Select((c, i) => new DataFloatToColor { ValueThreshold = i, ColorValue = c }).ToList());

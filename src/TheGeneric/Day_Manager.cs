@@ -722,6 +722,16 @@ public class DayManager : TPSingleton<DayManager>
         _weatherManager.ApplyFireDecreaseOverNight();
         yield return DisplayDleAndTweenLight(nightFireCampEntity);
 
+        // The storm targets every built camp entity that has a condition: its special action lowers it in the next camp actions
+        if(_weatherManager.Weather == E_Weather.Storm)
+        {
+            foreach(CampEntity campEntity in TPSingleton<Logic>.Get(false).CampRoom.CampEntitiesExecutionOrder)
+            {
+                if(campEntity != null && campEntity._IsBuilt && campEntity.UsesConditionSystem)
+                    campEntity.TargetedByStorm = true;
+            }
+        }
+
     	TPSingleton<EffectsLog>.Get(false).SetDynamicLogToNormalMode(true);
     }
     private IEnumerator ApplyDayEffects()

@@ -457,4 +457,26 @@ public class GameTests : EngineTestBase, System.IDisposable
         Assert.Equal(new[] { "dialogue", "water hungrier", "food hungrier", "weather hungrier cooler worn day 2" },
             seen.Where((s, i) => !s.StartsWith("rotten") && (i == 0 || s != seen[i - 1])));
     }
+
+    // J60: a storm night targets the camp's built entities that have a condition; the next camp actions lower each one idle
+    // that day by the storm damage the weather popup announced.
+    [Fact]
+    public void J60_AStormNightLowersTheCampEntitiesConditionAsItsPopupAnnounced()
+    {
+        NewGame();
+        Do("key Pause", "key W", "key W", "key W", "key Pause");
+        Assert.Equal(E_Weather.Storm, Day._WeatherManager.Weather);
+        string announced = null;
+        PlayTheNight(step => announced ??= step == "weather" ? Popups.WeatherPopup.transform.Find("campEntityEffectsHolder/conditionEffects/Text").GetComponent<UILabel>().text : null);
+        var damage = System.Text.RegularExpressions.Regex.Matches(System.Text.RegularExpressions.Regex.Replace(announced, @"\[[^\]]*\]", ""), @"\d+(\.\d+)?")
+            .Select(m => float.Parse(m.Value, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+        var idle = Logic.Get().CampRoom.CampEntitiesExecutionOrder.Where(e => e._IsBuilt && e.UsesConditionSystem && !e._HasAssignedCharacters).ToList();
+        var before = idle.Select(e => e.Condition).ToList();
+
+        Do("click AdvanceTime");
+        Until(() => !Day._AdvancingTime, 180f);
+        Assert.Equal(2, damage.Length);
+        Assert.True(idle.Count >= 3);
+        Assert.All(idle.Select((e, i) => before[i] - e.Condition), loss => Assert.InRange(loss, damage[0] - 0.01f, damage[1] + 0.01f));
+    }
 }
