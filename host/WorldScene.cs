@@ -177,10 +177,12 @@ namespace Host
             {
                 var content = (GameObject)UnityEngine.Resources.Load("Prefabs/Rooms/RoomsContentTemplates/RoomContent_" + type);
                 if (content == null || content.GetComponent<AudioSource>() != null) continue;
-                content.AddComponent<AudioSource>().loop = true;
+                var source = content.AddComponent<AudioSource>();
+                source.loop = true;
                 var weatherSource = Child<AudioSource>(content, "WeatherAmbience");
                 weatherSource.loop = true;
                 var rc = content.GetComponent<RoomContent>();
+                Set(rc, "_ambientSource", source);
                 Set(rc, "AmbientSfxClip", Clip("Ambience_" + type));
                 Set(rc, "_weatherAmbientSource", weatherSource);
                 Set(rc, "_weatherVisuals", Enum.GetNames(typeof(E_Weather)).Select(w =>

@@ -352,6 +352,16 @@ public class WorldTestsInGame : EngineTestBase
     }
 
     [Fact]
+    public void J65_TheCampsAmbienceStillPlaysLongAfterItsClipsLength()
+    {
+        var player = InGame.Start(_screen);
+        var ambience = Logic.Get().CampRoom.GetComponentsInChildren<AudioSource>().First(a => a.isPlaying && a.clip.name == "Ambience_Camp");
+
+        player.Run(ambience.clip.length + 1f);
+        Assert.True(ambience.isPlaying);
+    }
+
+    [Fact]
     public void J65_TheMusicFollowsTheGameAndADialogueOverridesItUntilItEnds()
     {
         var player = InGame.Start(_screen);
