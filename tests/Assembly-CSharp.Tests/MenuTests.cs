@@ -266,6 +266,23 @@ public class MenuTests : EngineTestBase
         Assert.NotEqual(language, PlayerPrefs.GetString("Language"));
     }
 
+    // J68/J69 in the menu: Pause shows the debug panel's version in red; F2 then opens the console, whose log shows a typed
+    // command. The debug mode starts off, as in a new process (the Game scene turns it off, the menu doesn't).
+    [Fact]
+    public void J68J69PauseShowsTheDebugVersionAndF2OpensTheConsoleInTheMenu()
+    {
+        typeof(TPDebug).GetField("__globalInputs", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
+        var player = MainPage();
+        Assert.False(Visible("DebugPanel/Version"));
+
+        player.Do("key Pause");
+        Assert.True(Visible("DebugPanel/Version"));
+        Assert.Equal(Color.red, GameObject.Find("DebugPanel/Version").GetComponent<UILabel>().color);
+        player.Do("key F2");
+        player.Do("type hello;");
+        Assert.Contains("> hello", Text("DebugPanel/Console/Label"));
+    }
+
     // ---------------- rules ----------------
 
     [Fact]
