@@ -89,15 +89,20 @@ public class MenuTests : EngineTestBase
     }
 
     [Fact]
-    public void J04TheQuickLoaderStartsANewGameWithoutProfile()
+    public void J04TheQuickLoaderLoadsTheProfileAndCheckpointTypedInItsFields()
     {
+        SeedProfile(1, 2);
         var player = new Player(_out);
         player.Start("TempLoadingMenu");
-        player.Do("click New Game (no profile)");
+        player.Do("click ProfileID");
+        player.Do("type 1");
+        player.Do("click CheckpointID");
+        player.Do("type 2");
+        player.Do("click Load");
         player.Do("wait 2");
 
-        Assert.Equal(-1, PlayerPrefs.GetInt("LoadProfileIndex"));
-        Assert.Equal(-2, PlayerPrefs.GetInt("LoadCheckpointIndex"));
+        Assert.Equal(1, PlayerPrefs.GetInt("LoadProfileIndex"));
+        Assert.Equal(2, PlayerPrefs.GetInt("LoadCheckpointIndex"));
         Assert.Equal("Game", Scene);
     }
 
@@ -264,6 +269,23 @@ public class MenuTests : EngineTestBase
         Assert.Equal(0.5f, PlayerPrefs.GetFloat("MasterVolume"));
         Assert.Equal(0, PlayerPrefs.GetInt("ParallaxEnabled"));
         Assert.NotEqual(language, PlayerPrefs.GetString("Language"));
+    }
+
+    // J68/J69 in the menu: Pause shows the debug panel's version in red; F2 then opens the console, whose log shows a typed
+    // command. The debug mode starts off, as in a new process (the Game scene turns it off, the menu doesn't).
+    [Fact]
+    public void J68J69PauseShowsTheDebugVersionAndF2OpensTheConsoleInTheMenu()
+    {
+        typeof(TPDebug).GetField("__globalInputs", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
+        var player = MainPage();
+        Assert.False(Visible("DebugPanel/Version"));
+
+        player.Do("key Pause");
+        Assert.True(Visible("DebugPanel/Version"));
+        Assert.Equal(Color.red, GameObject.Find("DebugPanel/Version").GetComponent<UILabel>().color);
+        player.Do("key F2");
+        player.Do("type hello;");
+        Assert.Contains("> hello", Text("DebugPanel/Console/Label"));
     }
 
     // ---------------- rules ----------------
