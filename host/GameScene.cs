@@ -18,7 +18,9 @@ namespace Host
         void Update()
         {
             var entry = GetComponentInParent<CharacterSideBarEntry>();
-            if (entry != null && entry._Character != null) label.text = entry._Character.name;
+            if (entry == null || entry._Character == null) return;
+            label.text = entry._Character.name;
+            entry.name = entry._Character.name;   // its buttons are found as "Moira/CharSheet"
         }
     }
 
@@ -395,7 +397,8 @@ namespace Host
             return r;
         }
 
-        // The characters' side bar: an entry per character (its name, its activity and its skill), tutorial indicators.
+        // The characters' side bar: an entry per character (its name, its activity and its skill, its sheet, use-item and focus
+        // buttons), tutorial indicators.
         static void SideBar(CharactersSideBar bar)
         {
             var entry = EngineLoop.CreateAsset("CharacterEntry");
@@ -405,6 +408,9 @@ namespace Host
             entry.AddComponent<SideBarCaption>().label = Label(entry, "Name", "");
             var e = entry.AddComponent<CharacterSideBarEntry>();
             Set(e, "_activityLbl", Label(entry, "Activity", ""));
+            Button(entry, "CharSheet", "Sheet", e, "OnCharSheetBtnClicked");
+            Button(entry, "UseItem", "Use item", e, "OnUseItemBtnClicked");
+            Button(entry, "Focus", "Focus", e, "OnFocusBtnClicked");
             Child<CharacterSkillDisplay>(entry, "Skill");
             Fill(new[] { entry }, false);
             Set(bar, "_entryPrefabRef", entry);

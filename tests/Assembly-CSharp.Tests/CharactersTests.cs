@@ -118,13 +118,15 @@ public class CharactersTests : CampTestBase
     // ---------------- one test per job, as the player does it ----------------
     static string Text(Component popup, string path) => popup.transform.Find("Content/" + path).GetComponent<UILabel>().text;
 
+    static Host.Player Player() => new Host.Player(new System.IO.StringWriter());
+
     [Fact]
-    public void J42_TheCharacterSheetShowsACharacterAndGoesToTheNext()
+    public void J42_TheSideBarOpensACharactersSheetWhichGoesToTheNext()
     {
         WaitForCamp();
         var sheet = _logic.PopupsRef.CharacterSheetPopup;
-        sheet.Display(Characters[0]);
-        Frames(15);
+        Player().Do("click SideBarToggle", "wait 1", "click " + Characters[0].name + "/CharSheet", "wait 1");
+        Assert.True(sheet._Visible);
         Assert.Equal(Characters[0]._Name, Text(sheet, "Name"));
 
         Click(sheet, "NextCharacter");
