@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -229,6 +230,7 @@ public class CharactersTests : CampTestBase
         _logic.StartCoroutine(CharactersManager.Get().TryFinalizeCharacterDeath(dead));
         Frames(300);
         Assert.DoesNotContain(dead, Characters);
+        Assert.DoesNotContain(dead, SideBar());
         Assert.True(_logic.PopupsRef.CharacterDeathPopup._Visible);
         _logic.PopupsRef.CharacterDeathPopup.Hide();
         Frames(30);
@@ -238,7 +240,11 @@ public class CharactersTests : CampTestBase
         new Host.Player(new System.IO.StringWriter()).Do("click Moira (camp)", "click Character sheet", "click Dismiss", "wait 2", "click Continue", "wait 10");
         Assert.DoesNotContain(kicked, Characters);
         Assert.Equal("Kicked", kicked._DeathCause);
+        Assert.Equal(Characters, SideBar());
     }
+
+    // The characters the side bar has an entry for, in its order.
+    List<CharacterEntity> SideBar() => _logic.CampHudMiscRef.CharactersSideBar.GetComponentsInChildren<CharacterSideBarEntry>().Select(e => e._Character).ToList();
 
     [Fact]
     public void J49_AnItemUsedFromTheInventoryActsOnTheCharacter()

@@ -159,6 +159,10 @@ public class CharactersSideBar : TPBehavior
                 {
                         RefreshContent();
                 }
+                else
+                {
+                        _entries = _grid.GetComponentsInChildren<CharacterSideBarEntry>();
+                }
         }
 
         public void RefreshContent()
