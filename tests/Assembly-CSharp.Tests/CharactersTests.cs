@@ -135,6 +135,22 @@ public class CharactersTests : CampTestBase
         Assert.Equal(Characters[1]._Name, Text(sheet, "Name"));
     }
 
+    // Eirik's traits were shown on his sheet; Kari's sheet, opened on another page, lists hers only when its traits page opens.
+    [Fact]
+    public void J42_TheTraitsPageShowsThatCharactersTraitsOnly()
+    {
+        WaitForCamp();
+        var sheet = _logic.PopupsRef.CharacterSheetPopup;
+        Characters.First(c => c.name == "Eirik").AddTrait("Strong Armor 2");
+        Characters.First(c => c.name == "Kari").AddTrait("Excited");
+        var player = Player();
+        player.Do("click SideBarToggle", "wait 1", "click Eirik/CharSheet", "wait 1", "click TraitsPageTab", "key Escape", "wait 1");
+        player.Do("click Kari/CharSheet", "wait 1", "click TraitsPageTab", "wait 1");
+
+        var shown = sheet.GetComponentsInChildren<TraitDisplay>().Where(d => Host.Player.Visible(d.gameObject)).Select(d => d.TraitData._ID);
+        Assert.Equal(new[] { "Excited" }, shown);
+    }
+
     [Fact]
     public void J43_TheNightHungerListMakesEveryoneHungrier()
     {

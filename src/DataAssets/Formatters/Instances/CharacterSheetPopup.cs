@@ -133,8 +133,8 @@ public class CharacterSheetPopup : FadingPopup {
         }
 
         // traits
-        List<TraitDisplay> badTraitDisplaysPool = new List<TraitDisplay>(_badTraitsHolder.GetComponentsInChildren<TraitDisplay>());
-        List<TraitDisplay> goodTraitDisplaysPool = new List<TraitDisplay>(_goodTraitsHolder.GetComponentsInChildren<TraitDisplay>());
+        List<TraitDisplay> badTraitDisplaysPool = new List<TraitDisplay>(_badTraitsHolder.GetComponentsInChildren<TraitDisplay>(true));
+        List<TraitDisplay> goodTraitDisplaysPool = new List<TraitDisplay>(_goodTraitsHolder.GetComponentsInChildren<TraitDisplay>(true));
         int badTraitsIndex = 0;
         int goodTraitsIndex = 0;
         int newTraitsNotificationValue = 0;
