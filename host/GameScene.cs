@@ -751,6 +751,7 @@ namespace Host
                 if (e.name == "Workshop") cactions.AddComponent<CA_OpenCraftingPopup>();
                 if (e.name == "Forge") cactions.AddComponent<CA_OpenForgingPopup>();
                 var entity = (CampEntity)ego.AddComponent(e.entity);
+                Set(entity, "_cooperationOpinionOffset", new Vector2(1f, 3f));   // working side by side, opinions of each other rise
                 if (e.name == "Exploration")
                 {
                     // Exploring in the normal or in the stealth mode: the changing action and the context actions switching it.

@@ -263,6 +263,19 @@ public class CharactersTests : CampTestBase
     List<CharacterEntity> SideBar() => _logic.CampHudMiscRef.CharactersSideBar.GetComponentsInChildren<CharacterSideBarEntry>().Select(e => e._Character).ToList();
 
     [Fact]
+    public void J48_WorkingTogetherRaisesTheirOpinionsOfEachOther()
+    {
+        WaitForCamp();
+        var (a, b) = (Characters[0], Characters[1]);
+        float ab = a.GetOpinionValue(b.name), ba = b.GetOpinionValue(a.name);
+
+        RunTurn(Assign("Hunting", a, b));
+
+        Assert.True(a.GetOpinionValue(b.name) > ab);
+        Assert.True(b.GetOpinionValue(a.name) > ba);
+    }
+
+    [Fact]
     public void J49_AnItemUsedFromTheInventoryActsOnTheCharacter()
     {
         WaitForCamp();
