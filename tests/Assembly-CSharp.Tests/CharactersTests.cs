@@ -165,6 +165,7 @@ public class CharactersTests : CampTestBase
         Frames(5);
     }
 
+    // A non-potable ration quenches thirst as well (the share offers both stocks and shows the drinker's thirst after either).
     [Fact]
     public void J44_ARationDroppedOnAThirstyCharacterIsDrunk()
     {
@@ -172,17 +173,17 @@ public class CharactersTests : CampTestBase
         SeatEveryoneAtTheFire();
         var c = _logic.GetCampEntity("NightFireCamp")._Slots[0].AssignedCharacter;
         c.ApplyNightThirstEffects();
-        Water(E_WaterType.PotableWater).Value = 3f;
+        Water(E_WaterType.NonPotableWater).Value = 3f;
         var popup = _logic.PopupsRef.ShareTheWaterPopup;
         Show(popup);
 
-        UICamera.Notify(popup.transform.Find("PotableStock").gameObject, "OnClick", null);
+        UICamera.Notify(popup.transform.Find("NonPotableStock").gameObject, "OnClick", null);
         Click(popup, "Seat1");
         UICamera.Notify(popup.transform.Find("FinishSharing").gameObject, "OnClick", null);
         Frames(200);
 
         Assert.Equal(0, c._Thirst);
-        Assert.Equal(2f, Water(E_WaterType.PotableWater).Value);
+        Assert.Equal(2f, Water(E_WaterType.NonPotableWater).Value);
     }
 
     [Fact]

@@ -2949,7 +2949,7 @@ public class CharacterEntity : LivingEntity
 
 	public void Drink(E_WaterType waterType, float waterQuantity)
 	{
-		if (waterType == E_WaterType.PotableWater)
+		if (waterType == E_WaterType.PotableWater || waterType == E_WaterType.NonPotableWater)
 		{
 			float hydration = WaterSupplies.Get().GetHydration(waterQuantity);
 			_Thirst -= (int)hydration + (UnityEngine.Random.Range(0f, 1f) < hydration - (int)hydration ? 1 : 0); // Using a random to round the decimal part of the hydration, Example: hydration = 7.3 --> 7 - 30% chance to be 8 
