@@ -460,7 +460,7 @@ namespace Host
             for (int i = 0; i < work.Count; i++)
             {
                 var (mb, depth) = work[i];
-                if (mb.GetType().Assembly != s_game || depth > 2) continue;
+                if (mb.GetType().Assembly != s_game || depth > 3) continue;   // e.g. a heal display's trait display's portrait's sprites
                 foreach (var c in FillObject(mb, mb.gameObject, scene, 0))
                     foreach (var n in c.GetComponents<MonoBehaviour>()) if (!work.Exists(w => w.mb == n)) work.Add((n, depth + 1));
             }

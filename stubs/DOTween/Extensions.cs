@@ -13,10 +13,11 @@ namespace DG.Tweening
             Complete(t, false);
         }
 
-        // withCallbacks: also fire the callbacks inside a sequence (the tween's own OnComplete always fires).
+        // withCallbacks: also fire the callbacks inside a sequence (the tween's own OnComplete always fires). A null tween is
+        // ignored, as DOTween does (it only logs it at its verbose level).
         public static void Complete(this Tween t, bool withCallbacks)
         {
-            if (!t.active || t.loops < 0)
+            if (t == null || !t.active || t.loops < 0)
                 return;
             t.Goto(t.FullDuration, withCallbacks, true);
             if (t.parent == null)

@@ -296,4 +296,27 @@ public class CharactersTests : CampTestBase
         Assert.Equal(beers - 1, Items("Beer"));
         Assert.True(c._SicknessStateValue > 0f || c._DepressionStateValue < 50f);
     }
+
+    // A cure potion chosen for a sick character lists her diseases; used until they are gone (heals that fail and heals that
+    // pass, each shown over the last one), nothing throws.
+    [Fact]
+    public void J49_ACurePotionChosenForASickCharacterListsHerDiseasesAndHealsThem()
+    {
+        WaitForCamp();
+        var c = Characters.First(x => x.name == "Moira");
+        c.AddTrait("Chronic Disease");
+        c.AddTrait("Fever");
+        Inventory.Get().AddItem("Cure Potion", 20);
+        var inv = _logic.PopupsRef.InventoryPopup;
+        var player = Player();
+        player.Do("click SideBarToggle", "wait 1", "click Moira/UseItem", "wait 1", "click Cure Potion");
+
+        var listed = inv.GetComponentsInChildren<TraitDisplay>().Where(d => d.transform.parent.name == "Grid").Select(d => d.TraitData._ID);
+        Assert.Equal(new[] { "Chronic Disease", "Fever" }, listed.OrderBy(x => x));
+        for (int i = 0; i < 20 && c._TraitsManager.GetTraitsByType(E_TraitType.Diseases)?.Count > 0; i++)
+            player.Do("click UseItem", "wait 1");
+
+        Assert.Empty(c._TraitsManager.GetTraitsByType(E_TraitType.Diseases) ?? new List<CharacterTrait>());
+        Assert.DoesNotContain(EngineLoop.Errors, e => e.Contains("Exception"));
+    }
 }
