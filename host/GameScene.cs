@@ -24,6 +24,19 @@ namespace Host
         }
     }
 
+    // The HUD's changing parts as HudDisplayManager's animator switches them (its states Camp, EndDay, CampAtNight,
+    // AutoVisitRooms, BackToCamp): a part is opaque in the states that show it, transparent in the others.
+    public class HudParts : MonoBehaviour
+    {
+        public readonly List<(UIWidget part, string[] states)> parts = new();
+
+        void LateUpdate()   // after the coroutines, as the animator applies a state the frame it is set
+        {
+            int state = GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).shortNameHash;
+            foreach (var (part, states) in parts) part.alpha = states.Any(s => Animator.StringToHash(s) == state) ? 1f : 0f;
+        }
+    }
+
     public static class GameScene
     {
         // The first day's characters, as the tutorial and the side bar name them (CharactersManager.DBG_RandomCharacters
@@ -188,6 +201,14 @@ namespace Host
             b.AttritionPopupBtn = Button(hud, "Attrition", "Attrition", p.CampEntitiesAttritionPopup, "HideOthersAndDisplay");
             b.WaterFireBtn = Button(hud, "WaterFire", "Water and fire", p.WaterSuppliesPopup, "Display");
             b.QuestsLogBtn = Button(hud, "QuestsLog", "Quests", null, null);
+            // The time buttons show in the camp (Advance time by day, End the day in the evening), Back to camp in a room.
+            var hudAnimator = hud.AddComponent<Animator>();
+            hudAnimator.runtimeAnimatorController = new RuntimeAnimatorController { name = "ChangingHudParts" };
+            hudAnimator.Play("Camp");
+            Set(hudDisplay, "_changingHudPartsAnimator", hudAnimator);
+            var hudParts = hud.AddComponent<HudParts>();
+            foreach (var (button, states) in new[] { (b.AdvanceTimeBtn, new[] { "Camp" }), (b.EndDayBtn, new[] { "EndDay" }), (b.BackToCampBtn, new[] { "BackToCamp", "AutoVisitRooms" }) })
+                hudParts.parts.Add((button.gameObject.AddComponent<UIWidget>(), states));
             b.CampScreenBtns = new CampScreenScrollBtn[3];
             for (int i = 0; i < 3; i++)
             {

@@ -96,7 +96,7 @@ public class DialogueTestsInGame : EngineTestBase
         var popup = Logic.Get().PopupsRef.DialoguePopup;
         for (int i = 0; i < 2; i++)                              // morning, afternoon, then the evening
         {
-            player.Do("click EndDay");
+            player.Do("click AdvanceTime");
             player.RunUntil(() => !DayManager.Get()._AdvancingTime, 30f);
         }
         Assert.True(DayManager.Get()._IsBeforeNight);

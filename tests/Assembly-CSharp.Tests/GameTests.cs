@@ -158,6 +158,8 @@ public class GameTests : EngineTestBase, System.IDisposable
     {
         NewGame();
         Day.Load(1, 2);   // the evening
+        HudDisplayManager.Get().EnableCorrectHUD();   // its HUD, as the camp opening on a loaded evening switches it
+        Frames(1);
         PlayTheNight();
 
         Assert.True(SaveExists(1));
@@ -446,6 +448,8 @@ public class GameTests : EngineTestBase, System.IDisposable
     {
         NewGame();
         Day.Load(1, 2);
+        HudDisplayManager.Get().EnableCorrectHUD();
+        Frames(1);
         FireIntensityManager.Get().Value = 50f;
         var moira = Character("Moira");
         var shelter = Game.GetCampEntity("Shelter");

@@ -240,10 +240,15 @@ public class WorldTestsInGame : EngineTestBase
         Assert.Equal(RoomAt(1, 0), Logic.Get().CurrentRoom);
         Assert.False(InGame.Flag("MISC_CurrentRoomIsCamp").value);
 
-        player.Do("click Tile_1,0", "click BackToCamp");
+        player.Do("click Tile_1,0", "click AdvanceTime");   // a room's HUD has no time buttons
+        Assert.Equal(0, DayManager.Get()._TimeOfDay);                    // still the morning
+        Assert.False(Host.Player.Visible(Logic.Get().ButtonsRef.EndDayBtn.gameObject));
+
+        player.Do("click BackToCamp");
         player.Run(3f);
         Assert.Equal(Logic.Get().CampRoom, Logic.Get().CurrentRoom);
         Assert.True(InGame.Flag("MISC_CurrentRoomIsCamp").value);
+        Assert.True(Host.Player.Visible(Logic.Get().ButtonsRef.AdvanceTimeBtn.gameObject));
     }
 
     [Fact]
