@@ -207,7 +207,7 @@ namespace Host
 
         // A character's neutral face with the parts the expression animator stops (mouth animation, eyebrows, blinking
         // eyes): made blank, or completed if the Game scene registered a simpler one.
-        static void RegisterFace(string id)
+        internal static void RegisterFace(string id)
         {
             string path = "Prefabs/Interface/Dialogues/Faces/" + id + "/" + id + "_Neutral";
             var face = Resources.Load(path) as GameObject;

@@ -78,7 +78,8 @@ namespace Host
     {
         public static readonly string[] Faces = BattleAssets.PlayableCharacters.Concat(new[] { "Freyja" }).ToArray();
         // Room entities with a conversation of their own in the database; the others share VALIDATED/RoomEntities/Entity_Generic/0.
-        public static readonly string[] TalkingEntities = { "Entity_Wheat", "Entity_StrandedBarrels", "Entity_Grave", "Entity_Chest" };
+        public static readonly string[] TalkingEntities = { "Entity_Wheat", "Entity_StrandedBarrels", "Entity_Grave", "Entity_Chest",
+            "Entity_Tomoe", "Entity_Angelico", "Entity_YaghoubParvaneh", "Entity_KnutSolveig", "Entity_Eustache", "Entity_Cisse", "Entity_Gudrun", "Entity_Shanaw" };
         const BindingFlags Any = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
 
         // Adds the world's objects and data to the Game scene; called by its builder before the placeholders are filled.

@@ -279,6 +279,31 @@ public class WorldTestsInGame : EngineTestBase
     }
 
     [Fact]
+    public void J48_ARecruitsConversationBringsTheRecruitIntoTheCampWithThePopup()
+    {
+        var player = InGame.Start(_screen);
+        player.TravelTo(InGame.Tile(E_RoomType.Forest, 2));
+        var room = Logic.Get().CurrentRoom;
+        Assert.Contains(room._Entities, e => e.name == "Entity_Tomoe");
+
+        player.Do("click Tomoe", "click Slot0/CActionButton", "click Choice1", "click Validate");   // Inspect
+        player.Next();
+        player.Answer(1);                                                                           // "Offer a place at the camp."
+        player.Next();
+        player.Next();
+        var popup = Logic.Get().PopupsRef.CharactersRecrutedPopup;
+        Assert.True(player.RunUntil(() => popup._Visible));
+
+        var tomoe = CharactersManager.Get().GetCharacter("LadyTomoe", false);
+        Assert.NotNull(tomoe);
+        Assert.Contains("(LadyTomoe's face)", popup.GetComponentsInChildren<UILabel>().Select(l => l.text));
+        Assert.DoesNotContain(room._Entities, e => e.name == "Entity_Tomoe");
+        player.Do("click OK", "click BackToCamp");
+        player.Run(3f);
+        Assert.NotNull(tomoe.CurrentSlot);
+    }
+
+    [Fact]
     public void J58_AQuestValidatedInPlayShowsDoneOnTheHudAndInTheLogWhichCanHideIt()
     {
         var player = InGame.Start(_screen);

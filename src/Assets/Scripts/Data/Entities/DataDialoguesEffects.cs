@@ -4,7 +4,19 @@ using System.Collections.Generic;
 // (Assets/Scripts/Data/DataDialoguesEffects.cs holds another program's lists and is left out of the build.)
 public static class DataDialoguesEffects
 {
-	private static readonly Dictionary<string, DataUsableItemEffectList> _effectsLists = new Dictionary<string, DataUsableItemEffectList>();
+	private static readonly Dictionary<string, DataUsableItemEffectList> _effectsLists = new Dictionary<string, DataUsableItemEffectList>()
+	{
+		// Recruitment: the last line of a recruit's conversation (VALIDATED/RoomEntities/Entity_{recruit}/0) brings the recruit into
+		// the camp and off the map.
+		{"DIALOGUE_D0206_004", new DataUIEList_And(DataUIE.AddCharacter("LadyTomoe"), DataUIE.SetFlag("MISC_FirstRecruit", true), DataUIE.KillEntityInCurrentRoom("Entity_Tomoe"))},
+		{"DIALOGUE_D0207_004", new DataUIEList_And(DataUIE.AddCharacter("Angelico"), DataUIE.SetFlag("MISC_FirstRecruit", true), DataUIE.KillEntityInCurrentRoom("Entity_Angelico"))},
+		{"DIALOGUE_D0208_004", new DataUIEList_And(DataUIE.AddCharacter("Yaghoub"), DataUIE.AddCharacter("Parvaneh"), DataUIE.SetFlag("MISC_FirstRecruit", true), DataUIE.KillEntityInCurrentRoom("Entity_YaghoubParvaneh"))},
+		{"DIALOGUE_D0209_004", new DataUIEList_And(DataUIE.AddCharacter("Knut"), DataUIE.AddCharacter("Solveig"), DataUIE.SetFlag("MISC_FirstRecruit", true), DataUIE.KillEntityInCurrentRoom("Entity_KnutSolveig"))},
+		{"DIALOGUE_D0210_004", new DataUIEList_And(DataUIE.AddCharacter("Eustache"), DataUIE.SetFlag("MISC_FirstRecruit", true), DataUIE.KillEntityInCurrentRoom("Entity_Eustache"))},
+		{"DIALOGUE_D0211_004", new DataUIEList_And(DataUIE.AddCharacter("Cisse"), DataUIE.SetFlag("MISC_FirstRecruit", true), DataUIE.KillEntityInCurrentRoom("Entity_Cisse"))},
+		{"DIALOGUE_D0212_004", new DataUIEList_And(DataUIE.AddCharacter("Gudrun"), DataUIE.SetFlag("MISC_FirstRecruit", true), DataUIE.KillEntityInCurrentRoom("Entity_Gudrun"))},
+		{"DIALOGUE_D0213_004", new DataUIEList_And(DataUIE.AddCharacter("Shanaw"), DataUIE.SetFlag("MISC_FirstRecruit", true), DataUIE.KillEntityInCurrentRoom("Entity_Shanaw"))},
+	};
 
 	public static DataUsableItemEffectList GetEffectsList(string listId)
 	{

@@ -865,6 +865,13 @@ public class DialoguePopup : FadingPopup, IDialogueUI
 			TPSingleton<SaveManager>.Get(false).UnblockSave();
 		}
 
+		// Characters recruited by the conversation
+		if (TPSingleton<CharactersManager>.Get(false)._NewCharacters.Count > 0)
+		{
+			yield return base.WaitForClosure();
+			TPSingleton<Logic>.Get(false).PopupsRef.CharactersRecrutedPopup.Display();
+		}
+
 		_StillOpenDespiteVisuallyClosed = false;
 	}
 
