@@ -18,7 +18,22 @@ namespace Host
         void Update()
         {
             var entry = GetComponentInParent<CharacterSideBarEntry>();
-            if (entry != null && entry._Character != null) label.text = entry._Character.name;
+            if (entry == null || entry._Character == null) return;
+            label.text = entry._Character.name;
+            entry.name = entry._Character.name;   // its buttons are found as "Moira/CharSheet"
+        }
+    }
+
+    // The HUD's changing parts as HudDisplayManager's animator switches them (its states Camp, EndDay, CampAtNight,
+    // AutoVisitRooms, BackToCamp): a part is opaque in the states that show it, transparent in the others.
+    public class HudParts : MonoBehaviour
+    {
+        public readonly List<(UIWidget part, string[] states)> parts = new();
+
+        void LateUpdate()   // after the coroutines, as the animator applies a state the frame it is set
+        {
+            int state = GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).shortNameHash;
+            foreach (var (part, states) in parts) part.alpha = states.Any(s => Animator.StringToHash(s) == state) ? 1f : 0f;
         }
     }
 
@@ -199,6 +214,14 @@ namespace Host
             b.AttritionPopupBtn = Button(hud, "Attrition", "Attrition", p.CampEntitiesAttritionPopup, "HideOthersAndDisplay");
             b.WaterFireBtn = Button(hud, "WaterFire", "Water and fire", p.WaterSuppliesPopup, "Display");
             b.QuestsLogBtn = Button(hud, "QuestsLog", "Quests", null, null);
+            // The time buttons show in the camp (Advance time by day, End the day in the evening), Back to camp in a room.
+            var hudAnimator = hud.AddComponent<Animator>();
+            hudAnimator.runtimeAnimatorController = new RuntimeAnimatorController { name = "ChangingHudParts" };
+            hudAnimator.Play("Camp");
+            Set(hudDisplay, "_changingHudPartsAnimator", hudAnimator);
+            var hudParts = hud.AddComponent<HudParts>();
+            foreach (var (button, states) in new[] { (b.AdvanceTimeBtn, new[] { "Camp" }), (b.EndDayBtn, new[] { "EndDay" }), (b.BackToCampBtn, new[] { "BackToCamp", "AutoVisitRooms" }) })
+                hudParts.parts.Add((button.gameObject.AddComponent<UIWidget>(), states));
             b.CampScreenBtns = new CampScreenScrollBtn[3];
             for (int i = 0; i < 3; i++)
             {
@@ -416,7 +439,8 @@ namespace Host
             return r;
         }
 
-        // The characters' side bar: an entry per character (its name, its activity and its skill), tutorial indicators.
+        // The characters' side bar: an entry per character (its name, its activity and its skill, its sheet, use-item and focus
+        // buttons), tutorial indicators.
         static void SideBar(CharactersSideBar bar)
         {
             var entry = EngineLoop.CreateAsset("CharacterEntry");
@@ -426,6 +450,9 @@ namespace Host
             entry.AddComponent<SideBarCaption>().label = Label(entry, "Name", "");
             var e = entry.AddComponent<CharacterSideBarEntry>();
             Set(e, "_activityLbl", Label(entry, "Activity", ""));
+            Button(entry, "CharSheet", "Sheet", e, "OnCharSheetBtnClicked");
+            Button(entry, "UseItem", "Use item", e, "OnUseItemBtnClicked");
+            Button(entry, "Focus", "Focus", e, "OnFocusBtnClicked");
             Child<CharacterSkillDisplay>(entry, "Skill");
             Fill(new[] { entry }, false);
             Set(bar, "_entryPrefabRef", entry);
@@ -475,7 +502,7 @@ namespace Host
             for (int i = 0; i < work.Count; i++)
             {
                 var (mb, depth) = work[i];
-                if (mb.GetType().Assembly != s_game || depth > 2) continue;
+                if (mb.GetType().Assembly != s_game || depth > 3) continue;   // e.g. a heal display's trait display's portrait's sprites
                 foreach (var c in FillObject(mb, mb.gameObject, scene, 0))
                     foreach (var n in c.GetComponents<MonoBehaviour>()) if (!work.Exists(w => w.mb == n)) work.Add((n, depth + 1));
             }
@@ -766,6 +793,7 @@ namespace Host
                 if (e.name == "Workshop") cactions.AddComponent<CA_OpenCraftingPopup>();
                 if (e.name == "Forge") cactions.AddComponent<CA_OpenForgingPopup>();
                 var entity = (CampEntity)ego.AddComponent(e.entity);
+                Set(entity, "_cooperationOpinionOffset", new Vector2(1f, 3f));   // working side by side, opinions of each other rise
                 if (e.name == "Exploration")
                 {
                     // Exploring in the normal or in the stealth mode: the changing action and the context actions switching it.

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -105,18 +106,36 @@ public class CharactersTests : CampTestBase
     // ---------------- one test per job, as the player does it ----------------
     static string Text(Component popup, string path) => popup.transform.Find("Content/" + path).GetComponent<UILabel>().text;
 
+    static Host.Player Player() => new Host.Player(new System.IO.StringWriter());
+
     [Fact]
-    public void J42_TheCharacterSheetShowsACharacterAndGoesToTheNext()
+    public void J42_TheSideBarOpensACharactersSheetWhichGoesToTheNext()
     {
         WaitForCamp();
         var sheet = _logic.PopupsRef.CharacterSheetPopup;
-        sheet.Display(Characters[0]);
-        Frames(15);
+        Player().Do("click SideBarToggle", "wait 1", "click " + Characters[0].name + "/CharSheet", "wait 1");
+        Assert.True(sheet._Visible);
         Assert.Equal(Characters[0]._Name, Text(sheet, "Name"));
 
         Click(sheet, "NextCharacter");
 
         Assert.Equal(Characters[1]._Name, Text(sheet, "Name"));
+    }
+
+    // Eirik's traits were shown on his sheet; Kari's sheet, opened on another page, lists hers only when its traits page opens.
+    [Fact]
+    public void J42_TheTraitsPageShowsThatCharactersTraitsOnly()
+    {
+        WaitForCamp();
+        var sheet = _logic.PopupsRef.CharacterSheetPopup;
+        Characters.First(c => c.name == "Eirik").AddTrait("Strong Armor 2");
+        Characters.First(c => c.name == "Kari").AddTrait("Excited");
+        var player = Player();
+        player.Do("click SideBarToggle", "wait 1", "click Eirik/CharSheet", "wait 1", "click TraitsPageTab", "key Escape", "wait 1");
+        player.Do("click Kari/CharSheet", "wait 1", "click TraitsPageTab", "wait 1");
+
+        var shown = sheet.GetComponentsInChildren<TraitDisplay>().Where(d => Host.Player.Visible(d.gameObject)).Select(d => d.TraitData._ID);
+        Assert.Equal(new[] { "Excited" }, shown);
     }
 
     // J43: the night's day effects (DayManager.ApplyDayEffects): its hunger list adds 15 to 20 hunger to everyone, and each
@@ -141,6 +160,7 @@ public class CharactersTests : CampTestBase
         Frames(5);
     }
 
+    // A non-potable ration quenches thirst as well (the share offers both stocks and shows the drinker's thirst after either).
     [Fact]
     public void J44_ARationDroppedOnAThirstyCharacterIsDrunk()
     {
@@ -148,17 +168,17 @@ public class CharactersTests : CampTestBase
         SeatEveryoneAtTheFire();
         var c = _logic.GetCampEntity("NightFireCamp")._Slots[0].AssignedCharacter;
         c.ApplyNightThirstEffects();
-        Water(E_WaterType.PotableWater).Value = 3f;
+        Water(E_WaterType.NonPotableWater).Value = 3f;
         var popup = _logic.PopupsRef.ShareTheWaterPopup;
         Show(popup);
 
-        UICamera.Notify(popup.transform.Find("PotableStock").gameObject, "OnClick", null);
+        UICamera.Notify(popup.transform.Find("NonPotableStock").gameObject, "OnClick", null);
         Click(popup, "Seat1");
         UICamera.Notify(popup.transform.Find("FinishSharing").gameObject, "OnClick", null);
         Frames(200);
 
         Assert.Equal(0, c._Thirst);
-        Assert.Equal(2f, Water(E_WaterType.PotableWater).Value);
+        Assert.Equal(2f, Water(E_WaterType.NonPotableWater).Value);
     }
 
     // J45: one of the two roasted meats, dropped on a hungry character, is eaten and relieves 12 to 22 hunger.
@@ -224,6 +244,7 @@ public class CharactersTests : CampTestBase
         _logic.StartCoroutine(CharactersManager.Get().TryFinalizeCharacterDeath(dead));
         Frames(300);
         Assert.DoesNotContain(dead, Characters);
+        Assert.DoesNotContain(dead, SideBar());
         Assert.True(_logic.PopupsRef.CharacterDeathPopup._Visible);
         _logic.PopupsRef.CharacterDeathPopup.Hide();
         Frames(30);
@@ -233,6 +254,23 @@ public class CharactersTests : CampTestBase
         new Host.Player(new System.IO.StringWriter()).Do("click Moira (camp)", "click Character sheet", "click Dismiss", "wait 2", "click Continue", "wait 10");
         Assert.DoesNotContain(kicked, Characters);
         Assert.Equal("Kicked", kicked._DeathCause);
+        Assert.Equal(Characters, SideBar());
+    }
+
+    // The characters the side bar has an entry for, in its order.
+    List<CharacterEntity> SideBar() => _logic.CampHudMiscRef.CharactersSideBar.GetComponentsInChildren<CharacterSideBarEntry>().Select(e => e._Character).ToList();
+
+    [Fact]
+    public void J48_WorkingTogetherRaisesTheirOpinionsOfEachOther()
+    {
+        WaitForCamp();
+        var (a, b) = (Characters[0], Characters[1]);
+        float ab = a.GetOpinionValue(b.name), ba = b.GetOpinionValue(a.name);
+
+        RunTurn(Assign("Hunting", a, b));
+
+        Assert.True(a.GetOpinionValue(b.name) > ab);
+        Assert.True(b.GetOpinionValue(a.name) > ba);
     }
 
     [Fact]
@@ -255,5 +293,28 @@ public class CharactersTests : CampTestBase
 
         Assert.Equal(potions - 1, Items("Angelica Potion"));
         Assert.Equal(depression - 20f, c._DepressionStateValue, 3);   // ITEM_Angelica Potion: depression -20
+    }
+
+    // A cure potion chosen for a sick character lists her diseases; used until they are gone (heals that fail and heals that
+    // pass, each shown over the last one), nothing throws.
+    [Fact]
+    public void J49_ACurePotionChosenForASickCharacterListsHerDiseasesAndHealsThem()
+    {
+        WaitForCamp();
+        var c = Characters.First(x => x.name == "Moira");
+        c.AddTrait("Chronic Disease");
+        c.AddTrait("Fever");
+        Inventory.Get().AddItem("Cure Potion", 20);
+        var inv = _logic.PopupsRef.InventoryPopup;
+        var player = Player();
+        player.Do("click SideBarToggle", "wait 1", "click Moira/UseItem", "wait 1", "click Cure Potion");
+
+        var listed = inv.GetComponentsInChildren<TraitDisplay>().Where(d => d.transform.parent.name == "Grid").Select(d => d.TraitData._ID);
+        Assert.Equal(new[] { "Chronic Disease", "Fever" }, listed.OrderBy(x => x));
+        for (int i = 0; i < 20 && c._TraitsManager.GetTraitsByType(E_TraitType.Diseases)?.Count > 0; i++)
+            player.Do("click UseItem", "wait 1");
+
+        Assert.Empty(c._TraitsManager.GetTraitsByType(E_TraitType.Diseases) ?? new List<CharacterTrait>());
+        Assert.DoesNotContain(EngineLoop.Errors, e => e.Contains("Exception"));
     }
 }

@@ -240,10 +240,15 @@ public class WorldTestsInGame : EngineTestBase
         Assert.Equal(RoomAt(1, 0), Logic.Get().CurrentRoom);
         Assert.False(InGame.Flag("MISC_CurrentRoomIsCamp").value);
 
-        player.Do("click Tile_1,0", "click BackToCamp");
+        player.Do("click Tile_1,0", "click AdvanceTime");   // a room's HUD has no time buttons
+        Assert.Equal(0, DayManager.Get()._TimeOfDay);                    // still the morning
+        Assert.False(Host.Player.Visible(Logic.Get().ButtonsRef.EndDayBtn.gameObject));
+
+        player.Do("click BackToCamp");
         player.Run(3f);
         Assert.Equal(Logic.Get().CampRoom, Logic.Get().CurrentRoom);
         Assert.True(InGame.Flag("MISC_CurrentRoomIsCamp").value);
+        Assert.True(Host.Player.Visible(Logic.Get().ButtonsRef.AdvanceTimeBtn.gameObject));
     }
 
     [Fact]
@@ -271,6 +276,31 @@ public class WorldTestsInGame : EngineTestBase
         Assert.InRange(Inventory.Get().GetItemQuantity("Wood") - wood, 2, 4);
         Assert.DoesNotContain(wheat, room._Entities);
         Assert.DoesNotContain("Entity_Wheat", room._SavedData.EntitiesNames);
+    }
+
+    [Fact]
+    public void J48_ARecruitsConversationBringsTheRecruitIntoTheCampWithThePopup()
+    {
+        var player = InGame.Start(_screen);
+        player.TravelTo(InGame.Tile(E_RoomType.Forest, 2));
+        var room = Logic.Get().CurrentRoom;
+        Assert.Contains(room._Entities, e => e.name == "Entity_Tomoe");
+
+        player.Do("click Tomoe", "click Slot0/CActionButton", "click Choice1", "click Validate");   // Inspect
+        player.Next();
+        player.Answer(1);                                                                           // "Offer a place at the camp."
+        player.Next();
+        player.Next();
+        var popup = Logic.Get().PopupsRef.CharactersRecrutedPopup;
+        Assert.True(player.RunUntil(() => popup._Visible));
+
+        var tomoe = CharactersManager.Get().GetCharacter("LadyTomoe", false);
+        Assert.NotNull(tomoe);
+        Assert.Contains("(LadyTomoe's face)", popup.GetComponentsInChildren<UILabel>().Select(l => l.text));
+        Assert.DoesNotContain(room._Entities, e => e.name == "Entity_Tomoe");
+        player.Do("click OK", "click BackToCamp");
+        player.Run(3f);
+        Assert.NotNull(tomoe.CurrentSlot);
     }
 
     [Fact]

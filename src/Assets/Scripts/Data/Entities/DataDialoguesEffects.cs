@@ -17,6 +17,16 @@ public static class DataDialoguesEffects
 		{"DIALOGUE_D0204_006", new DataUIEList_And(DataUIE.GiveItem("Stone", new Vector2(2f, 3f)),
 		                                                DataUIE.GiveItem("Tinder", new Vector2(1f, 1f)))},
 		{"DIALOGUE_D0204_007", new DataUIEList_And(DataUIE.RegisterBattle("PLUNDx2"))},
+		// Recruitment: the last line of a recruit's conversation (VALIDATED/RoomEntities/Entity_{recruit}/0) brings the recruit into
+		// the camp and off the map.
+		{"DIALOGUE_D0206_004", new DataUIEList_And(DataUIE.AddCharacter("LadyTomoe"), DataUIE.SetFlag("MISC_FirstRecruit", true), DataUIE.KillEntityInCurrentRoom("Entity_Tomoe"))},
+		{"DIALOGUE_D0207_004", new DataUIEList_And(DataUIE.AddCharacter("Angelico"), DataUIE.SetFlag("MISC_FirstRecruit", true), DataUIE.KillEntityInCurrentRoom("Entity_Angelico"))},
+		{"DIALOGUE_D0208_004", new DataUIEList_And(DataUIE.AddCharacter("Yaghoub"), DataUIE.AddCharacter("Parvaneh"), DataUIE.SetFlag("MISC_FirstRecruit", true), DataUIE.KillEntityInCurrentRoom("Entity_YaghoubParvaneh"))},
+		{"DIALOGUE_D0209_004", new DataUIEList_And(DataUIE.AddCharacter("Knut"), DataUIE.AddCharacter("Solveig"), DataUIE.SetFlag("MISC_FirstRecruit", true), DataUIE.KillEntityInCurrentRoom("Entity_KnutSolveig"))},
+		{"DIALOGUE_D0210_004", new DataUIEList_And(DataUIE.AddCharacter("Eustache"), DataUIE.SetFlag("MISC_FirstRecruit", true), DataUIE.KillEntityInCurrentRoom("Entity_Eustache"))},
+		{"DIALOGUE_D0211_004", new DataUIEList_And(DataUIE.AddCharacter("Cisse"), DataUIE.SetFlag("MISC_FirstRecruit", true), DataUIE.KillEntityInCurrentRoom("Entity_Cisse"))},
+		{"DIALOGUE_D0212_004", new DataUIEList_And(DataUIE.AddCharacter("Gudrun"), DataUIE.SetFlag("MISC_FirstRecruit", true), DataUIE.KillEntityInCurrentRoom("Entity_Gudrun"))},
+		{"DIALOGUE_D0213_004", new DataUIEList_And(DataUIE.AddCharacter("Shanaw"), DataUIE.SetFlag("MISC_FirstRecruit", true), DataUIE.KillEntityInCurrentRoom("Entity_Shanaw"))},
 	};
 
 	public static DataUsableItemEffectList GetEffectsList(string listId)
