@@ -219,6 +219,21 @@ public class GameTests : EngineTestBase, System.IDisposable
         Assert.Equal("Shelter", entry.transform.Find("Activity").GetComponent<UILabel>().text);
     }
 
+    // J18: the shelter's context action opens its popup (the night's changes, the head count); Escape closes it and the camp
+    // takes clicks again.
+    [Fact]
+    public void J18_TheShelterOpensItsPopupAndEscapeClosesIt()
+    {
+        NewGame();
+        Do("click Shelter (camp)", "click Open the shelter", "wait 1");
+        Assert.True(Shown(Popups.ShelterPopup));
+        Assert.Equal("4/6", Popups.ShelterPopup.transform.Find("Content/Population").GetComponent<UILabel>().text);
+
+        Do("key Escape", "wait 1", "click Eirik (camp)");
+        Assert.False(Popups.ShelterPopup._Visible);
+        Assert.True(Popups.CActionsPopup._Visible);
+    }
+
     // J19: the exploration camp's context actions switch it to stealthy exploration, its flag set.
     [Fact]
     public void J19_TheExplorationCampSwitchesToStealth()
