@@ -207,6 +207,9 @@ namespace Host
                 Set(arh, "_actionNameLbl", Label(arh.gameObject, "Action", ""));
                 Set(arh, "_cantExecuteNotif", Child(arh.gameObject, "CantExecute", typeof(BoxCollider)));
                 Set(arh, "_actionFocusContainer", Child(arh.gameObject, "Focus", typeof(BoxCollider)));
+                var condition = Child<CampEntityConditionDisplay>(arh.gameObject, "conditionDisplay");   // follows repairs and wear
+                Set(condition, "_autoRefreshInfos", new AutoRefreshInfo { AutoRefresh = true });
+                Set(arh, "_conditionDisplay", condition);
                 arh.gameObject.SetActive(false);
             }
             for (int i = 0; i < NightFireSlots; i++) Child<ThirstDisplay>(m.NightTimeArhContainer, "Thirst" + i);
@@ -326,6 +329,7 @@ namespace Host
             {
                 if (e.action == null || !HasBuiltFlag(e.name)) { n++; continue; }
                 var row = Child(pages[n++ % 3], e.name, typeof(CampEntityConditionDisplay));
+                Set(row.GetComponent<CampEntityConditionDisplay>(), "_autoRefreshInfos", new AutoRefreshInfo { AutoRefresh = true });   // follows repairs and wear
                 var manager = row.AddComponent<CampEntityConditionManager>();
                 Set(manager, "_campEntityName", e.name);
                 Set(manager, "_nameDisplay", Label(row, "Name", e.name));

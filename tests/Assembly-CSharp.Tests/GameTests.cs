@@ -285,7 +285,7 @@ public class GameTests : EngineTestBase, System.IDisposable
         Assert.Equal("weather", steps.Last());
     }
 
-    // J22: the repairs popup's button on the shelter burns one wood and raises its condition.
+    // J22: the repairs popup's button on the shelter burns one wood and raises its condition, as its row shows.
     [Fact]
     public void J22_RepairingTheShelterUsesWoodAndRaisesItsCondition()
     {
@@ -298,6 +298,9 @@ public class GameTests : EngineTestBase, System.IDisposable
         Do("click Repairs", "click Screen1", "click Repair Shelter");
         Assert.Equal(wood - 1, Items("Wood"));
         Assert.True(shelter.Condition > condition);
+        var row = Popups.CampEntitiesConditionPopup.transform.Find("Pages/Page1/Shelter");   // shows the repair at once
+        Assert.EndsWith("(" + Mathf.Ceil(shelter.Condition) + "%)", row.Find("textlbl").GetComponent<UILabel>().text);
+        Assert.Equal(shelter.Condition / 100f, row.Find("gauge").GetComponent<UIProgressBar>().value, 3);
     }
 
     // J23: a use wears the grounds down, as their popup shows; the herbalist's last use removes its action with a popup,
