@@ -67,6 +67,11 @@ namespace Host
             ["Tavern"] = "Tavern", ["MedicalTent"] = "MedicalTent", ["Crops"] = "Garden", ["Pens"] = "Pens", ["MeatDryer"] = "Dryer", ["Fishing"] = "Fishing",
         };
 
+        // The camp actions whose data ends them, with their number of uses: the shipwreck's ten scavenging stages
+        // (CAMP_ShipWreck1..10, the last setting CAMP_ENTITY_ACTION_ShipWreckScavengeEmpty). Their removal popup's texts are
+        // CampEntity_{name}_Removed_Title/Description/Effect.
+        static readonly Dictionary<string, int> s_actionUses = new() { ["ShipWreck"] = 10 };
+
         // The camp slots where the tutorial asks for a character, and the flag it waits on.
         static readonly Dictionary<string, (string character, string flag)> s_tutorialSlots = new()
         {
@@ -200,8 +205,9 @@ namespace Host
             m.CampEntitiesOnlyArh = Child(m.AllArh, "CampEntitiesOnlyArh");
             m.CampEntitiesSlotsOnlyArh = Child(m.AllArh, "CampEntitiesSlotsOnlyArh");
             m.NightTimeArhContainer = Child(m.AllArh, "NightTimeArhContainer");
-            // Each camp entity's HUD (the estimated results of its action), found by the entity's name, shown once it has a target.
-            foreach (var e in s_campEntities.Where(e => e.action != null && HasBuiltFlag(e.name)))
+            // Each camp entity's HUD (the estimated results of its action), found by the entity's name, shown once it has a target;
+            // an action that runs out refreshes its HUD after each use.
+            foreach (var e in s_campEntities.Where(e => e.action != null && (HasBuiltFlag(e.name) || s_actionUses.ContainsKey(e.name))))
             {
                 var arh = Child<AutoRefreshingHud_CampEntity>(m.CampEntitiesOnlyArh, e.name);
                 Set(arh, "_actionNameLbl", Label(arh.gameObject, "Action", ""));
@@ -229,6 +235,10 @@ namespace Host
             WorldScene.Build(logic);
             TutorialParts(logic, ui);
             Fill(ui.scene.GetRootGameObjects(), true);
+            // The HUD of an entity that does not wear and has no built flag (the shipwreck) shows no attrition (its display
+            // follows the built flag).
+            foreach (var name in s_actionUses.Keys.Where(n => !HasBuiltFlag(n)))
+                Object.DestroyImmediate(m.CampEntitiesOnlyArh.transform.Find(name).GetComponentInChildren<CampEntityAttritionDisplay>(true).gameObject);
         }
 
         // The tutorial's scene parts: ObdeVo.Tutorial's steps wait on MISC_Tutorial_* flags that the scene sets. The controls a
@@ -844,6 +854,12 @@ namespace Host
                     var action = (CampEntityAction)ego.AddComponent(e.action);
                     Set(action, "_effectsListId", e.effects);
                     Set(action, "_associatedSkill", Skills.All.FirstOrDefault(k => k.name == e.skill));
+                    if (s_actionUses.TryGetValue(e.name, out int uses))
+                    {
+                        Set(action, "_nbUses", uses);
+                        foreach (var t in new[] { "Title", "Description", "Effect" })
+                            Set(action, "_" + char.ToLower(t[0]) + t.Substring(1) + "OnActionRemoved", "CampEntity_" + e.name + "_Removed_" + t);
+                    }
                 }
                 ego.SetActive(e.built);
             }

@@ -315,36 +315,6 @@ public class CampEntitiesTests : CampTestBase
 
     // ---------------- one test per job, as the player does it ----------------
     [Fact]
-    public void AnEntityUsedUpLosesItsActionAndSendsItsCharactersToAnotherDefaultEntity()
-    {
-        WaitForCamp();
-        var harvest = Assign("FruitsHarvesting", Characters[0]);
-        harvest._Action.NbUses = 1;   // its last use
-        bool done = false;
-        _logic.StartCoroutine(UseUp(harvest, () => done = true));
-        for (int i = 0; i < 3000 && !done; i++)
-        {
-            Frames(1);
-            if (_logic.PopupsRef.EntityRemovePopup._Visible) _logic.PopupsRef.EntityRemovePopup.Hide();   // the player reads "entity removed"
-        }
-        Assert.True(done);
-        Frames(5);
-
-        Assert.Null(harvest._Action);
-        Assert.DoesNotContain(Characters[0], harvest._AssignedCharacters);
-        Assert.NotNull(Characters[0].CurrentSlot);
-        Assert.False(harvest._NeedsToExecuteAction);
-    }
-
-    // CampRoom's turn for one entity: its action, then the removal of a used-up action.
-    static System.Collections.IEnumerator UseUp(CampEntity e, System.Action end)
-    {
-        yield return e.GoToAndExecuteAction();
-        if (e.NeedToRemoveCampAction) e.RemoveCampAction();
-        end();
-    }
-
-    [Fact]
     public void J24_FetchingWaterFillsTheNonPotableStock()
     {
         WaitForCamp();

@@ -303,29 +303,37 @@ public class GameTests : EngineTestBase, System.IDisposable
         Assert.Equal(shelter.Condition / 100f, row.Find("gauge").GetComponent<UIProgressBar>().value, 3);
     }
 
-    // J23: a use wears the grounds down, as their popup shows; the herbalist's last use removes its action with a popup,
-    // its slots close and the herbalist goes back to a default entity.
+    // J23: a use wears the grounds down, as their popup shows; the shipwreck runs out as its data says (ten scavenging
+    // stages): its last use, with two scavengers, shows the removal popup, closes its slots and sends both to default entities.
     [Fact]
     public void J23_UseWearsTheGroundsAndTheLastUseRemovesTheAction()
     {
         NewGame();
-        Do("drag Eirik (camp) Herbalist/Slot0");
+        var wreck = Game.GetCampEntity("ShipWreck");
+        Assert.Equal(10, wreck._Action.NbUses);
+        Do("drag Eirik (camp) Herbalist/Slot0", "drag Moira (camp) ShipWreck/Slot0", "drag Kari (camp) ShipWreck/Slot1");
         var herbs = Game.GetCampEntity("Herbalist");
         float attrition = herbs.Attrition;
-        herbs._Action.NbUses = 1;
+        wreck._Action.NbUses = 1;   // nine scavenges done: the last stage is next
+        GameFlags.Get().GetFlag("CAMP_ENTITY_ACTION_ShipWreckScavenge1").value = false;
+        GameFlags.Get().GetFlag("CAMP_ENTITY_ACTION_ShipWreckScavenge10").value = true;
+        EngineLoop.Errors.Clear();
 
         Do("click AdvanceTime");
         Until(() => Shown(Popups.EntityRemovePopup), 60f);
+        Assert.Equal("The shipwreck is empty", Popups.EntityRemovePopup.transform.Find("Title").GetComponent<UILabel>().text);
         Do("click Ok");
         Until(() => !Day._AdvancingTime, 60f);
-        Assert.InRange(attrition - herbs.Attrition, 4f, 8f);
-        Assert.Null(herbs._Action);
-        Assert.False(herbs._Slots[0].enabled);
-        Assert.Equal("FruitsHarvesting|0", Slot("Eirik"));
+        Assert.Empty(EngineLoop.Errors);   // no HUD woke on an entity that has characters but no action
+        Assert.True(GameFlags.Get().GetFlag("CAMP_ENTITY_ACTION_ShipWreckScavengeEmpty").value);
+        Assert.Null(wreck._Action);
+        Assert.False(wreck._Slots[0].enabled);
+        Assert.Equal(new[] { "WaterSupplies|0", "FruitsHarvesting|0" }, new[] { Slot("Moira"), Slot("Kari") });
 
-        Do("click Attrition", "wait 1");   // the grounds' popup shows what is left of the fruit trees Kari worked
-        Assert.Equal(Mathf.CeilToInt(Game.GetCampEntity("FruitsHarvesting").Attrition) + "%",
-            Popups.CampEntitiesAttritionPopup.transform.Find("Rows/FruitsHarvesting/valueDisplay").GetComponent<UILabel>().text);
+        Assert.InRange(attrition - herbs.Attrition, 4f, 8f);
+        Do("click Attrition", "wait 1");   // the grounds' popup shows what is left of the herbs Eirik picked
+        Assert.Equal(Mathf.CeilToInt(herbs.Attrition) + "%",
+            Popups.CampEntitiesAttritionPopup.transform.Find("Rows/Herbalist/valueDisplay").GetComponent<UILabel>().text);
     }
 
     // J59: a new game that keeps the tutorial guides the first morning: each note read and each control it names clears its

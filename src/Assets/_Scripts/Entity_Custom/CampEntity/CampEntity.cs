@@ -755,14 +755,14 @@ public class CampEntity : Entity
 		if (_extendedDebug.Logs)
 			TPDebug.Log(string.Format("Removing CampAction \"{0}\" (type {1})", _Action._Name, _Action.GetType()), this);
 
+		EnableSlots(false);
+
 		Destroy(_Action);
 		_Action = null;
 
 		// Removing action = also removing the possibility to execute an action or decrease its condition
 		if(UsesConditionSystem)
 			UsesConditionSystem = false;
-
-		EnableSlots(false);
 
 		NeedToRemoveCampAction = false;
 	}
