@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// The Game scene's session and camp jobs (J12-J23) from the start, as a player types them, then the rules they rest on:
+// The Game scene's session and camp jobs (J12-J23, J28's save) from the start, as a player types them, then the rules they rest on:
 // slot assignment and swap, the save's round trip, the steps of the day and the order of the night.
 public class GameTests : EngineTestBase, System.IDisposable
 {
@@ -334,6 +334,31 @@ public class GameTests : EngineTestBase, System.IDisposable
         Do("click Attrition", "wait 1");   // the grounds' popup shows what is left of the herbs Eirik picked
         Assert.Equal(Mathf.CeilToInt(herbs.Attrition) + "%",
             Popups.CampEntitiesAttritionPopup.transform.Find("Rows/Herbalist/valueDisplay").GetComponent<UILabel>().text);
+    }
+
+    // J28: a forge recipe half made goes on after the game is saved and loaded: its materials are taken once, and the forge
+    // gives its items.
+    [Fact]
+    public void J28_AHalfForgedRecipeGoesOnAfterASaveAndLoad()
+    {
+        NewGame();
+        GameFlags.Get().GetFlag("CAMP_ENTITY_Forge").value = true;   // built
+        Do("wait 1", "click Forge (camp)", "click Forge", "click Category_Materials", "click Recipe_Arrow15", "click Ok", "drag Eirik (camp) Forge/Slot0");
+        AdvanceTime();
+        Assert.InRange(DataForgingRecipes.GetForgingRecipe("Recipe_Arrow15").CurrentCraftValue, 1f, 59f);
+        int wood = Items("Wood"), arrows = Items("Arrows");
+        Do("quit");
+
+        Restart();
+        PlayerPrefs.SetInt("LoadCheckpointIndex", -1);
+        _player = new Player(_out);
+        _player.Start("Game");
+        Until(() => Logic.Get(true) != null && Game._IsInited, 60f);
+        Frames(30);
+        EngineLoop.Errors.Clear();
+        AdvanceTime();
+        Assert.Empty(EngineLoop.Errors);
+        Assert.Equal((wood, arrows + 15), (Items("Wood"), Items("Arrows")));
     }
 
     // J59: a new game that keeps the tutorial guides the first morning: each note read and each control it names clears its

@@ -24,9 +24,9 @@ public class Crafting : TPSingleton<Crafting>
         DataCraftingRecipes.Init(_SavedData.CraftValues);
         DataForgingRecipes.Init(_SavedData.ForgeValues);
 
-        // Save 2 state of SelectedRecipes
-        _currentlySelectedRecipe         = _SavedData.SelectedCraftingRecipe;
-        _currentlySelectedForgingRecipe  = _SavedData.SelectedForgingRecipe;
+        // Save 2 state of SelectedRecipes (the save gives back copies: take the tables' own recipes, keyed "Recipe_" + their loc id)
+        _currentlySelectedRecipe         = _SavedData.SelectedCraftingRecipe == null ? null : DataCraftingRecipes.GetCraftingRecipe("Recipe_" + _SavedData.SelectedCraftingRecipe._LocId);
+        _currentlySelectedForgingRecipe  = _SavedData.SelectedForgingRecipe == null ? null : DataForgingRecipes.GetForgingRecipe("Recipe_" + _SavedData.SelectedForgingRecipe._LocId);
 
         // Save 2 states of selected category
         _selectedRecipeCategoryCampEntityID         = _SavedData.SelectedCraftingRecipeCategoryCampEntityID;
