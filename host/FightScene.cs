@@ -7,11 +7,24 @@ using System.Linq;
 using System.Reflection;
 using ObdeVo.Battle;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using static Host.SceneKit;
 using Object = UnityEngine.Object;
 
 namespace Host
 {
+    // The engine's event system for what takes pointer clicks (IPointerClickHandler: the battle's background): NGUI's click
+    // on the object reaches them with the button pressed (touch -2 is the right button).
+    public class PointerClickRelay : MonoBehaviour
+    {
+        void OnClick()
+        {
+            var data = new PointerEventData { pointerPress = gameObject,
+                button = UICamera.currentTouchID == -2 ? PointerEventData.InputButton.Right : PointerEventData.InputButton.Left };
+            foreach (var h in GetComponents<IPointerClickHandler>()) h.OnPointerClick(data);
+        }
+    }
+
     public static class FightScene
     {
         // The fighters of the standalone Fight scene (BattleManager.DbgDataBattleManager, set in the inspector in Unity),
@@ -43,6 +56,8 @@ namespace Host
             var world = Child(null, "World");
             var p1 = Ground(world, "Player1Ground", true);
             var p2 = Ground(world, "Player2Ground", false);
+            // The battle's background behind the fighters: a click on nothing (BgInputHandler; the right button drops the skill picked).
+            Child(world, "BattleBackground", typeof(BoxCollider), typeof(UIButton), typeof(BgInputHandler), typeof(PointerClickRelay));
 
             var camGo = Child(null, "BattleCam", typeof(Camera));
             var cam = camGo.AddComponent<BattleCam>();
@@ -83,6 +98,9 @@ namespace Host
             Set(sci, "_battleTitle", Label(info, "Title", ""));
             Set(sci, "_initLbl", Label(info, "Init", ""));
             Set(sci, "_effectsResLbl", Label(info, "EffectsRes", ""));
+            var sign = Child<UIWidget>(info, "NotCurrentCharacterSign");   // "It is X's turn", hidden with its container
+            Set(sci, "_notCurrentCharacterSignContainer", sign);
+            Set(sci, "_notCurrentCharacterSignLbl", Label(sign.gameObject, "Sign", ""));
             var ap = Child<CharacterApMultiGrid>(info, "AP");
             Set(ap, "_apLbl", Label(ap.gameObject, "Ap", ""));
             Set(ap, "_apMaxLbl", Label(ap.gameObject, "ApMax", ""));

@@ -78,6 +78,22 @@ public class BattleTests : EngineTestBase
         Assert.Equal("Plunderer", Manager._CurrentCharacter.name);
     }
 
+    // J51: a click on the battle's background resets the choice: the right button drops the skill picked (a click on the enemy
+    // then only shows it, with "It is Kari's turn"), the left one brings Kari back, the sign hidden with its container.
+    [Fact]
+    public void AClickOnTheBackgroundDropsTheSkillAndBringsBackTheCurrentFighter()
+    {
+        OpenFight(new[] { "Kari" }, new[] { "Plunderer" });
+        Do("key Alpha1", "rclick BattleBackground", "click Plunderer", "wait 3");
+        var sign = Object.FindObjectsOfType<UILabel>().First(l => l.name == "Sign");
+        Assert.Equal(3, Fighter("Kari").Ap);
+        Assert.True(Player.Visible(sign.gameObject));
+
+        Do("click BattleBackground");
+        Assert.Equal("Kari", GameObject.Find("CharacterInfo/Name").GetComponent<UILabel>().text);
+        Assert.False(Player.Visible(sign.gameObject));
+    }
+
     // J52: an enemy plays its turn with the strategy of its name (DataStrategies) and hands the turn back.
     [Fact]
     public void TheEnemyPlaysItsStrategysSkills()
