@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// The Game scene's session and camp jobs (J12-J23) from the start, as a player types them, then the rules they rest on:
+// The Game scene's session and camp jobs (J12-J23, J28's save) from the start, as a player types them, then the rules they rest on:
 // slot assignment and swap, the save's round trip, the steps of the day and the order of the night.
 public class GameTests : EngineTestBase, System.IDisposable
 {
@@ -221,6 +221,21 @@ public class GameTests : EngineTestBase, System.IDisposable
         Assert.Equal("Shelter", entry.transform.Find("Activity").GetComponent<UILabel>().text);
     }
 
+    // J18: the shelter's context action opens its popup (the night's changes, the head count); Escape closes it and the camp
+    // takes clicks again.
+    [Fact]
+    public void J18_TheShelterOpensItsPopupAndEscapeClosesIt()
+    {
+        NewGame();
+        Do("click Shelter (camp)", "click Open the shelter", "wait 1");
+        Assert.True(Shown(Popups.ShelterPopup));
+        Assert.Equal("4/6", Popups.ShelterPopup.transform.Find("Content/Population").GetComponent<UILabel>().text);
+
+        Do("key Escape", "wait 1", "click Eirik (camp)");
+        Assert.False(Popups.ShelterPopup._Visible);
+        Assert.True(Popups.CActionsPopup._Visible);
+    }
+
     // J19: the exploration camp's context actions switch it to stealthy exploration, its flag set.
     [Fact]
     public void J19_TheExplorationCampSwitchesToStealth()
@@ -288,7 +303,7 @@ public class GameTests : EngineTestBase, System.IDisposable
         Assert.Equal("weather", steps.Last());
     }
 
-    // J22: the repairs popup's button on the shelter burns one wood and raises its condition.
+    // J22: the repairs popup's button on the shelter burns one wood and raises its condition, as its row shows.
     [Fact]
     public void J22_RepairingTheShelterUsesWoodAndRaisesItsCondition()
     {
@@ -301,32 +316,67 @@ public class GameTests : EngineTestBase, System.IDisposable
         Do("click Repairs", "click Screen1", "click Repair Shelter");
         Assert.Equal(wood - 1, Items("Wood"));
         Assert.True(shelter.Condition > condition);
+        var row = Popups.CampEntitiesConditionPopup.transform.Find("Pages/Page1/Shelter");   // shows the repair at once
+        Assert.EndsWith("(" + Mathf.Ceil(shelter.Condition) + "%)", row.Find("textlbl").GetComponent<UILabel>().text);
+        Assert.Equal(shelter.Condition / 100f, row.Find("gauge").GetComponent<UIProgressBar>().value, 3);
     }
 
-    // J23: a use wears the grounds down, as their popup shows; the herbalist's last use removes its action with a popup,
-    // its slots close and the herbalist goes back to a default entity.
+    // J23: a use wears the grounds down, as their popup shows; the shipwreck runs out as its data says (ten scavenging
+    // stages): its last use, with two scavengers, shows the removal popup, closes its slots and sends both to default entities.
     [Fact]
     public void J23_UseWearsTheGroundsAndTheLastUseRemovesTheAction()
     {
         NewGame();
-        Do("drag Eirik (camp) Herbalist/Slot0");
+        var wreck = Game.GetCampEntity("ShipWreck");
+        Assert.Equal(10, wreck._Action.NbUses);
+        Do("drag Eirik (camp) Herbalist/Slot0", "drag Moira (camp) ShipWreck/Slot0", "drag Kari (camp) ShipWreck/Slot1");
         var herbs = Game.GetCampEntity("Herbalist");
         float attrition = herbs.Attrition;
-        herbs._Action.NbUses = 1;
+        wreck._Action.NbUses = 1;   // nine scavenges done: the last stage is next
+        GameFlags.Get().GetFlag("CAMP_ENTITY_ACTION_ShipWreckScavenge1").value = false;
+        GameFlags.Get().GetFlag("CAMP_ENTITY_ACTION_ShipWreckScavenge10").value = true;
+        EngineLoop.Errors.Clear();
 
         Do("click AdvanceTime");
         Until(() => Shown(Popups.EntityRemovePopup), 60f);
-        Assert.Equal("Used up", Popups.EntityRemovePopup.transform.Find("Title").GetComponent<UILabel>().text);
+        Assert.Equal("The shipwreck is empty", Popups.EntityRemovePopup.transform.Find("Title").GetComponent<UILabel>().text);
         Do("click Ok");
         Until(() => !Day._AdvancingTime, 60f);
-        Assert.InRange(attrition - herbs.Attrition, 4f, 8f);
-        Assert.Null(herbs._Action);
-        Assert.False(herbs._Slots[0].enabled);
-        Assert.Equal("FruitsHarvesting|0", Slot("Eirik"));
+        Assert.Empty(EngineLoop.Errors);   // no HUD woke on an entity that has characters but no action
+        Assert.True(GameFlags.Get().GetFlag("CAMP_ENTITY_ACTION_ShipWreckScavengeEmpty").value);
+        Assert.Null(wreck._Action);
+        Assert.False(wreck._Slots[0].enabled);
+        Assert.Equal(new[] { "WaterSupplies|0", "FruitsHarvesting|0" }, new[] { Slot("Moira"), Slot("Kari") });
 
-        Do("click Attrition", "wait 1");   // the grounds' popup shows what is left of the fruit trees Kari worked
-        Assert.Equal(Mathf.CeilToInt(Game.GetCampEntity("FruitsHarvesting").Attrition) + "%",
-            Popups.CampEntitiesAttritionPopup.transform.Find("Rows/FruitsHarvesting/valueDisplay").GetComponent<UILabel>().text);
+        Assert.InRange(attrition - herbs.Attrition, 4f, 8f);
+        Do("click Attrition", "wait 1");   // the grounds' popup shows what is left of the herbs Eirik picked
+        Assert.Equal(Mathf.CeilToInt(herbs.Attrition) + "%",
+            Popups.CampEntitiesAttritionPopup.transform.Find("Rows/Herbalist/valueDisplay").GetComponent<UILabel>().text);
+    }
+
+    // J28: a forge recipe half made goes on after the game is saved and loaded: its materials are taken once, and the forge
+    // gives its items.
+    [Fact]
+    public void J28_AHalfForgedRecipeGoesOnAfterASaveAndLoad()
+    {
+        NewGame();
+        GameFlags.Get().GetFlag("CAMP_ENTITY_Forge").value = true;   // built
+        Do("wait 1", "click Forge (camp)", "click Forge", "click Category_Materials", "click Recipe_Arrow15", "click Ok", "drag Eirik (camp) Forge/Slot0");
+        AdvanceTime();
+        Assert.InRange(DataForgingRecipes.GetForgingRecipe("Recipe_Arrow15").CurrentCraftValue, 1f, 59f);
+        int wood = Items("Wood"), arrows = Items("Arrows");
+        Do("quit");
+
+        Restart();
+        PlayerPrefs.SetInt("LoadCheckpointIndex", -1);
+        _player = new Player(_out);
+        _player.Start("Game");
+        Until(() => Logic.Get(true) != null && Game._IsInited, 60f);
+        Frames(30);
+        EngineLoop.Errors.Clear();
+        AdvanceTime();
+        Assert.Empty(EngineLoop.Errors);
+        Assert.Equal((wood, arrows + 15), (Items("Wood"), Items("Arrows")));
     }
 
     // J59: a new game that keeps the tutorial guides the first morning: each note read and each control it names clears its
