@@ -31,6 +31,17 @@ public class GameTests : EngineTestBase, System.IDisposable
         Scenes.RegisterAll();
     }
 
+    // The application starts again straight into the Game scene on the profile's current save.
+    void RestartOnTheCurrentSave()
+    {
+        Restart();
+        PlayerPrefs.SetInt("LoadCheckpointIndex", -1);
+        _player = new Player(_out);
+        _player.Start("Game");
+        Until(() => Logic.Get(true) != null && Game._IsInited, 60f);
+        Frames(30);
+    }
+
     static DayManager Day => DayManager.Get();
     static Logic Game => Logic.Get();
     static Logic.PopupsRefs Popups => Logic.Get().PopupsRef;
@@ -367,12 +378,7 @@ public class GameTests : EngineTestBase, System.IDisposable
         int wood = Items("Wood"), arrows = Items("Arrows");
         Do("quit");
 
-        Restart();
-        PlayerPrefs.SetInt("LoadCheckpointIndex", -1);
-        _player = new Player(_out);
-        _player.Start("Game");
-        Until(() => Logic.Get(true) != null && Game._IsInited, 60f);
-        Frames(30);
+        RestartOnTheCurrentSave();
         EngineLoop.Errors.Clear();
         AdvanceTime();
         Assert.Empty(EngineLoop.Errors);
@@ -466,12 +472,7 @@ public class GameTests : EngineTestBase, System.IDisposable
         };
         SaveManager.Get().Save(false, true);
 
-        Restart();
-        PlayerPrefs.SetInt("LoadCheckpointIndex", -1);
-        _player = new Player(_out);
-        _player.Start("Game");
-        Until(() => Logic.Get(true) != null && Game._IsInited, 60f);
-        Frames(30);
+        RestartOnTheCurrentSave();
 
         Assert.True(SaveManager.Get()._LoadedGame);
         Assert.Equal(expected, new object[]
