@@ -800,7 +800,12 @@ namespace Host
                         }
                         pt.GetField("PlotGroundRenderer").SetValue(plot, Child<SpriteRenderer>(plotGo, "Ground"));
                         foreach (var t in pt.GetFields().Where(x => typeof(ScriptableObject).IsAssignableFrom(x.FieldType)))
-                            t.SetValue(plot, DataAsset(t.FieldType, t.Name));
+                        {
+                            var table = DataAsset(t.FieldType, t.Name);
+                            if (table is CydaRex.DataFloatToSpriteTableTable growth)   // a growth stage's sprites: none drawn here
+                                growth[0].Value = ScriptableObject.CreateInstance<DataSpriteTable>();
+                            t.SetValue(plot, table);
+                        }
                         plots.SetValue(plot, i);
                     }
                     f.SetValue(garden, plots);

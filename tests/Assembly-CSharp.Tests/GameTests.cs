@@ -152,6 +152,40 @@ public class GameTests : EngineTestBase, System.IDisposable
         Assert.Equal("Exploration|0", Slot("Moira"));
     }
 
+    // J29: in the built garden, wheat and hemp sown from its popup on two ploughed parcels both grow in the night, which runs
+    // to its morning; the morning's save continues from the menu with both crops, and a gardener harvests them.
+    [Fact]
+    public void J29_TwoCropsSownInTheGardenGrowOverTheNightAndAreHarvestedAfterAContinue()
+    {
+        NewGame();
+        GameFlags.Get().GetFlag("CAMP_ENTITY_Crops").value = true;   // built at the workshop
+        Inventory.Get().AddItem("Seeds", 20);
+        var parcels = Popups.GardenPopup._Parcels;
+        parcels[0].Load(new SavedData_GardenParcel { Growth = 70f, Humidity = 60f, Plowing = 100f });   // ploughed, as wet as wheat likes
+        parcels[1].Load(new SavedData_GardenParcel { Growth = 70f, Humidity = 40f, Plowing = 100f });   // and as hemp likes
+        Do("click Crops (camp)", "click Open the garden", "click Parcel 1/PlantSeed/PlantWheat", "click Parcel 2/PlantSeed/PlantHemp", "wait 2", "key Escape");
+        Assert.Equal(0, Items("Seeds"));
+        Day.Load(1, 2);   // the evening
+
+        PlayTheNight();
+        Assert.Equal((2, 0), (Day._DayNumber, Day._TimeOfDay));
+        Assert.All(parcels.Take(2), p => Assert.InRange(p._SavedData.Growth, 80f, 110f));
+        Assert.All(parcels.Take(2), p => Assert.NotNull(p.transform.Find("humidityGauge")));   // the popup's gauges outlive their tweens
+
+        Restart();
+        _player = new Player(_out);
+        _player.Start(Scenes.First);
+        Do("key Space", "click Continue", "click Validate", "click Validate", "wait 3");
+        Until(() => Logic.Get(true) != null && Game._IsInited, 60f);
+        Frames(30);
+        Assert.Equal(new[] { 1, 0 }, Popups.GardenPopup._Parcels.Take(2).Select(p => (int)p._SavedData.UsedSeed));   // hemp, wheat
+        int wheat = Items("Wheat"), hemp = Items("Hemp");
+        Do("drag Kari (camp) Crops/Slot0");
+        AdvanceTime();
+        Assert.True(Items("Wheat") > wheat && Items("Hemp") > hemp);
+        Assert.All(Popups.GardenPopup._Parcels.Take(2), p => Assert.Equal(E_GardenSeed.None, p._SavedData.UsedSeed));
+    }
+
     // J15: the morning after a night saves the current game and the new day's checkpoint, the day-1 one kept.
     [Fact]
     public void J15_TheNewDayIsSavedWithItsCheckpoint()
