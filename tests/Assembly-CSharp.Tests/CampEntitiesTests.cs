@@ -482,7 +482,7 @@ public class CampEntitiesTests : CampTestBase
         Frames(10);
         Inventory.Get().AddItem("Wild Sheep", 1);
         Show(_logic.PopupsRef.PensPopup);
-        Click(_logic.PopupsRef.PensPopup, "Pen 1/Pen/AddSheep");
+        Click(_logic.PopupsRef.PensPopup, "Pen 1/Pen/WithoutSheep/AddSheep");
         var pen = _logic.PopupsRef.PensPopup.GetComponentsInChildren<Pen>()[0];
         Assert.False(pen._Empty);
         float health = pen.SheepHealth;
@@ -490,6 +490,28 @@ public class CampEntitiesTests : CampTestBase
         RunTurn(Assign("Pens", Characters[0]));
 
         Assert.True(pen.SheepHealth > health);
+    }
+
+    // J32: an empty pen offers a wild sheep and no butcher; once its sheep is in, the butcher and no other sheep.
+    [Fact]
+    public void J32_AnEmptyPenOffersAWildSheepAndAFullOneTheButcher()
+    {
+        WaitForCamp();
+        GameFlags.Get().GetFlag("CAMP_ENTITY_Pens").value = true;
+        Frames(10);
+        Inventory.Get().AddItem("Wild Sheep", 2);
+        var pens = _logic.PopupsRef.PensPopup;
+        Show(pens);
+        bool Offered(string button) => pens.transform.Find("Content/Pen 1/Pen").GetComponentsInChildren<UIButton>().Any(b => b.name == button);
+        Assert.True(Offered("AddSheep"));
+        Assert.False(Offered("Butcher"));
+
+        Click(pens, "Pen 1/Pen/WithoutSheep/AddSheep");
+        Frames(30);
+
+        Assert.False(Offered("AddSheep"));
+        Assert.True(Offered("Butcher"));
+        Assert.Equal(1, Items("Wild Sheep"));
     }
 
     [Fact]
