@@ -55,6 +55,8 @@ namespace Host
             ("Fishing", typeof(CampEntity), typeof(CampEntityAction), "CAMP_Fishing", "Fishing", 2, false),
             ("Sawmill", typeof(CampEntity), typeof(CampEntityAction), "CAMP_CutWood", "Forestry", 2, false),
             ("Quarry", typeof(CampEntity), typeof(CampEntityAction), "CAMP_MineDefault", "Mining", 2, false),
+            ("RestArea", typeof(CampEntity), typeof(CampEntityAction), "CAMP_Sleep", null, 2, false),
+            ("FireCamp", typeof(CampEntity), null, null, null, 0, false),
         };
 
         // The grounds that wear out with use and recover a little each night.

@@ -531,6 +531,33 @@ public class CampEntitiesTests : CampTestBase
         Assert.True(c._FatigueStateValue < fatigue);
     }
 
+    // J33: the rest area, once built, is slept in: a tired character rests there.
+    [Fact]
+    public void J33_TheBuiltRestAreaRestsWhoeverSleepsThere()
+    {
+        WaitForCamp();
+        GameFlags.Get().GetFlag("CAMP_ENTITY_RestArea").value = true;   // its workshop recipe done
+        Frames(30);
+        var c = Characters[0];
+        c.AddToStateValueFromId("Fatigue", 50f);
+        float fatigue = c._FatigueStateValue;
+
+        RunTurn(Assign("RestArea", c));
+
+        Assert.InRange(fatigue - c._FatigueStateValue, 20f, 30f);
+    }
+
+    // Every camp entity a built flag names (what a workshop recipe builds) is in the camp, waiting for its flag.
+    [Fact]
+    public void EveryBuiltFlagHasItsCampEntity()
+    {
+        WaitForCamp();
+        var entities = new List<string>();
+        DataCampEntitiesFlags.DoForEachFlag((id, _) => { if (id.Split('_').Length == 3) entities.Add(id.Substring("CAMP_ENTITY_".Length)); });
+        Assert.Contains("FireCamp", entities);
+        Assert.All(entities, id => Assert.NotNull(_logic.GetCampEntity(id)));
+    }
+
     [Fact]
     public void J34_TheMedicHealsAPatientWithHealingPlants()
     {
