@@ -69,6 +69,13 @@ namespace Host
             ["Tavern"] = "Tavern", ["MedicalTent"] = "MedicalTent", ["Crops"] = "Garden", ["Pens"] = "Pens", ["MeatDryer"] = "Dryer", ["Fishing"] = "Fishing",
         };
 
+        // The actions' ammunition: the place of the GiveAmmo effect in their effect lists (arrows, fish bait, the explorers'
+        // water, beer for a party, the healing plants).
+        static readonly Dictionary<string, int> s_actionAmmo = new()
+        {
+            ["CAMP_Hunt"] = 0, ["CAMP_Fishing"] = 0, ["CAMP_Explore"] = 0, ["CAMP_DrinkParty"] = 0, ["CAMP_HealAmmoPart"] = 0,
+        };
+
         // The camp slots where the tutorial asks for a character, and the flag it waits on.
         static readonly Dictionary<string, (string character, string flag)> s_tutorialSlots = new()
         {
@@ -848,6 +855,8 @@ namespace Host
                     Set(action, "_effectsListId", e.effects);
                     Set(action, "_associatedSkill", Skills.All.FirstOrDefault(k => k.name == e.skill));
                 }
+                foreach (var a in ego.GetComponentsInChildren<CampEntityAction>(true).Where(a => !(a is CampEntityChangingAction)))
+                    if (s_actionAmmo.TryGetValue(a._EffectsListId ?? "", out int ammo)) Set(a, "_ammoIndex", ammo);
                 ego.SetActive(e.built);
             }
             return go;

@@ -474,6 +474,22 @@ public class CampEntitiesTests : CampTestBase
         Assert.Contains(E_HuntingTrapState.Waiting, _logic.PopupsRef.HuntingPopup.GetTrapStates());
     }
 
+    // J31: without arrows the hunt is refused: the hunter's turn uses none and brings nothing back.
+    [Fact]
+    public void J31_AHuntWithoutArrowsIsRefused()
+    {
+        WaitForCamp();
+        Assert.Equal(0, Items("Arrows"));
+        int meat = Items("Raw Meat");
+        var hunting = Assign("Hunting", Characters[0]);
+        Assert.False(hunting._NeedsToExecuteAction);
+
+        RunTurn(hunting);
+
+        Assert.Equal(0, Items("Arrows"));
+        Assert.Equal(meat, Items("Raw Meat"));
+    }
+
     [Fact]
     public void J32_AWildSheepPutInAPenIsCaredFor()
     {
