@@ -76,6 +76,15 @@ namespace Host
             ["CAMP_Hunt"] = 0, ["CAMP_Fishing"] = 0, ["CAMP_Explore"] = 0, ["CAMP_DrinkParty"] = 0, ["CAMP_HealAmmoPart"] = 0,
         };
 
+        // The actions the player switches between on an entity (its context actions), as their effect lists name them.
+        static readonly Dictionary<string, string[]> s_actionModes = new()
+        {
+            ["Tavern"] = new[] { "CAMP_DrinkRelax", "CAMP_DrinkParty" },
+            ["Herbalist"] = new[] { "CAMP_FetchHerbsDefault", "CAMP_FetchHealingPlants", "CAMP_FetchHemp", "CAMP_FetchSeeds" },
+            ["Quarry"] = new[] { "CAMP_MineDefault", "CAMP_MineStone", "CAMP_MineIron" },
+            ["MedicalTent"] = new[] { "CAMP_HealDefaultPatientPart", "CAMP_HealDiseasePatientPart", "CAMP_HealInjuryPatientPart" },
+        };
+
         // The camp slots where the tutorial asks for a character, and the flag it waits on.
         static readonly Dictionary<string, (string character, string flag)> s_tutorialSlots = new()
         {
@@ -766,16 +775,16 @@ namespace Host
                         Set(mode, "_associatedSkill", Skills.All.First(k => k.name == (stealth ? "Stealth" : "Exploration")));
                         return (CampEntityAction)mode;
                     }).ToArray();
-                    var changing = ego.AddComponent<CampEntityChangingAction>();
-                    Set(changing, "_actions", modes);
-                    for (int i = 0; i < modes.Length; i++)
-                    {
-                        var change = cactions.AddComponent<CA_ChangeCurrentCampAction>();
-                        Set(change, "_targetChangingAction", changing);
-                        Set(change, "_newActionIndex", i);
-                        Set(change, "_selectedOverlaySpriteName", "UI_CAction_Selected");
-                    }
+                    ChangingAction(ego, cactions, modes);
                 }
+                if (s_actionModes.TryGetValue(e.name, out var lists))
+                    ChangingAction(ego, cactions, lists.Select(list =>
+                    {
+                        var mode = (CampEntityAction)Child(ego, list.Substring("CAMP_".Length), e.action).GetComponent(e.action);
+                        Set(mode, "_effectsListId", list);
+                        Set(mode, "_associatedSkill", Skills.All.First(k => k.name == e.skill));
+                        return mode;
+                    }).ToArray());
                 if (entity is NightFireCampEntity fire)
                 {
                     Set(fire, "_placementOrder", Enumerable.Range(0, e.slots).ToArray());
@@ -849,7 +858,7 @@ namespace Host
                     f.SetValue(pens, places);
                     Set(pens, "_pensDleTargets", Enumerable.Range(0, 4).Select(i => Child(ego, "PenDle" + i).transform).ToArray());
                 }
-                if (e.action != null && e.name != "Exploration")
+                if (e.action != null && e.name != "Exploration" && !s_actionModes.ContainsKey(e.name))
                 {
                     var action = (CampEntityAction)ego.AddComponent(e.action);
                     Set(action, "_effectsListId", e.effects);
@@ -860,6 +869,20 @@ namespace Host
                 ego.SetActive(e.built);
             }
             return go;
+        }
+
+        // An action switching between modes, and a context action per mode choosing it.
+        static void ChangingAction(GameObject entity, GameObject cactions, CampEntityAction[] modes)
+        {
+            var changing = entity.AddComponent<CampEntityChangingAction>();
+            Set(changing, "_actions", modes);
+            for (int i = 0; i < modes.Length; i++)
+            {
+                var change = cactions.AddComponent<CA_ChangeCurrentCampAction>();
+                Set(change, "_targetChangingAction", changing);
+                Set(change, "_newActionIndex", i);
+                Set(change, "_selectedOverlaySpriteName", "UI_CAction_Selected");
+            }
         }
 
         static readonly string[] s_women = { "Blodeuwedd", "Gudrun", "Kari", "LadyTomoe", "Moira", "Parvaneh", "Solveig" };

@@ -608,6 +608,28 @@ public class CampEntitiesTests : CampTestBase
         Assert.True(Characters[0]._DepressionStateValue < 60f);
     }
 
+    // The context action switching an entity's action to one of its modes, as the player picks it.
+    static void ChooseMode(CampEntity e, int mode) =>
+        e.transform.Find("CActions").GetComponents<CA_ChangeCurrentCampAction>()[mode].Execute(new List<CharacterEntity>());
+
+    // J35: switched to a drinking party, the tavern's two drinkers drink a beer each and forget their sorrows.
+    [Fact]
+    public void J35_ADrinkingPartyUsesBeerAndRelievesDepression()
+    {
+        WaitForCamp();
+        GameFlags.Get().GetFlag("CAMP_ENTITY_Tavern").value = true;
+        Frames(30);
+        ChooseMode(_logic.GetCampEntity("Tavern"), 1);
+        Inventory.Get().AddItem("Beer", 2);
+        Characters[0].AddToStateValueFromId("Depression", 60f);
+        float depression = Characters[0]._DepressionStateValue;
+
+        RunTurn(Assign("Tavern", Characters[0], Characters[1]));
+
+        Assert.Equal(0, Items("Beer"));
+        Assert.True(Characters[0]._DepressionStateValue < depression);
+    }
+
     [Fact]
     public void J36_HarvestersPickFruitsThatThePopupPressesIntoWater()
     {
@@ -629,6 +651,25 @@ public class CampEntitiesTests : CampTestBase
         WaitForCamp();
         RunTurn(Assign("Herbalist", Characters[0]));
         Assert.True(Items("Hemp") + Items("Healing Plants") + Items("Seeds") > 0);
+    }
+
+    // J37: the herbalist and the quarry, switched to another of their modes, bring back only what it names: hemp, iron.
+    [Fact]
+    public void J37_TheHerbalistAndTheQuarryGatherWhatTheirModeNames()
+    {
+        WaitForCamp();
+        GameFlags.Get().GetFlag("CAMP_ENTITY_Quarry").value = true;
+        Frames(30);
+        ChooseMode(_logic.GetCampEntity("Herbalist"), 2);   // hemp
+        ChooseMode(_logic.GetCampEntity("Quarry"), 2);      // iron
+        var before = new[] { "Hemp", "Healing Plants", "Seeds", "Iron", "Stone" }.Select(Items).ToArray();
+
+        RunTurn(Assign("Herbalist", Characters[0]));
+        RunTurn(Assign("Quarry", Characters[1]));
+
+        var after = new[] { "Hemp", "Healing Plants", "Seeds", "Iron", "Stone" }.Select(Items).ToArray();
+        Assert.True(after[0] > before[0] && after[3] > before[3]);
+        Assert.Equal(new[] { before[1], before[2], before[4] }, new[] { after[1], after[2], after[4] });
     }
 
     [Fact]
