@@ -70,6 +70,8 @@ namespace Host
             ("Fishing", typeof(CampEntity), typeof(CampEntityAction), "CAMP_Fishing", "Fishing", 2, false),
             ("Sawmill", typeof(CampEntity), typeof(CampEntityAction), "CAMP_CutWood", "Forestry", 2, false),
             ("Quarry", typeof(CampEntity), typeof(CampEntityAction), "CAMP_MineDefault", "Mining", 2, false),
+            ("RestArea", typeof(CampEntity), typeof(CampEntityAction), "CAMP_Sleep", null, 2, false),
+            ("FireCamp", typeof(CampEntity), null, null, null, 0, false),
         };
 
         // The grounds that wear out with use and recover a little each night.
@@ -86,6 +88,21 @@ namespace Host
         // (CAMP_ShipWreck1..10, the last setting CAMP_ENTITY_ACTION_ShipWreckScavengeEmpty). Their removal popup's texts are
         // CampEntity_{name}_Removed_Title/Description/Effect.
         static readonly Dictionary<string, int> s_actionUses = new() { ["ShipWreck"] = 10 };
+        // The actions' ammunition: the place of the GiveAmmo effect in their effect lists (arrows, fish bait, the explorers'
+        // water, beer for a party, the healing plants).
+        static readonly Dictionary<string, int> s_actionAmmo = new()
+        {
+            ["CAMP_Hunt"] = 0, ["CAMP_Fishing"] = 0, ["CAMP_Explore"] = 0, ["CAMP_DrinkParty"] = 0, ["CAMP_HealAmmoPart"] = 0,
+        };
+
+        // The actions the player switches between on an entity (its context actions), as their effect lists name them.
+        static readonly Dictionary<string, string[]> s_actionModes = new()
+        {
+            ["Tavern"] = new[] { "CAMP_DrinkRelax", "CAMP_DrinkParty" },
+            ["Herbalist"] = new[] { "CAMP_FetchHerbsDefault", "CAMP_FetchHealingPlants", "CAMP_FetchHemp", "CAMP_FetchSeeds" },
+            ["Quarry"] = new[] { "CAMP_MineDefault", "CAMP_MineStone", "CAMP_MineIron" },
+            ["MedicalTent"] = new[] { "CAMP_HealDefaultPatientPart", "CAMP_HealDiseasePatientPart", "CAMP_HealInjuryPatientPart" },
+        };
 
         // The camp slots where the tutorial asks for a character, and the flag it waits on.
         static readonly Dictionary<string, (string character, string flag)> s_tutorialSlots = new()
@@ -820,16 +837,16 @@ namespace Host
                         Set(mode, "_associatedSkill", Skills.All.First(k => k.name == (stealth ? "Stealth" : "Exploration")));
                         return (CampEntityAction)mode;
                     }).ToArray();
-                    var changing = ego.AddComponent<CampEntityChangingAction>();
-                    Set(changing, "_actions", modes);
-                    for (int i = 0; i < modes.Length; i++)
-                    {
-                        var change = cactions.AddComponent<CA_ChangeCurrentCampAction>();
-                        Set(change, "_targetChangingAction", changing);
-                        Set(change, "_newActionIndex", i);
-                        Set(change, "_selectedOverlaySpriteName", "UI_CAction_Selected");
-                    }
+                    ChangingAction(ego, cactions, modes);
                 }
+                if (s_actionModes.TryGetValue(e.name, out var lists))
+                    ChangingAction(ego, cactions, lists.Select(list =>
+                    {
+                        var mode = (CampEntityAction)Child(ego, list.Substring("CAMP_".Length), e.action).GetComponent(e.action);
+                        Set(mode, "_effectsListId", list);
+                        Set(mode, "_associatedSkill", Skills.All.First(k => k.name == e.skill));
+                        return mode;
+                    }).ToArray());
                 if (entity is NightFireCampEntity fire)
                 {
                     Set(fire, "_placementOrder", Enumerable.Range(0, e.slots).ToArray());
@@ -863,7 +880,12 @@ namespace Host
                         }
                         pt.GetField("PlotGroundRenderer").SetValue(plot, Child<SpriteRenderer>(plotGo, "Ground"));
                         foreach (var t in pt.GetFields().Where(x => typeof(ScriptableObject).IsAssignableFrom(x.FieldType)))
-                            t.SetValue(plot, DataAsset(t.FieldType, t.Name));
+                        {
+                            var table = DataAsset(t.FieldType, t.Name);
+                            if (table is CydaRex.DataFloatToSpriteTableTable growth)   // a growth stage's sprites: none drawn here
+                                growth[0].Value = ScriptableObject.CreateInstance<DataSpriteTable>();
+                            t.SetValue(plot, table);
+                        }
                         plots.SetValue(plot, i);
                     }
                     f.SetValue(garden, plots);
@@ -898,7 +920,7 @@ namespace Host
                     f.SetValue(pens, places);
                     Set(pens, "_pensDleTargets", Enumerable.Range(0, 4).Select(i => Child(ego, "PenDle" + i).transform).ToArray());
                 }
-                if (e.action != null && e.name != "Exploration")
+                if (e.action != null && e.name != "Exploration" && !s_actionModes.ContainsKey(e.name))
                 {
                     var action = (CampEntityAction)ego.AddComponent(e.action);
                     Set(action, "_effectsListId", e.effects);
@@ -910,9 +932,25 @@ namespace Host
                             Set(action, "_" + char.ToLower(t[0]) + t.Substring(1) + "OnActionRemoved", "CampEntity_" + e.name + "_Removed_" + t);
                     }
                 }
+                foreach (var a in ego.GetComponentsInChildren<CampEntityAction>(true).Where(a => !(a is CampEntityChangingAction)))
+                    if (s_actionAmmo.TryGetValue(a._EffectsListId ?? "", out int ammo)) Set(a, "_ammoIndex", ammo);
                 ego.SetActive(e.built);
             }
             return go;
+        }
+
+        // An action switching between modes, and a context action per mode choosing it.
+        static void ChangingAction(GameObject entity, GameObject cactions, CampEntityAction[] modes)
+        {
+            var changing = entity.AddComponent<CampEntityChangingAction>();
+            Set(changing, "_actions", modes);
+            for (int i = 0; i < modes.Length; i++)
+            {
+                var change = cactions.AddComponent<CA_ChangeCurrentCampAction>();
+                Set(change, "_targetChangingAction", changing);
+                Set(change, "_newActionIndex", i);
+                Set(change, "_selectedOverlaySpriteName", "UI_CAction_Selected");
+            }
         }
 
         static readonly string[] s_women = { "Blodeuwedd", "Gudrun", "Kari", "LadyTomoe", "Moira", "Parvaneh", "Solveig" };

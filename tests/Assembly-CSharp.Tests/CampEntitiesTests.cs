@@ -437,6 +437,22 @@ public class CampEntitiesTests : CampTestBase
         Assert.Contains(E_HuntingTrapState.Waiting, _logic.PopupsRef.HuntingPopup.GetTrapStates());
     }
 
+    // J31: without arrows the hunt is refused: the hunter's turn uses none and brings nothing back.
+    [Fact]
+    public void J31_AHuntWithoutArrowsIsRefused()
+    {
+        WaitForCamp();
+        Assert.Equal(0, Items("Arrows"));
+        int meat = Items("Raw Meat");
+        var hunting = Assign("Hunting", Characters[0]);
+        Assert.False(hunting._NeedsToExecuteAction);
+
+        RunTurn(hunting);
+
+        Assert.Equal(0, Items("Arrows"));
+        Assert.Equal(meat, Items("Raw Meat"));
+    }
+
     [Fact]
     public void J32_AWildSheepPutInAPenIsCaredFor()
     {
@@ -445,7 +461,7 @@ public class CampEntitiesTests : CampTestBase
         Frames(10);
         Inventory.Get().AddItem("Wild Sheep", 1);
         Show(_logic.PopupsRef.PensPopup);
-        Click(_logic.PopupsRef.PensPopup, "Pen 1/Pen/AddSheep");
+        Click(_logic.PopupsRef.PensPopup, "Pen 1/Pen/WithoutSheep/AddSheep");
         var pen = _logic.PopupsRef.PensPopup.GetComponentsInChildren<Pen>()[0];
         Assert.False(pen._Empty);
         float health = pen.SheepHealth;
@@ -453,6 +469,28 @@ public class CampEntitiesTests : CampTestBase
         RunTurn(Assign("Pens", Characters[0]));
 
         Assert.True(pen.SheepHealth > health);
+    }
+
+    // J32: an empty pen offers a wild sheep and no butcher; once its sheep is in, the butcher and no other sheep.
+    [Fact]
+    public void J32_AnEmptyPenOffersAWildSheepAndAFullOneTheButcher()
+    {
+        WaitForCamp();
+        GameFlags.Get().GetFlag("CAMP_ENTITY_Pens").value = true;
+        Frames(10);
+        Inventory.Get().AddItem("Wild Sheep", 2);
+        var pens = _logic.PopupsRef.PensPopup;
+        Show(pens);
+        bool Offered(string button) => pens.transform.Find("Content/Pen 1/Pen").GetComponentsInChildren<UIButton>().Any(b => b.name == button);
+        Assert.True(Offered("AddSheep"));
+        Assert.False(Offered("Butcher"));
+
+        Click(pens, "Pen 1/Pen/WithoutSheep/AddSheep");
+        Frames(30);
+
+        Assert.False(Offered("AddSheep"));
+        Assert.True(Offered("Butcher"));
+        Assert.Equal(1, Items("Wild Sheep"));
     }
 
     [Fact]
@@ -470,6 +508,33 @@ public class CampEntitiesTests : CampTestBase
         RunTurn(shelter);
 
         Assert.True(c._FatigueStateValue < fatigue);
+    }
+
+    // J33: the rest area, once built, is slept in: a tired character rests there.
+    [Fact]
+    public void J33_TheBuiltRestAreaRestsWhoeverSleepsThere()
+    {
+        WaitForCamp();
+        GameFlags.Get().GetFlag("CAMP_ENTITY_RestArea").value = true;   // its workshop recipe done
+        Frames(30);
+        var c = Characters[0];
+        c.AddToStateValueFromId("Fatigue", 50f);
+        float fatigue = c._FatigueStateValue;
+
+        RunTurn(Assign("RestArea", c));
+
+        Assert.InRange(fatigue - c._FatigueStateValue, 20f, 30f);
+    }
+
+    // Every camp entity a built flag names (what a workshop recipe builds) is in the camp, waiting for its flag.
+    [Fact]
+    public void EveryBuiltFlagHasItsCampEntity()
+    {
+        WaitForCamp();
+        var entities = new List<string>();
+        DataCampEntitiesFlags.DoForEachFlag((id, _) => { if (id.Split('_').Length == 3) entities.Add(id.Substring("CAMP_ENTITY_".Length)); });
+        Assert.Contains("FireCamp", entities);
+        Assert.All(entities, id => Assert.NotNull(_logic.GetCampEntity(id)));
     }
 
     [Fact]
@@ -506,6 +571,28 @@ public class CampEntitiesTests : CampTestBase
         Assert.True(Characters[0]._DepressionStateValue < 60f);
     }
 
+    // The context action switching an entity's action to one of its modes, as the player picks it.
+    static void ChooseMode(CampEntity e, int mode) =>
+        e.transform.Find("CActions").GetComponents<CA_ChangeCurrentCampAction>()[mode].Execute(new List<CharacterEntity>());
+
+    // J35: switched to a drinking party, the tavern's two drinkers drink a beer each and forget their sorrows.
+    [Fact]
+    public void J35_ADrinkingPartyUsesBeerAndRelievesDepression()
+    {
+        WaitForCamp();
+        GameFlags.Get().GetFlag("CAMP_ENTITY_Tavern").value = true;
+        Frames(30);
+        ChooseMode(_logic.GetCampEntity("Tavern"), 1);
+        Inventory.Get().AddItem("Beer", 2);
+        Characters[0].AddToStateValueFromId("Depression", 60f);
+        float depression = Characters[0]._DepressionStateValue;
+
+        RunTurn(Assign("Tavern", Characters[0], Characters[1]));
+
+        Assert.Equal(0, Items("Beer"));
+        Assert.True(Characters[0]._DepressionStateValue < depression);
+    }
+
     [Fact]
     public void J36_HarvestersPickFruitsThatThePopupPressesIntoWater()
     {
@@ -527,6 +614,25 @@ public class CampEntitiesTests : CampTestBase
         WaitForCamp();
         RunTurn(Assign("Herbalist", Characters[0]));
         Assert.True(Items("Hemp") + Items("Healing Plants") + Items("Seeds") > 0);
+    }
+
+    // J37: the herbalist and the quarry, switched to another of their modes, bring back only what it names: hemp, iron.
+    [Fact]
+    public void J37_TheHerbalistAndTheQuarryGatherWhatTheirModeNames()
+    {
+        WaitForCamp();
+        GameFlags.Get().GetFlag("CAMP_ENTITY_Quarry").value = true;
+        Frames(30);
+        ChooseMode(_logic.GetCampEntity("Herbalist"), 2);   // hemp
+        ChooseMode(_logic.GetCampEntity("Quarry"), 2);      // iron
+        var before = new[] { "Hemp", "Healing Plants", "Seeds", "Iron", "Stone" }.Select(Items).ToArray();
+
+        RunTurn(Assign("Herbalist", Characters[0]));
+        RunTurn(Assign("Quarry", Characters[1]));
+
+        var after = new[] { "Hemp", "Healing Plants", "Seeds", "Iron", "Stone" }.Select(Items).ToArray();
+        Assert.True(after[0] > before[0] && after[3] > before[3]);
+        Assert.Equal(new[] { before[1], before[2], before[4] }, new[] { after[1], after[2], after[4] });
     }
 
     [Fact]
