@@ -267,7 +267,7 @@ public class CharactersTests : CampTestBase
         var (a, b) = (Characters[0], Characters[1]);
         float ab = a.GetOpinionValue(b.name), ba = b.GetOpinionValue(a.name);
 
-        RunTurn(Assign("Hunting", a, b));
+        RunTurn(Assign("Herbalist", a, b));
 
         Assert.True(a.GetOpinionValue(b.name) > ab);
         Assert.True(b.GetOpinionValue(a.name) > ba);

@@ -82,6 +82,14 @@ public class GameTests : EngineTestBase, System.IDisposable
         Until(() => SaveExists(-1) || (Logic.Get(true) != null && Shown(Popups.DialoguePopup)), 60f);
     }
 
+    // The clock set to day 1's evening, with its HUD, as the camp opening on a loaded evening switches it.
+    void Evening()
+    {
+        Day.Load(1, 2);
+        HudDisplayManager.Get().EnableCorrectHUD();
+        Frames(1);
+    }
+
     // The player clicks AdvanceTime (EndDay from the evening) and waits for the time to have advanced.
     void AdvanceTime()
     {
@@ -176,7 +184,7 @@ public class GameTests : EngineTestBase, System.IDisposable
         parcels[1].Load(new SavedData_GardenParcel { Growth = 70f, Humidity = 40f, Plowing = 100f });   // and as hemp likes
         Do("click Crops (camp)", "click Open the garden", "click Parcel 1/PlantSeed/PlantWheat", "click Parcel 2/PlantSeed/PlantHemp", "wait 2", "key Escape");
         Assert.Equal(0, Items("Seeds"));
-        Day.Load(1, 2);   // the evening
+        Evening();
 
         PlayTheNight();
         Assert.Equal((2, 0), (Day._DayNumber, Day._TimeOfDay));
@@ -202,9 +210,7 @@ public class GameTests : EngineTestBase, System.IDisposable
     public void J15_TheNewDayIsSavedWithItsCheckpoint()
     {
         NewGame();
-        Day.Load(1, 2);   // the evening
-        HudDisplayManager.Get().EnableCorrectHUD();   // its HUD, as the camp opening on a loaded evening switches it
-        Frames(1);
+        Evening();
         PlayTheNight();
 
         Assert.True(SaveExists(1));
@@ -525,9 +531,7 @@ public class GameTests : EngineTestBase, System.IDisposable
     public void TheNightFeedsThenSharesThenBurnsTheFireThenStartsTheDay()
     {
         NewGame();
-        Day.Load(1, 2);
-        HudDisplayManager.Get().EnableCorrectHUD();
-        Frames(1);
+        Evening();
         FireIntensityManager.Get().Value = 50f;
         var moira = Character("Moira");
         var shelter = Game.GetCampEntity("Shelter");
