@@ -42,6 +42,17 @@ public class GameTests : EngineTestBase, System.IDisposable
         Frames(30);
     }
 
+    // The application started again from its first scene, the saved game resumed from the menu's Continue.
+    void ContinueFromTheMenu()
+    {
+        Restart();
+        _player = new Player(_out);
+        _player.Start(Scenes.First);
+        Do("key Space", "click Continue", "click Validate", "click Validate", "wait 3");
+        Until(() => Logic.Get(true) != null && Game._IsInited, 60f);
+        Frames(30);
+    }
+
     static DayManager Day => DayManager.Get();
     static Logic Game => Logic.Get();
     static Logic.PopupsRefs Popups => Logic.Get().PopupsRef;
@@ -161,12 +172,7 @@ public class GameTests : EngineTestBase, System.IDisposable
         Do("rclick Moira (camp)", "click Exploration/Slot0", "quit");
         Assert.Equal("Exploration|0", ES2.LoadDictionary<string, SavedData_Character>(SaveManager.GetSavePrefix(1, -1) + "Characters")["Moira"].SlotId);
 
-        Restart();
-        _player = new Player(_out);
-        _player.Start(Scenes.First);
-        Do("key Space", "click Continue", "click Validate", "click Validate", "wait 3");
-        Until(() => Logic.Get(true) != null && Game._IsInited, 60f);
-        Frames(30);
+        ContinueFromTheMenu();
         Assert.True(SaveManager.Get()._LoadedGame);
         Assert.Equal("Exploration|0", Slot("Moira"));
     }
@@ -191,12 +197,7 @@ public class GameTests : EngineTestBase, System.IDisposable
         Assert.All(parcels.Take(2), p => Assert.InRange(p._SavedData.Growth, 80f, 110f));
         Assert.All(parcels.Take(2), p => Assert.NotNull(p.transform.Find("humidityGauge")));   // the popup's gauges outlive their tweens
 
-        Restart();
-        _player = new Player(_out);
-        _player.Start(Scenes.First);
-        Do("key Space", "click Continue", "click Validate", "click Validate", "wait 3");
-        Until(() => Logic.Get(true) != null && Game._IsInited, 60f);
-        Frames(30);
+        ContinueFromTheMenu();
         Assert.Equal(new[] { 1, 0 }, Popups.GardenPopup._Parcels.Take(2).Select(p => (int)p._SavedData.UsedSeed));   // hemp, wheat
         int wheat = Items("Wheat"), hemp = Items("Hemp");
         Do("drag Kari (camp) Crops/Slot0");
