@@ -150,14 +150,8 @@ namespace Host
 
             // As in the Game scene: the debug panel with the version label (MenuLogic shows it, the version red, in debug
             // mode: Pause) and the console (F2 in debug mode).
-            var debugPanel = Child(ui, "DebugPanel");
-            var version = Child(debugPanel, "Version", typeof(UILabel));
-            Set(version.AddComponent<TPGameVersion>(), "_lbl", version.GetComponent<UILabel>());
-            logic.CustomDebug.DebugPanelGo = debugPanel;
-            debugPanel.SetActive(false);
-            var console = Child<DebugConsole>(null, "DebugConsole");
-            string Of(string field) => typeof(DebugConsole).GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(console).ToString();
-            Readout.Add(debugPanel, "Console", () => console.Display ? "Console (type a command ending with ';'):\n" + Of("_log") + "> " + Of("_currentCommand") : "");
+            logic.CustomDebug.DebugPanelGo = WorldScene.DebugPanel(ui);
+            logic.CustomDebug.DebugPanelGo.SetActive(false);
             FillPlaceholders(ui.scene);
         }
 

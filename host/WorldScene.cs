@@ -490,16 +490,22 @@ namespace Host
         }
 
         // ---------------- debug tools ----------------
-        // The debug panel with the version label, the console (F2 in debug mode), the custom battle (Shift+B) and custom
-        // dialogue (Shift+D) popups: each shows its first child while open.
-        static void DebugTools(Logic logic, GameObject ui)
+        // The debug panel with the version label, and the console it shows while open (the Game scene's and the main menu's).
+        internal static GameObject DebugPanel(GameObject ui)
         {
             var panel = Child(ui, "DebugPanel");
             var version = Child(panel, "Version", typeof(UILabel));
             Set(version.AddComponent<TPGameVersion>(), "_lbl", version.GetComponent<UILabel>());
-            logic.CustomDebug.DebugPanelGo = panel;
             var console = Child<DebugConsole>(null, "DebugConsole");
             Readout.Add(panel, "Console", () => console.Display ? "Console (type a command ending with ';'):\n" + Get(console, "_log") + "> " + Get(console, "_currentCommand") : "");
+            return panel;
+        }
+
+        // The debug panel with the version label, the console (F2 in debug mode), the custom battle (Shift+B) and custom
+        // dialogue (Shift+D) popups: each shows its first child while open.
+        static void DebugTools(Logic logic, GameObject ui)
+        {
+            logic.CustomDebug.DebugPanelGo = DebugPanel(ui);
 
             var battle = Child<CustomBattlePopup>(ui, "CustomBattlePopup");
             var bw = Child(battle.gameObject, "Window");
