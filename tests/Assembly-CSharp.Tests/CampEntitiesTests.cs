@@ -29,6 +29,14 @@ public abstract class CampTestBase : EngineTestBase
         Frames(30);
     }
 
+    // The camp, with an entity its workshop recipe has built.
+    protected void WaitForCampWith(string entity)
+    {
+        WaitForCamp();
+        GameFlags.Get().GetFlag("CAMP_ENTITY_" + entity).value = true;
+        Frames(30);
+    }
+
     protected static CharacterEntity NewCharacter(string id)
     {
         var c = Object.Instantiate(Resources.Load<GameObject>("Prefabs/Characters/" + id + "/" + id)).GetComponent<CharacterEntity>();
@@ -381,9 +389,7 @@ public class CampEntitiesTests : CampTestBase
     [Fact]
     public void J28_AForgedRecipeGivesItsItems()
     {
-        WaitForCamp();
-        GameFlags.Get().GetFlag("CAMP_ENTITY_Forge").value = true;
-        Frames(30);
+        WaitForCampWith("Forge");
         Inventory.Get().AddItem("Hemp", 15);
         int rope = Items("Rope");
         Show(_logic.PopupsRef.ForgePopup);
@@ -398,9 +404,7 @@ public class CampEntitiesTests : CampTestBase
     [Fact]
     public void J29_AGardenerPloughsTheParcelsOfTheBuiltGarden()
     {
-        WaitForCamp();
-        GameFlags.Get().GetFlag("CAMP_ENTITY_Crops").value = true;
-        Frames(5);
+        WaitForCampWith("Crops");
         var parcel = _logic.PopupsRef.GardenPopup._Parcels[0];
         float before = parcel._SavedData.Plowing;
 
@@ -456,9 +460,7 @@ public class CampEntitiesTests : CampTestBase
     [Fact]
     public void J32_AWildSheepPutInAPenIsCaredFor()
     {
-        WaitForCamp();
-        GameFlags.Get().GetFlag("CAMP_ENTITY_Pens").value = true;
-        Frames(10);
+        WaitForCampWith("Pens");
         Inventory.Get().AddItem("Wild Sheep", 1);
         Show(_logic.PopupsRef.PensPopup);
         Click(_logic.PopupsRef.PensPopup, "Pen 1/Pen/WithoutSheep/AddSheep");
@@ -475,9 +477,7 @@ public class CampEntitiesTests : CampTestBase
     [Fact]
     public void J32_AnEmptyPenOffersAWildSheepAndAFullOneTheButcher()
     {
-        WaitForCamp();
-        GameFlags.Get().GetFlag("CAMP_ENTITY_Pens").value = true;
-        Frames(10);
+        WaitForCampWith("Pens");
         Inventory.Get().AddItem("Wild Sheep", 2);
         var pens = _logic.PopupsRef.PensPopup;
         Show(pens);
@@ -514,9 +514,7 @@ public class CampEntitiesTests : CampTestBase
     [Fact]
     public void J33_TheBuiltRestAreaRestsWhoeverSleepsThere()
     {
-        WaitForCamp();
-        GameFlags.Get().GetFlag("CAMP_ENTITY_RestArea").value = true;   // its workshop recipe done
-        Frames(30);
+        WaitForCampWith("RestArea");   // its workshop recipe done
         var c = Characters[0];
         c.AddToStateValueFromId("Fatigue", 50f);
         float fatigue = c._FatigueStateValue;
@@ -540,9 +538,7 @@ public class CampEntitiesTests : CampTestBase
     [Fact]
     public void J34_TheMedicHealsAPatientWithHealingPlants()
     {
-        WaitForCamp();
-        GameFlags.Get().GetFlag("CAMP_ENTITY_MedicalTent").value = true;
-        Frames(30);
+        WaitForCampWith("MedicalTent");
         var tent = (InfirmaryCampEntity)_logic.GetCampEntity("MedicalTent");
         Characters[1].AddToStateValueFromId("Injury", 40f);
         Inventory.Get().AddItem("Healing Plants", 1);
@@ -560,9 +556,7 @@ public class CampEntitiesTests : CampTestBase
     [Fact]
     public void J35_TheTavernRelievesDepressionOfTwoDrinkers()
     {
-        WaitForCamp();
-        GameFlags.Get().GetFlag("CAMP_ENTITY_Tavern").value = true;
-        Frames(30);
+        WaitForCampWith("Tavern");
         Characters[0].AddToStateValueFromId("Depression", 60f);
         Characters[1].AddToStateValueFromId("Depression", 60f);
 
@@ -579,9 +573,7 @@ public class CampEntitiesTests : CampTestBase
     [Fact]
     public void J35_ADrinkingPartyUsesBeerAndRelievesDepression()
     {
-        WaitForCamp();
-        GameFlags.Get().GetFlag("CAMP_ENTITY_Tavern").value = true;
-        Frames(30);
+        WaitForCampWith("Tavern");
         ChooseMode(_logic.GetCampEntity("Tavern"), 1);
         Inventory.Get().AddItem("Beer", 2);
         Characters[0].AddToStateValueFromId("Depression", 60f);
@@ -620,9 +612,7 @@ public class CampEntitiesTests : CampTestBase
     [Fact]
     public void J37_TheHerbalistAndTheQuarryGatherWhatTheirModeNames()
     {
-        WaitForCamp();
-        GameFlags.Get().GetFlag("CAMP_ENTITY_Quarry").value = true;
-        Frames(30);
+        WaitForCampWith("Quarry");
         ChooseMode(_logic.GetCampEntity("Herbalist"), 2);   // hemp
         ChooseMode(_logic.GetCampEntity("Quarry"), 2);      // iron
         var before = new[] { "Hemp", "Healing Plants", "Seeds", "Iron", "Stone" }.Select(Items).ToArray();
