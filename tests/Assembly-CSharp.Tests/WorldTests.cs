@@ -303,6 +303,26 @@ public class WorldTestsInGame : EngineTestBase
         Assert.NotNull(tomoe.CurrentSlot);
     }
 
+    // Five in a shelter for six: the pair's joining choice is refused, they are left where they are and can be met again.
+    [Fact]
+    public void J48_APairsJoiningChoiceIsRefusedWithoutRoomForBoth()
+    {
+        var player = InGame.Start(_screen);
+        CharactersManager.Get().AddCharacter("Eustache", null);
+        player.TravelTo(InGame.Tile(E_RoomType.Forest, 2));
+
+        player.Do("click Yaghoub and Parvaneh", "click Slot0/CActionButton", "click Choice1", "click Validate");   // Inspect
+        player.Next();
+        player.Answer(1);                                                                                           // "Offer a place at the camp."
+        Assert.False(Logic.Get().PopupsRef.DialoguePopup.transform.Find("Responses/Choices/Choice1").GetComponent<UIButton>().isEnabled);
+        player.Answer(2);                                                                                           // "Leave them be."
+        player.Next();
+        player.RunUntil(() => !Logic.Get().PopupsRef.DialoguePopup._Visible);
+
+        Assert.Null(CharactersManager.Get().GetCharacter("Parvaneh", false));
+        Assert.Contains(Logic.Get().CurrentRoom._Entities, e => e.name == "Entity_YaghoubParvaneh");
+    }
+
     [Fact]
     public void J58_AQuestValidatedInPlayShowsDoneOnTheHudAndInTheLogWhichCanHideIt()
     {

@@ -43,6 +43,15 @@ public static class DataDialogueConditions
 			new DataCond_Animosity(50f, TPHelpers.E_GenericComparison.MoreEqual, true)
 		));
 
+		// Recruitment (VALIDATED/RoomEntities/Entity_{recruit}/0): the joining choice needs a free place in the shelter for each recruit.
+		condlDefinitions.Add("DIALOGUE_RECRUIT-1", new DataConditionList(
+			new DataCond_AvailableCharSlots(1, TPHelpers.E_GenericComparison.MoreEqual, true)
+		));
+
+		condlDefinitions.Add("DIALOGUE_RECRUIT-2", new DataConditionList(
+			new DataCond_AvailableCharSlots(2, TPHelpers.E_GenericComparison.MoreEqual, true)
+		));
+
 		_conditions = condlDefinitions;
 	}
 }
