@@ -260,11 +260,14 @@ public class CharactersTests : CampTestBase
     // The characters the side bar has an entry for, in its order.
     List<CharacterEntity> SideBar() => _logic.CampHudMiscRef.CharactersSideBar.GetComponentsInChildren<CharacterSideBarEntry>().Select(e => e._Character).ToList();
 
+    // One of the pair is Tomoe, recruited (LadyTomoe).
     [Fact]
     public void J48_WorkingTogetherRaisesTheirOpinionsOfEachOther()
     {
         WaitForCamp();
-        var (a, b) = (Characters[0], Characters[1]);
+        CharactersManager.Get().AddCharacter("LadyTomoe", null);
+        Frames(30);
+        var (a, b) = (Characters[0], CharactersManager.Get().GetCharacter("LadyTomoe", false));
         float ab = a.GetOpinionValue(b.name), ba = b.GetOpinionValue(a.name);
 
         RunTurn(Assign("Herbalist", a, b));

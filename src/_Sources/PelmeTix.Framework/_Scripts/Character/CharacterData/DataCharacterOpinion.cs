@@ -20,7 +20,7 @@ public class DataCharacterOpinions : ScriptableObject
             new DataCharacterOpinion("Parvaneh", 0),
             new DataCharacterOpinion("Shanaw", 0),
             new DataCharacterOpinion("Solveig", 0),
-            new DataCharacterOpinion("Tomoe", 0),
+            new DataCharacterOpinion("LadyTomoe", 0),
             new DataCharacterOpinion("Yaghoub", 0)};
     }
 }
