@@ -130,9 +130,10 @@ public class GameTests : EngineTestBase, System.IDisposable
 
     // ---------------- J12-J23 ----------------
 
-    // J12: without skip-intro the start dialogue plays over the new camp; once read, day 1 is saved with its checkpoint.
+    // J12: without skip-intro the start dialogue plays over the new camp; once read, the camp has the goods a skipped intro
+    // gives (QuickstartEffects) and day 1 is saved with its checkpoint.
     [Fact]
-    public void J12_ANewGamePlaysTheStartDialogueThenSavesDayOne()
+    public void J12_ANewGamePlaysTheStartDialogueWhichGivesTheStartingGoodsThenSavesDayOne()
     {
         NewGame(skipIntro: false);
         Assert.True(Popups.DialoguePopup._Visible);
@@ -142,6 +143,7 @@ public class GameTests : EngineTestBase, System.IDisposable
 
         for (int i = 0; i < 10 && Popups.DialoguePopup._Visible; i++) Do("click Continue", "wait 1");   // its lines, read
         Until(() => SaveExists(-1), 10f);
+        Assert.Equal(new[] { 3, 15, 5, 2, 1 }, new[] { "Bones", "Wood", "Rope", "Stone", "Tinder" }.Select(Items));
         Assert.True(SaveExists(1));
         Assert.Equal(1, Saved<int>("CurrentDay"));
         Assert.Equal(0, Day._TimeOfDay);

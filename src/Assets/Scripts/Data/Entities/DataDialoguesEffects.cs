@@ -7,6 +7,8 @@ public static class DataDialoguesEffects
 {
 	private static readonly Dictionary<string, DataUsableItemEffectList> _effectsLists = new Dictionary<string, DataUsableItemEffectList>()
 	{
+		// The intro's last line (Intro/Start) gives the camp its starting goods, those a skipped intro gives.
+		{"DIALOGUE_D0002_002", DataMiscEffects.GetEffectsList("QuickstartEffects")},
 		// Siding with one in a mid-day quarrel raises the animosity.
 		{"DIALOGUE_D0103_002", new DataUIEList_And(DataUIE.AddToAnimosity(new Vector2(70f, 70f)))},
 		// Room entities' conversations: the wheat, the stranded barrels, the grave (the tribute), the chest.
