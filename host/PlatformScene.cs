@@ -1,6 +1,7 @@
 // What the game's first scene holds for the whole run, kept across scenes: the Steam bootstrap (SteamManager, internal to the
 // game; the stand-in's Steam client is not running) and the build's settings (BuildSettings: no store, no demo, convention or
-// analytics flag, as the class declares them; the convention screensaver linked, which only a convention build shows).
+// analytics flag, as the class declares them; the convention screensaver linked, which only a convention build shows; one
+// store link, for any store, to the game's website as the menu's website button opens it, which only a demo's buy button shows).
 using UnityEngine;
 using static Host.SceneKit;
 using Object = UnityEngine.Object;
@@ -18,6 +19,7 @@ namespace Host
             var settings = Child<BuildSettings>(null, "BuildSettings");
             Set(settings, "_dontDestroyOnLoad", true);
             Set(settings, "_conventionScreenSaver", ScreenSaver());
+            Set(settings, "_storeInfosList", new[] { new StoreInfos { Store = E_Store.Undefined, Link = "http://game.example/" } });
         }
 
         // The screensaver prefab (DemoManager adds it under the UI root): a looping movie, "press any key" while it plays.

@@ -225,21 +225,24 @@ public class BuildFlagsTests : EngineTestBase, IDisposable
         Assert.False(movie._VideoPlaying);
     }
 
-    // J73: a demo with a store link shows the buy-game button in the main menu and at the end; both open the link.
+    // J73: a demo shows the buy-game button in the main menu and at the end, linked by the first scene's own store list (the
+    // game's website); both open the link. The test turns the demo flag on in the first scene's build settings, kept across
+    // scenes, and starts the menu again.
     [Fact]
     public void TheDemosBuyGameButtonsOpenTheStoreLink()
     {
-        Flags(demo: true, store: E_Store.Steam, stores: new[] { new StoreInfos { Store = E_Store.Steam, Link = "https://store.example/obdevo" } });
         var player = new Player(_console);
+        player.Start(Scenes.First);
+        Set(BuildSettings.Get(), "_demo", true);
         player.Start("MainMenu");
         player.Do("key Space");                                               // the title screen gives way to the main panel
         player.Do("click BuyGame");
-        Assert.Single(_console.ToString().Split('\n'), l => l.StartsWith("OpenURL: https://store.example/obdevo"));
+        Assert.Single(_console.ToString().Split('\n'), l => l.StartsWith("OpenURL: http://game.example/"));
 
         GameOverScene.WriteSave(GameOverScene.Sample(E_GameOverType.GoodEnd));
         player.Start("GameOver");                                             // the end video plays; the button is up
         player.Do("click BuyGame");
-        Assert.Equal(2, _console.ToString().Split('\n').Count(l => l.StartsWith("OpenURL: https://store.example/obdevo")));
+        Assert.Equal(2, _console.ToString().Split('\n').Count(l => l.StartsWith("OpenURL: http://game.example/")));
     }
 
     // Where the buy-game button shows: only in a demo that has a store link (the build's store, else an Undefined one).
