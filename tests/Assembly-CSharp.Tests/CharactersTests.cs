@@ -317,4 +317,27 @@ public class CharactersTests : CampTestBase
         Assert.Empty(c._TraitsManager.GetTraitsByType(E_TraitType.Diseases) ?? new List<CharacterTrait>());
         Assert.DoesNotContain(EngineLoop.Errors, e => e.Contains("Exception"));
     }
+
+    // Each item selected in the inventory is described, and a workshop recipe says what it builds: words, not their keys.
+    [Fact]
+    public void J49_TheInventoryDescribesEachItemAndTheWorkshopWhatARecipeBuilds()
+    {
+        WaitForCamp();
+        Inventory.Get().DBG_GiveAllItems();
+        var inv = _logic.PopupsRef.InventoryPopup;
+        var player = Player();
+        player.Do("click Inventory", "wait 1");
+
+        var slots = inv.GetComponentsInChildren<ItemSlot>();
+        Assert.Equal(DataLookup._ItemsDic.Count, slots.Length);
+        foreach (var slot in slots)
+        {
+            slot.GetComponent<UIToggle>().value = true;
+            Frames(2);
+            Assert.DoesNotContain("Item_Desc_", Text(inv, "selectedItemDesc"));
+        }
+        player.Do("key Escape", "wait 1", "click Workshop (camp)", "click Craft", "wait 1", "click Category_Tavern", "wait 1", "click Recipe_Tavern", "wait 1");
+        var effects = _logic.PopupsRef.CraftingPopup.GetComponentsInChildren<UILabel>().First(l => l.name == "selectedRecipeEffectsDescLbl");
+        Assert.Equal("Builds the tavern, where drinking lowers depression.", effects.text);
+    }
 }
