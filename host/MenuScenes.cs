@@ -189,6 +189,7 @@ namespace Host
             Set(p, "_camParallaxToggle", Toggle(go, "Parallax", "Camera parallax", p, "OnCamParallaxChanged"));
             Set(p, "_battleCamHandheldToggle", Toggle(go, "Handheld", "Handheld battle camera", p, "OnBattleCamHandheldChanged"));
             Set(p, "_battleStickyCharInfoToggle", Toggle(go, "StickyCharInfo", "Sticky character info", p, "OnBattleStickyCharInfoChanged"));
+            NGUITools.SetActiveChildren(go, false);   // hidden, its content asleep until shown: its sliders start on the settings
             return p;
         }
 

@@ -134,6 +134,15 @@ public class UIProgressBar : MonoBehaviour
             current = prev;
         }
     }
+
+    // Its onChange runs once when it starts (unless another bar's is running), so that what shows its value shows it at once.
+    void Start()
+    {
+        if (current != null) return;
+        current = this;
+        EventDelegate.Execute(onChange);
+        current = null;
+    }
 }
 
 public class UISlider : UIProgressBar { }

@@ -271,6 +271,17 @@ public class MenuTests : EngineTestBase
         Assert.NotEqual(language, PlayerPrefs.GetString("Language"));
     }
 
+    // Opened at its defaults, the options show each slider's value (its onChange runs once when it starts).
+    [Fact]
+    public void TheOptionsShowEveryValueWhenOpened()
+    {
+        MainPage().Do("click Options");
+
+        Assert.Equal("100", Text("OptionsPopup/MasterVolumeValue"));
+        Assert.Equal("100", Text("OptionsPopup/UiVolumeValue"));
+        Assert.Equal("x0.3", Text("OptionsPopup/CamScrollSpeedValue"));
+    }
+
     // J68/J69 in the menu: Pause shows the debug panel's version in red; F2 then opens the console, whose log shows a typed
     // command. The debug mode starts off, as in a new process (the Game scene turns it off, the menu doesn't).
     [Fact]
