@@ -264,6 +264,7 @@ namespace Host
             {
                 var arh = Child<AutoRefreshingHud_CampEntity>(m.CampEntitiesOnlyArh, e.name);
                 Set(arh, "_actionNameLbl", Label(arh.gameObject, "Action", ""));
+                Set(arh, "_ammoLbl", Label(Child(arh.gameObject, "Ammo"), "ammoLbl", ""));   // shown and hidden with its holder
                 Set(arh, "_cantExecuteNotif", Child(arh.gameObject, "CantExecute", typeof(BoxCollider)));
                 Set(arh, "_actionFocusContainer", Child(arh.gameObject, "Focus", typeof(BoxCollider)));
                 if (e.skill == null)

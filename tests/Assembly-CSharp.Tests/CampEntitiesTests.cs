@@ -314,6 +314,23 @@ public class CampEntitiesTests : CampTestBase
         Assert.InRange(pen.SheepHealth, 55f, 60f);
     }
 
+    // ---------------- the entities' cards ----------------
+    // A card shows while someone works at a built entity: the hunting grounds with nobody on them and the unbuilt fishing
+    // spot keep theirs hidden when their ammunition is refreshed; the water supplies' stays through a repair.
+    [Fact]
+    public void ACardShowsOnlyForABuiltEntityWithSomeoneOnItAndStaysThroughARepair()
+    {
+        WaitForCamp();
+        GameObject Card(string entity) => _logic.CampHudMiscRef.CampEntitiesOnlyArh.transform.Find(entity).gameObject;
+        _logic.GetCampEntity("Fishing").RefreshOnChange();
+        Assert.True(Card("WaterSupplies").activeSelf);
+
+        _logic.GetCampEntity("WaterSupplies").Condition += 5f;
+
+        Assert.True(Card("WaterSupplies").activeSelf);
+        Assert.False(Card("Hunting").activeSelf || Card("Fishing").activeSelf);
+    }
+
     // ---------------- one test per job, as the player does it ----------------
     [Fact]
     public void J24_FetchingWaterFillsTheNonPotableStock()
