@@ -935,6 +935,7 @@ namespace Host
                 }
                 foreach (var a in ego.GetComponentsInChildren<CampEntityAction>(true).Where(a => !(a is CampEntityChangingAction)))
                     if (s_actionAmmo.TryGetValue(a._EffectsListId ?? "", out int ammo)) Set(a, "_ammoIndex", ammo);
+                if (cactions.GetComponent<CAction>() == null) Object.DestroyImmediate(colliders.GetComponent<UIEventTrigger>());   // no context action: no actions popup
                 ego.SetActive(e.built);
             }
             return go;

@@ -314,7 +314,7 @@ public class CampEntitiesTests : CampTestBase
         Assert.InRange(pen.SheepHealth, 55f, 60f);
     }
 
-    // ---------------- the entities' cards ----------------
+    // ---------------- the entities' cards and clicks ----------------
     // A card shows while someone works at a built entity: the hunting grounds with nobody on them and the unbuilt fishing
     // spot keep theirs hidden when their ammunition is refreshed; the water supplies' stays through a repair.
     [Fact]
@@ -329,6 +329,19 @@ public class CampEntitiesTests : CampTestBase
 
         Assert.True(Card("WaterSupplies").activeSelf);
         Assert.False(Card("Hunting").activeSelf || Card("Fishing").activeSelf);
+    }
+
+    // The rest area has no context action: a click on it opens nothing, and the HUD stays enabled.
+    [Fact]
+    public void AClickOnTheRestAreaOpensNothing()
+    {
+        WaitForCampWith("RestArea");
+
+        UICamera.Notify(_logic.GetCampEntity("RestArea").transform.Find("Colliders").gameObject, "OnClick", null);
+        Frames(10);
+
+        Assert.False(_logic.PopupsRef.CActionsPopup._Visible);
+        Assert.True(_logic.ButtonsRef.AdvanceTimeBtn.isEnabled);
     }
 
     // ---------------- one test per job, as the player does it ----------------
