@@ -216,7 +216,15 @@ namespace Host
                 if (f.FieldType == typeof(OptionsPopup)) { f.SetValue(logic.PopupsRef, MenuScenes.OptionsPopup(popups, logic)); continue; }
                 f.SetValue(logic.PopupsRef, AnyPopup(f.FieldType, popups, f.Name));
             }
-            logic.CustomDebug.FatalErrorPopup = (ObdeVo.FatalErrorPopup)AnyPopup(typeof(ObdeVo.FatalErrorPopup), popups, "FatalErrorPopup");
+            // The fatal-error popup, above the loading overlay: its box (the first child, that Display shows) with the message and OK.
+            var fatal = Child(popups, "FatalErrorPopup", typeof(UIPanel));
+            fatal.GetComponent<UIPanel>().depth = InitOverlayDepth + 1;
+            var fatalBox = Child(fatal, "Box");
+            fatal.SetActive(false);   // it wakes with its parts set
+            logic.CustomDebug.FatalErrorPopup = fatal.AddComponent<ObdeVo.FatalErrorPopup>();
+            Set(logic.CustomDebug.FatalErrorPopup, "_label", Label(fatalBox, "Text", ""));
+            Set(logic.CustomDebug.FatalErrorPopup, "_okButton", Button(fatalBox, "Ok", "OK", null, null));
+            fatal.SetActive(true);
             PopupParts(logic.PopupsRef);
 
             // The HUD buttons, wired to what the scene calls.
@@ -284,7 +292,13 @@ namespace Host
             logic.MapButtonNotif = Child<Notification>(b.MapBtn.gameObject, "Notif");
             logic.CampConditionBtnNotif = Child<Notification>(b.RepairsBtn.gameObject, "Notif");
 
-            var initOverlay = Child(ui, "InitOverlay");
+            // The loading overlay, up until the game has loaded: a sprite over the whole screen, above the HUD and the popups,
+            // whose collider takes the clicks under it.
+            var initOverlay = Child(ui, "InitOverlay", typeof(UIPanel));
+            initOverlay.GetComponent<UIPanel>().depth = InitOverlayDepth;
+            var cover = Child<UISprite>(initOverlay, "Cover");
+            (cover.width, cover.height) = (Screen.width, Screen.height);
+            cover.gameObject.AddComponent<BoxCollider>();
             Set(logic, "_initOverlayGO", initOverlay);
             Set(logic, "_newGameTransitionOverlayGO", Child(ui, "NewGameTransitionOverlay"));
             Set(logic, "_absoluteOverlayGO", Child(ui, "AbsoluteOverlay"));
@@ -461,6 +475,7 @@ namespace Host
         }
 
         const int NightFireSlots = 6;
+        const int InitOverlayDepth = 10;   // the HUD's and the popups' panels are at 0
 
         static WaterRation WaterRation(GameObject parent, string name, E_WaterType type, bool stocked)
         {

@@ -236,6 +236,26 @@ public class GameTests : EngineTestBase, System.IDisposable
         Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
     }
 
+    // A save that can't be loaded leaves the loading overlay up under the fatal-error popup: the HUD refuses clicks, and the
+    // popup's OK goes back to the menu.
+    [Fact]
+    public void BehindTheFatalErrorOfAFailedLoadTheHudRefusesClicks()
+    {
+        MenuSaveManager.SavePlayerProfileData_Internal(1, new SavedData_PlayerProfile { Name = "Tester", Difficulty = 1 });
+        PlayerPrefs.SetInt("LoadProfileIndex", 1);
+        PlayerPrefs.SetInt("LoadCheckpointIndex", 7);   // no such save
+        _player = new Player(_out);
+        _player.Start("Game");
+        EngineLoop.Errors.Clear();
+
+        Do("click AdvanceTime", "click Options", "wait 1");
+        Assert.False(Day._AdvancingTime || Popups.OptionsPopup._Visible);
+        Assert.Empty(EngineLoop.Errors);
+
+        Do("click FatalErrorPopup/Box/Ok", "wait 3");
+        Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
+    }
+
     // J17: a character picked with the right button goes to the slot clicked next, Escape drops the pick, a drag places
     // another, and Backspace sends everyone back to the first default entities with room.
     [Fact]
