@@ -314,6 +314,36 @@ public class CampEntitiesTests : CampTestBase
         Assert.InRange(pen.SheepHealth, 55f, 60f);
     }
 
+    // ---------------- the entities' cards and clicks ----------------
+    // A card shows while someone works at a built entity: the hunting grounds with nobody on them and the unbuilt fishing
+    // spot keep theirs hidden when their ammunition is refreshed; the water supplies' stays through a repair.
+    [Fact]
+    public void ACardShowsOnlyForABuiltEntityWithSomeoneOnItAndStaysThroughARepair()
+    {
+        WaitForCamp();
+        GameObject Card(string entity) => _logic.CampHudMiscRef.CampEntitiesOnlyArh.transform.Find(entity).gameObject;
+        _logic.GetCampEntity("Fishing").RefreshOnChange();
+        Assert.True(Card("WaterSupplies").activeSelf);
+
+        _logic.GetCampEntity("WaterSupplies").Condition += 5f;
+
+        Assert.True(Card("WaterSupplies").activeSelf);
+        Assert.False(Card("Hunting").activeSelf || Card("Fishing").activeSelf);
+    }
+
+    // The rest area has no context action: a click on it opens nothing, and the HUD stays enabled.
+    [Fact]
+    public void AClickOnTheRestAreaOpensNothing()
+    {
+        WaitForCampWith("RestArea");
+
+        UICamera.Notify(_logic.GetCampEntity("RestArea").transform.Find("Colliders").gameObject, "OnClick", null);
+        Frames(10);
+
+        Assert.False(_logic.PopupsRef.CActionsPopup._Visible);
+        Assert.True(_logic.ButtonsRef.AdvanceTimeBtn.isEnabled);
+    }
+
     // ---------------- one test per job, as the player does it ----------------
     [Fact]
     public void J24_FetchingWaterFillsTheNonPotableStock()
