@@ -374,7 +374,8 @@ public class GameTests : EngineTestBase, System.IDisposable
     }
 
     // J23: a use wears the grounds down, as their popup shows; the shipwreck runs out as its data says (ten scavenging
-    // stages): its last use, with two scavengers, shows the removal popup, closes its slots and sends both to default entities.
+    // stages): its last use, with two scavengers, shows the removal popup, closes its slots and sends both to default
+    // entities, where they do not work again in that turn.
     [Fact]
     public void J23_UseWearsTheGroundsAndTheLastUseRemovesTheAction()
     {
@@ -399,6 +400,7 @@ public class GameTests : EngineTestBase, System.IDisposable
         Assert.Null(wreck._Action);
         Assert.False(wreck._Slots[0].enabled);
         Assert.Equal(new[] { "WaterSupplies|0", "FruitsHarvesting|0" }, new[] { Slot("Moira"), Slot("Kari") });
+        Assert.All(new[] { "Moira", "Kari" }, c => Assert.Equal(new[] { "ShipWreck" }, Character(c)._SavedData.Statistics.ActivitiesCount.Keys));
 
         Assert.InRange(attrition - herbs.Attrition, 4f, 8f);
         Do("click Attrition", "wait 1");   // the grounds' popup shows what is left of the herbs Eirik picked

@@ -223,13 +223,16 @@ public class CampRoom : Room
 
 			_CurrentlyActingCampEntity = campEntity;
 			yield return Logic.Get().StartCoroutine(campEntity.GoToAndExecuteAction());
-
-			if (campEntity.NeedToRemoveCampAction) {
-				campEntity.RemoveCampAction();
-			}
 		}
 
 		_CurrentlyActingCampEntity = null;
+
+		// Used-up actions are removed once every entity has acted: the characters they free do not act twice in this turn
+		for (int i = 0; i < CampEntitiesExecutionOrder.Length; i++) {
+			if (CampEntitiesExecutionOrder[i] != null && CampEntitiesExecutionOrder[i].NeedToRemoveCampAction) {
+				CampEntitiesExecutionOrder[i].RemoveCampAction();
+			}
+		}
 
 		if (screenIndexBackup >= 0) {
 			yield return Logic.Get().StartCoroutine(AutoScrollCamToScreenCoroutine(screenIndexBackup, DayManager.Get()._SequenceScrollDuration));
