@@ -298,9 +298,8 @@ public class WorldTestsInGame : EngineTestBase
         Assert.NotNull(tomoe);
         Assert.Contains("(LadyTomoe's face)", popup.GetComponentsInChildren<UILabel>().Select(l => l.text));
         Assert.DoesNotContain(room._Entities, e => e.name == "Entity_Tomoe");
-        player.Do("click OK", "click BackToCamp");
-        player.Run(3f);
-        Assert.NotNull(tomoe.CurrentSlot);
+        player.Do("click OK");
+        Assert.NotNull(tomoe.CurrentSlot);   // a camp slot while the party is still in her room
     }
 
     [Fact]

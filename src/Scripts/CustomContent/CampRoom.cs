@@ -141,7 +141,7 @@ public class CampRoom : Room
 
 		for (int i = 0; i < _defaultCampEntities.Length; i++) {
 			CampEntity campEntity = GetCampEntity(_defaultCampEntities[i]);
-			if (campEntity == null || !campEntity.gameObject.activeInHierarchy || campEntity._Slots == null || campEntity._Action == null || campEntity.NeedToRemoveCampAction) {
+			if (campEntity == null || !campEntity._IsBuilt || campEntity._Slots == null || campEntity._Action == null || campEntity.NeedToRemoveCampAction) {
 				continue;
 			}
 
