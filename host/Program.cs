@@ -151,7 +151,8 @@ namespace Host
         static bool Enabled(GameObject go)
         {
             var c = go.GetComponent<Collider>();
-            return c == null || c.enabled;
+            var c2 = go.GetComponent<Collider2D>();
+            return (c == null || c.enabled) && (c2 == null || c2.enabled);
         }
 
         static bool IsUnder(GameObject go, GameObject parent)
@@ -258,7 +259,7 @@ namespace Host
             UICamera.Notify(go, "OnDragStart", null);
             UICamera.Notify(go, "OnDrag", new Vector2(4f, 3f));
             Frame();
-            var target = Controls().FirstOrDefault(g => Matches(g, to) && Visible(g));
+            var target = Controls().FirstOrDefault(g => Matches(g, to) && Visible(g) && Enabled(g));
             if (target != null) UICamera.Notify(target, "OnDragOver", go);
             else _out.WriteLine(to + " is not on screen: dropped on nothing");
             // At the release the mouse is over the target, whatever the game's hover handlers notified meanwhile.

@@ -374,8 +374,8 @@ public class GameTests : EngineTestBase, System.IDisposable
     }
 
     // J23: a use wears the grounds down, as their popup shows; the shipwreck runs out as its data says (ten scavenging
-    // stages): its last use, with two scavengers, shows the removal popup, closes its slots and sends both to default
-    // entities, where they do not work again in that turn.
+    // stages): its last use, with two scavengers, shows the removal popup, closes its slots (a drop there is refused) and
+    // sends both to default entities, where they do not work again in that turn.
     [Fact]
     public void J23_UseWearsTheGroundsAndTheLastUseRemovesTheAction()
     {
@@ -401,6 +401,8 @@ public class GameTests : EngineTestBase, System.IDisposable
         Assert.False(wreck._Slots[0].enabled);
         Assert.Equal(new[] { "WaterSupplies|0", "FruitsHarvesting|0" }, new[] { Slot("Moira"), Slot("Kari") });
         Assert.All(new[] { "Moira", "Kari" }, c => Assert.Equal(new[] { "ShipWreck" }, Character(c)._SavedData.Statistics.ActivitiesCount.Keys));
+        Do("drag Eirik (camp) ShipWreck/Slot0");
+        Assert.Equal("Herbalist|0", Slot("Eirik"));
 
         Assert.InRange(attrition - herbs.Attrition, 4f, 8f);
         Do("click Attrition", "wait 1");   // the grounds' popup shows what is left of the herbs Eirik picked
