@@ -500,6 +500,7 @@ public class GameTests : EngineTestBase, System.IDisposable
         room.ExploredValue = room._ExplorationNeededValue / 2f;
         Game.GetCampEntity("Shelter").AddToCondition(-25f);
         Game.GetCampEntity("Hunting").AddToAttrition(-30f);
+        Game.GetCampEntity("Workshop").TargetedByStorm = true;   // by a storm night, for the next camp actions
         Game.GetCampEntity("Exploration").GetComponent<CampEntityChangingAction>().CurrentActionIndex = 1;
         GameFlags.Get().GetFlag("MISC_Info_AttritionPopup").value = true;
         Character("Blodeuwedd").CurrentSlot = Game.GetCampEntity("Workshop")._Slots[1];
@@ -512,7 +513,7 @@ public class GameTests : EngineTestBase, System.IDisposable
         Game._Timer.GlobalTimer = 5000f;
         var expected = new object[]
         {
-            room.ExploredValue, Game.GetCampEntity("Shelter").Condition, Game.GetCampEntity("Hunting").Attrition, 1, true, "Workshop|1",
+            room.ExploredValue, Game.GetCampEntity("Shelter").Condition, Game.GetCampEntity("Hunting").Attrition, true, 1, true, "Workshop|1",
             Character("Blodeuwedd")._HungerStateValue, WaterSupplies.Get().GetSupplies(E_WaterType.PotableWater).Value, 37f, Items("Rope"), 3, 1, E_Weather.Rain,
         };
         SaveManager.Get().Save(false, true);
@@ -522,7 +523,7 @@ public class GameTests : EngineTestBase, System.IDisposable
         Assert.True(SaveManager.Get()._LoadedGame);
         Assert.Equal(expected, new object[]
         {
-            LevelData.Get()._Rooms[0, 0].ExploredValue, Game.GetCampEntity("Shelter").Condition, Game.GetCampEntity("Hunting").Attrition,
+            LevelData.Get()._Rooms[0, 0].ExploredValue, Game.GetCampEntity("Shelter").Condition, Game.GetCampEntity("Hunting").Attrition, Game.GetCampEntity("Workshop").TargetedByStorm,
             Game.GetCampEntity("Exploration").GetComponent<CampEntityChangingAction>().CurrentActionIndex, GameFlags.Get().GetFlag("MISC_Info_AttritionPopup").value,
             Slot("Blodeuwedd"), Character("Blodeuwedd")._HungerStateValue, WaterSupplies.Get().GetSupplies(E_WaterType.PotableWater).Value, FireIntensityManager.Get().Value,
             Items("Rope"), Day._DayNumber, Day._TimeOfDay, Day._WeatherManager.Weather,

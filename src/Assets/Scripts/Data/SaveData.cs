@@ -39,6 +39,7 @@ public class SavedData_CampEntity
   public List<int> ActionsNbUse;
   public float Condition = -1f;
   public float Attrition = -1f;
+  public bool TargetedByStorm = false;
 
   public SavedData_CampEntity()
   {

@@ -35,7 +35,11 @@ public class CampEntity : Entity
 		get { return gameObject.activeSelf; }
 	}
 
-	public bool TargetedByStorm { get; set; }
+	public bool TargetedByStorm
+	{
+		get { return _SavedData.TargetedByStorm; }
+		set { _SavedData.TargetedByStorm = value; }
+	}
 
 	[Header("Attrition")]
 	public bool UsesAttritionSystem;
