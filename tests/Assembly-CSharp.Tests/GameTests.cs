@@ -396,7 +396,8 @@ public class GameTests : EngineTestBase, System.IDisposable
     }
 
     // J23: a use wears the grounds down, as their popup shows; the shipwreck runs out as its data says (ten scavenging
-    // stages): its last use, with two scavengers, shows the removal popup, closes its slots and sends both to default entities.
+    // stages): its last use, with two scavengers, shows the removal popup, closes its slots (a drop there is refused) and
+    // sends both to default entities, where they do not work again in that turn.
     [Fact]
     public void J23_UseWearsTheGroundsAndTheLastUseRemovesTheAction()
     {
@@ -421,6 +422,9 @@ public class GameTests : EngineTestBase, System.IDisposable
         Assert.Null(wreck._Action);
         Assert.False(wreck._Slots[0].enabled);
         Assert.Equal(new[] { "WaterSupplies|0", "FruitsHarvesting|0" }, new[] { Slot("Moira"), Slot("Kari") });
+        Assert.All(new[] { "Moira", "Kari" }, c => Assert.Equal(new[] { "ShipWreck" }, Character(c)._SavedData.Statistics.ActivitiesCount.Keys));
+        Do("drag Eirik (camp) ShipWreck/Slot0");
+        Assert.Equal("Herbalist|0", Slot("Eirik"));
 
         Assert.InRange(attrition - herbs.Attrition, 4f, 8f);
         Do("click Attrition", "wait 1");   // the grounds' popup shows what is left of the herbs Eirik picked
@@ -518,6 +522,7 @@ public class GameTests : EngineTestBase, System.IDisposable
         room.ExploredValue = room._ExplorationNeededValue / 2f;
         Game.GetCampEntity("Shelter").AddToCondition(-25f);
         Game.GetCampEntity("Hunting").AddToAttrition(-30f);
+        Game.GetCampEntity("Workshop").TargetedByStorm = true;   // by a storm night, for the next camp actions
         Game.GetCampEntity("Exploration").GetComponent<CampEntityChangingAction>().CurrentActionIndex = 1;
         GameFlags.Get().GetFlag("MISC_Info_AttritionPopup").value = true;
         Character("Blodeuwedd").CurrentSlot = Game.GetCampEntity("Workshop")._Slots[1];
@@ -530,7 +535,7 @@ public class GameTests : EngineTestBase, System.IDisposable
         Game._Timer.GlobalTimer = 5000f;
         var expected = new object[]
         {
-            room.ExploredValue, Game.GetCampEntity("Shelter").Condition, Game.GetCampEntity("Hunting").Attrition, 1, true, "Workshop|1",
+            room.ExploredValue, Game.GetCampEntity("Shelter").Condition, Game.GetCampEntity("Hunting").Attrition, true, 1, true, "Workshop|1",
             Character("Blodeuwedd")._HungerStateValue, WaterSupplies.Get().GetSupplies(E_WaterType.PotableWater).Value, 37f, Items("Rope"), 3, 1, E_Weather.Rain,
         };
         SaveManager.Get().Save(false, true);
@@ -540,7 +545,7 @@ public class GameTests : EngineTestBase, System.IDisposable
         Assert.True(SaveManager.Get()._LoadedGame);
         Assert.Equal(expected, new object[]
         {
-            LevelData.Get()._Rooms[0, 0].ExploredValue, Game.GetCampEntity("Shelter").Condition, Game.GetCampEntity("Hunting").Attrition,
+            LevelData.Get()._Rooms[0, 0].ExploredValue, Game.GetCampEntity("Shelter").Condition, Game.GetCampEntity("Hunting").Attrition, Game.GetCampEntity("Workshop").TargetedByStorm,
             Game.GetCampEntity("Exploration").GetComponent<CampEntityChangingAction>().CurrentActionIndex, GameFlags.Get().GetFlag("MISC_Info_AttritionPopup").value,
             Slot("Blodeuwedd"), Character("Blodeuwedd")._HungerStateValue, WaterSupplies.Get().GetSupplies(E_WaterType.PotableWater).Value, FireIntensityManager.Get().Value,
             Items("Rope"), Day._DayNumber, Day._TimeOfDay, Day._WeatherManager.Weather,

@@ -141,7 +141,7 @@ public class CampRoom : Room
 
 		for (int i = 0; i < _defaultCampEntities.Length; i++) {
 			CampEntity campEntity = GetCampEntity(_defaultCampEntities[i]);
-			if (campEntity == null || !campEntity.gameObject.activeInHierarchy || campEntity._Slots == null || campEntity._Action == null || campEntity.NeedToRemoveCampAction) {
+			if (campEntity == null || !campEntity._IsBuilt || campEntity._Slots == null || campEntity._Action == null || campEntity.NeedToRemoveCampAction) {
 				continue;
 			}
 
@@ -223,13 +223,16 @@ public class CampRoom : Room
 
 			_CurrentlyActingCampEntity = campEntity;
 			yield return Logic.Get().StartCoroutine(campEntity.GoToAndExecuteAction());
-
-			if (campEntity.NeedToRemoveCampAction) {
-				campEntity.RemoveCampAction();
-			}
 		}
 
 		_CurrentlyActingCampEntity = null;
+
+		// Used-up actions are removed once every entity has acted: the characters they free do not act twice in this turn
+		for (int i = 0; i < CampEntitiesExecutionOrder.Length; i++) {
+			if (CampEntitiesExecutionOrder[i] != null && CampEntitiesExecutionOrder[i].NeedToRemoveCampAction) {
+				CampEntitiesExecutionOrder[i].RemoveCampAction();
+			}
+		}
 
 		if (screenIndexBackup >= 0) {
 			yield return Logic.Get().StartCoroutine(AutoScrollCamToScreenCoroutine(screenIndexBackup, DayManager.Get()._SequenceScrollDuration));
