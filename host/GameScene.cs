@@ -419,8 +419,21 @@ namespace Host
                 var manager = row.AddComponent<CampEntityConditionManager>();
                 Set(manager, "_campEntityName", e.name);
                 Set(manager, "_nameDisplay", Label(row, "Name", e.name));
-                Set(manager, "_repairButton", Button(row, "Repair", "Repair " + e.name, null, null));
-                Set(manager, "_focusEntityButton", Button(row, "Focus", "Show " + e.name, null, null));
+                var built = Child(row, "Built");   // the manager shows one of the two by the entity's built flag
+                Set(manager, "_campEntityBuiltContainer", built);
+                var notBuilt = Child(row, "NotBuilt");
+                Label(notBuilt, "State", "Not built");
+                Set(manager, "_campEntityNotBuiltContainer", notBuilt);
+                Set(manager, "_repairButton", Button(built, "Repair", "Repair " + e.name, null, null));
+                Set(manager, "_focusEntityButton", Button(built, "Focus", "Show " + e.name, null, null));
+                Set(manager, "_repairEfficiencyDisplay", Label(built, "RepairEfficiency", ""));
+                Set(manager, "_repairItemQuantityDisplay", Child<ItemQuantityDisplay>(built, "RepairItem"));
+                var display = row.GetComponent<CampEntityConditionDisplay>();
+                foreach (var f in new[] { "_textlbl", "_efficiencyDisplay" })
+                    Set(display, f, Label(built, f.Trim('_'), ""));
+                var gauge = Child<UIProgressBar>(built, "gauge");
+                gauge.foregroundWidget = Child<UISprite>(gauge.gameObject, "Foreground");
+                Set(display, "_gauge", gauge);
             }
             Button(condition, "Close", "Close", p.CampEntitiesConditionPopup, "Hide");
 

@@ -388,13 +388,14 @@ public class CampEntitiesTests : CampTestBase
 
     static void Pick(Component popup, string category, string recipe)
     {
+        Assert.False(popup.transform.Find("Content/SelectedRecipe/Ok").gameObject.activeInHierarchy);   // nothing to craft before a recipe is picked
         var entry = popup.GetComponentsInChildren<UIToggle>().First(t => t.name == "Category_" + category);
         UICamera.Notify(entry.gameObject, "OnClick", null);
         Frames(5);
         var display = popup.GetComponentsInChildren<CraftingRecipeDisplay>().First(d => d.name == recipe);
         if (!display.GetComponent<UIToggle>().value) UICamera.Notify(display.gameObject, "OnClick", null);
         Frames(5);
-        UICamera.Notify(popup.transform.Find("Content/Ok").gameObject, "OnClick", null);
+        UICamera.Notify(popup.transform.Find("Content/SelectedRecipe/Ok").gameObject, "OnClick", null);
         Frames(15);
     }
 

@@ -284,6 +284,7 @@ public class CharactersTests : CampTestBase
         c.AddToStateValueFromId("Depression", 50f);
         float depression = c._DepressionStateValue;
         Inventory.Get().AddItem("Angelica Potion", 1);
+        Inventory.Get().AddItem("Kola Nuts", 1);
         int potions = Items("Angelica Potion");
         var inv = _logic.PopupsRef.InventoryPopup;
         inv.Display(c);
@@ -296,6 +297,13 @@ public class CharactersTests : CampTestBase
 
         Assert.Equal(potions - 1, Items("Angelica Potion"));
         Assert.Equal(depression - 20f, c._DepressionStateValue, 3);   // ITEM_Angelica Potion: depression -20
+
+        c.AddToStateValueFromId("Hunger", 96f - c._HungerStateValue);   // a Kola nut (hunger +5) kills: the death comes at once
+        inv.GetComponentsInChildren<ItemSlot>().First(x => x.AssignedItemId == "Kola Nuts").GetComponent<UIToggle>().value = true;
+        Frames(2);
+        Click(inv, "UseItemMode/UseItem");
+        Frames(300);
+        Assert.True(_logic.PopupsRef.CharacterDeathPopup._Visible);
     }
 
     // A cure potion chosen for a sick character lists her diseases; used until they are gone (heals that fail and heals that

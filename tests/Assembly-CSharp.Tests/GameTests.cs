@@ -387,12 +387,14 @@ public class GameTests : EngineTestBase, System.IDisposable
         float condition = shelter.Condition;
         int wood = Items("Wood");
 
-        Do("click Repairs", "click Screen1", "click Repair Shelter");
+        Do("click Repairs", "click Screen3");   // the tavern is not built yet
+        Assert.True(Popups.CampEntitiesConditionPopup.transform.Find("Pages/Page3/Tavern/NotBuilt").gameObject.activeInHierarchy);
+        Do("click Screen1", "click Repair Shelter");
         Assert.Equal(wood - 1, Items("Wood"));
         Assert.True(shelter.Condition > condition);
         var row = Popups.CampEntitiesConditionPopup.transform.Find("Pages/Page1/Shelter");   // shows the repair at once
-        Assert.EndsWith("(" + Mathf.Ceil(shelter.Condition) + "%)", row.Find("textlbl").GetComponent<UILabel>().text);
-        Assert.Equal(shelter.Condition / 100f, row.Find("gauge").GetComponent<UIProgressBar>().value, 3);
+        Assert.EndsWith("(" + Mathf.Ceil(shelter.Condition) + "%)", row.Find("Built/textlbl").GetComponent<UILabel>().text);
+        Assert.Equal(shelter.Condition / 100f, row.Find("Built/gauge").GetComponent<UIProgressBar>().value, 3);
     }
 
     // J23: a use wears the grounds down, as their popup shows; the shipwreck runs out as its data says (ten scavenging
