@@ -88,7 +88,7 @@ namespace CydaRex
 				if (bounds != E_Bounds.Strict ||
 					(key >= this[0].Threshold && key <= this[_table.Count - 1].Threshold))
 				{
-					if (_bounds == E_Bounds.Clamped)
+					if (bounds == E_Bounds.Clamped)
 					{
 						key = Mathf.Clamp(key, this[0].Threshold, this[_table.Count - 1].Threshold);
 					}
