@@ -93,7 +93,7 @@ public class ActionGoToPanel : TPBehavior
             panelToCloseTweenAlpha.SetOnFinished(() => { _panelToClose.gameObject.SetActive(false); }) ;
             panelToCloseTweenAlpha.PlayReverse();
         }
-        else
+        else if (_panelToClose != null)
         {
             _panelToClose.gameObject.SetActive(false);
         }
