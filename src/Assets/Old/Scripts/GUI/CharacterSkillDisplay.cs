@@ -402,6 +402,10 @@ public class CharacterSkillDisplay : TPBehavior
 
 	public IEnumerator TweeningRefresh()
 	{
+		if (Skill == null || _character == null)
+		{
+			yield break;
+		}
 		_value = float.Parse(_skillOriginalValueLbl.text);
 		yield return TweenTo(_character.GetSkillOriginalValue(Skill.name, true, true), -1, -1);
 	}
