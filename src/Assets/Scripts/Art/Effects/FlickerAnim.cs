@@ -125,7 +125,11 @@ public class FlickerAnim : TPBehavior
 		for (int i = 0 ; i < _targetRenderers.Count ; i++)
 		{
 			if (_targetRenderers[i] == null)
+			{
+				_colorsBackup.Add(Color.white);
+				_colorsUnlit.Add(Color.white);
 				continue;
+			}
 			
 			Color	color	= _targetRenderers[i].Color;
 			_colorsBackup.Add(color);	// store after skip
