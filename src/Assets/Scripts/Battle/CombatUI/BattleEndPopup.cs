@@ -95,6 +95,8 @@ namespace ObdeVo.Battle
             int i;
             for(i = 0; i < characters.Count; i++)
             {
+                if(characters[i]._Passive == null)
+                    continue;
                 DataBattlePassive.NumericFlag numfFlag = characters[i]._Passive.GetNumericFlag(E_BattlePassiveFlagID.DamageMultiplier);
                 if(numfFlag != null)
                 {
