@@ -83,14 +83,11 @@ namespace ObdeVo.Battle
 
             SetRowIcon();
             SetupApCostAmount();
-            RefreshState();
-            RefreshSelected();
-
-
-
             // Make sure page is enabled
             if(!gameObject.activeSelf)
                 gameObject.SetActive(true);
+            RefreshState();
+            RefreshSelected();
         }
 
         protected void SetRowIcon()
