@@ -172,6 +172,10 @@ namespace ObdeVo.Battle
 				{
 					result._IsDebuff = !buff._IsDebuff;
 				}
+				else
+				{
+					result._IsDebuff = buff._IsDebuff;
+				}
 				
 				if (buff._statsOffsets != null)
 				{
