@@ -128,9 +128,10 @@ public class BattleCam : TPSingleton<BattleCam> {
 			doBlur ? _blurEndSize : 0, duration
 		).SetId( "Blur" ).SetEase( Ease.InOutSine );
 
-		yield return _blurTween.WaitForCompletion();
+		Tween tween = _blurTween;
+		yield return tween.WaitForCompletion();
 
-		if( !doBlur ) {
+		if( !doBlur && _blurTween == tween ) {
 			_blur.enabled = false;
 			_maskBlur.enabled = false;
 		}
