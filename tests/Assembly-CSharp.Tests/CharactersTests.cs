@@ -122,6 +122,18 @@ public class CharactersTests : CampTestBase
         Assert.Equal(Characters[1]._Name, Text(sheet, "Name"));
     }
 
+    // The sheet's arrows ask for the next or previous living character: with everyone dead there is none (no endless search).
+    [Fact]
+    public void J42_NoNextOrPreviousLivingCharacterOnceEveryoneIsDead()
+    {
+        WaitForCamp();
+        foreach (var c in Characters) c.AddToStateValueFromId("Hunger", 100f);
+
+        var search = System.Threading.Tasks.Task.Run(() => new[] { CharactersManager.Get().GetNextLivingCharacter(Characters[0]), CharactersManager.Get().GetPreviousLivingCharacter(Characters[0]) });
+        Assert.True(search.Wait(5000));
+        Assert.All(search.Result, Assert.Null);
+    }
+
     // Eirik's traits were shown on his sheet; Kari's sheet, opened on another page, lists hers only when its traits page opens.
     [Fact]
     public void J42_TheTraitsPageShowsThatCharactersTraitsOnly()

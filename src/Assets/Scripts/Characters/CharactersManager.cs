@@ -233,6 +233,9 @@ public class CharactersManager : TPSingleton<CharactersManager>
 		if(_characters == null)
 			return null;
 
+		if(_NbCharactersAlive == 0)
+			return null;
+
 		var currentIndex = _characters.FindIndex(character => current == character);
 		CharacterEntity result;
 		do
@@ -251,6 +254,9 @@ public class CharactersManager : TPSingleton<CharactersManager>
 	public CharacterEntity  GetNextLivingCharacter(CharacterEntity current)
 		{
 		if(_characters == null)
+			return null;
+		
+		if(_NbCharactersAlive == 0)
 			return null;
 		
 		var currentIndex = _characters.FindIndex(character => current == character);
