@@ -80,7 +80,8 @@ public class DemoManager : TPSingleton<DemoManager>
 		base.Awake() ;
 
 		// UI
-		_restartButton.gameObject.SetActive( _Convention ) ;
+		if ( _restartButton != null )
+			_restartButton.gameObject.SetActive( _Convention ) ;
 		if ( _Convention )
 		{
 			if ( _restartButton != null )
@@ -104,7 +105,8 @@ public class DemoManager : TPSingleton<DemoManager>
 				}
 			}
 		}
-		_playVideoButton.gameObject.SetActive( _Convention && _screenSaver != null ) ;
+		if ( _playVideoButton != null )
+			_playVideoButton.gameObject.SetActive( _Convention && _screenSaver != null ) ;
 	}
 
 	public void	RestartGame()
