@@ -214,7 +214,8 @@ public Sprite OptionalActionResultPopupSprite = null;
       _PendingKill = true;
     }
 
-    _collidersContainerTR.gameObject.SetActive(false);
+    if (_collidersContainerTR != null)
+      _collidersContainerTR.gameObject.SetActive(false);
   }
 
   public virtual System.Collections.IEnumerator FadeOutAndDestroy()
