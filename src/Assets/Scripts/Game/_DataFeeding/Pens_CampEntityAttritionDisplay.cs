@@ -175,7 +175,9 @@ public class CampEntityAttritionDisplay : TPBehavior {
     }
 
     public void FinishInstantly() {
-        _tween.Complete();
+        if (_tweener != null) {
+            _tweener.Complete();
+        }
     }
 
     protected void SetDisplay(float attrition) {
