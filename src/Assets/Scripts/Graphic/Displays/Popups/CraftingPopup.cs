@@ -252,6 +252,11 @@ public class CraftingPopup : FadingPopup
             }
         }
 		
+		if (SelectedRecipe == null)
+		{
+			return;
+		}
+		
 		bool isAlreadyCrafted = SelectedRecipe._IsAlreadyCrafted;
 		if (_disableWhenSelectedRecipeIsAlreadyCraftedGo != null)
 		{
