@@ -415,6 +415,11 @@ public class CampEntityConditionDisplay : TPBehavior
 		// Destroy
 		if(_tweenParams.DestroyOnTweenEnd)
 		{
+			if(_campEntity != null)
+			{
+				_campEntity._OnConditionChanged.RemoveListener(OnTargetCampEntityConditionChanged);
+			}
+
 			Destroy(gameObject);
 		}
 
