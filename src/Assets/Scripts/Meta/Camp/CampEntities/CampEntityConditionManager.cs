@@ -129,6 +129,9 @@ public class CampEntityConditionManager : TPBehavior
 			builtFlag.ValueChanged += OnCampEntityBuiltFlagValueChanged;
 		}
 
+		if (_conditionDisplay.CampEntity == null)
+			return;
+
 		// Name display
 		_nameDisplay.text = _conditionDisplay.CampEntity._Name;
 
