@@ -92,6 +92,14 @@ public class WaterStock : GenericTweeningGauge
 			Init();
 		}
 	}
+
+	private void OnDestroy()
+	{
+		if (_autoRefreshInfo.AutoRefresh && TPSingleton<WaterSupplies>.Get(true) != null)
+		{
+			TPSingleton<WaterSupplies>.Get().GetSupplies(_waterType)._OnWaterSuppliesChanged.RemoveListener(OnTargetWaterStockChanged);
+		}
+	}
 	#endregion
 
 
