@@ -24,7 +24,7 @@ namespace ObdeVo
 
         //-----------------------------------------------------------------------------------
         public string _Description => Localization.Get("Quest_Desc_" + _id);
-        public bool _CanBeDisplayed => _displayed || _displayCondition.AreConditionsMet();
+        public bool _CanBeDisplayed => _displayed || _displayCondition == null || _displayCondition.AreConditionsMet();
         public bool _Validated => _CanBeDisplayed && _validateCondition.AreConditionsMet();
 
         //-----------------------------------------------------------------------------------
