@@ -271,7 +271,7 @@ public class AutoRefreshingHud_CampEntitySlot : TPBehavior
 				if (_stateDisplays[i] == null)
 					continue;
 
-				_stateDisplays[i].Impact = TargetSlot._Action != null ? TargetSlot._Action.GetImpactOnState(_stateDisplays[i].StateId) : E_StateImpact.None;
+				_stateDisplays[i].Impact = TargetSlot != null && TargetSlot._Action != null ? TargetSlot._Action.GetImpactOnState(_stateDisplays[i].StateId) : E_StateImpact.None;
 			}
 		}
 	}
