@@ -31,6 +31,8 @@ public class FlaggedElement : TPBehavior
 
     protected override void Awake()
     {
+        _myEntity = GetComponent<Entity>();
+
         if (TPSingleton<GameFlags>.Get(true) != null)
         {
             GameFlag gameFlag;
@@ -48,8 +50,6 @@ public class FlaggedElement : TPBehavior
                     OnFlagValueChanged(gameFlag.value);
             }
         }
-
-        _myEntity = GetComponent<Entity>();
     }
     protected void OnDestroy()
     {
@@ -109,6 +109,8 @@ public class FlaggedElement : TPBehavior
             for (int i = 0; i < _flagsData.Count; i++)
             {
                 gameFlag = TPSingleton<GameFlags>.Get().GetFlag(_flagsData[i]._FlagId);
+                if (gameFlag == null)
+                    continue;
                 if (gameFlag.value == _flagsData[i]._NeedsToBeTrue)
                 {
                     if (_onlyOneNeeded)
