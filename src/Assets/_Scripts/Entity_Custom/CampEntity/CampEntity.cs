@@ -710,7 +710,7 @@ public class CampEntity : Entity
 
 		AddToStatsUsages();
 
-		if (_ActionNbUses >= 0)
+		if (_ActionNbUses >= 0 && _hudInfo != null)
 			_hudInfo.RefreshContent();
 	}
 
@@ -1082,6 +1082,9 @@ public class CampEntity : Entity
 
 	public void OnAmmoQuantityChanged()
 	{
+		if (_hudInfo == null)
+			return;
+
 		_hudInfo.RefreshContentAmmo();
 		_hudInfo.RefreshContentName();
 	}
