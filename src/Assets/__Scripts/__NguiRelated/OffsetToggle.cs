@@ -33,10 +33,6 @@ public class OffsetToggle : TPBehavior
 
         EventDelegate.Add(_toggle.onChange, OnToggleChanged);
 
-        if (_toggle.value == false)
-        {
-            TPHelpers.NguiOffsetAllChildrenDepth(gameObject, _toggledDepthOffset);
-        }
         if (_tweenTarget != null)
         {
             _tweenTargetDefaultPosition = _tweenTarget.transform.localPosition;
