@@ -217,6 +217,7 @@ public class BattleTests : EngineTestBase
         Assert.Empty(Rages(18, 10));
         Assert.Equal(new[] { "Rage 1" }, Rages(10, 8));
         Assert.Equal(new[] { "Rage 2", "Rage 3" }, Rages(8, 2));
+        Assert.Empty(Rages(8, 12));   // healed back above every tier
         int init = egill._InitWithOffsets;
         egill.BufferedEffectsResultOnMe = new DataBattleSkillEffectsResult(egill, false) { Traits = { DataLookup.GetTrait("Rage 1") } };
         Run(egill.ExecutePermanentBuffEffects());

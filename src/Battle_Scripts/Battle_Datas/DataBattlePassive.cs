@@ -78,7 +78,7 @@ namespace ObdeVo.Battle
                         int finalAngerIndex = tieredLowHealthData.FindIndex(newHp, TPHelpers.E_GenericComparison.Error, E_Bounds.Error);
                         if (finalAngerIndex != startAngerIndex)
                         {
-                            for (int i = (startAngerIndex < 0 ? tieredLowHealthData.Count : startAngerIndex) - 1; i >= finalAngerIndex; i--)
+                            for (int i = (startAngerIndex < 0 ? tieredLowHealthData.Count : startAngerIndex) - 1; i >= (finalAngerIndex < 0 ? tieredLowHealthData.Count : finalAngerIndex); i--)
                             {
                                 // Execute passive skill effect
                                 List<DataBattleSkillEffect> skillEffects = DataBattleSkillEffects.GetEffects(tieredLowHealthData[i].Value);
