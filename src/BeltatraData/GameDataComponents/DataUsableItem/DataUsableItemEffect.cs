@@ -156,7 +156,7 @@ public abstract class	DataUsableItemEffect
 		}
 		else
 		{
-			for (int charIdx = 0; charIdx < targets.Count; charIdx++)
+			for (int charIdx = 0; targets != null && charIdx < targets.Count; charIdx++)
 			{
 				if (targets[charIdx] != null && (targets[charIdx].SkillCheck(_skillCheckId) != _invertedSkillCheck))
 				{
@@ -456,7 +456,7 @@ public abstract class	DataUsableItemEffect
 			for (int i = 0; i < targetTypes.Length; i++)
 			{
 				CharacterEntity target;
-				if (targetTypes[i] == "CurrentActor")
+				if (targetTypes[i].Trim(' ') == "CurrentActor")
 				{
 					target = TPSingleton<Logic>.Get().PopupsRef.DialoguePopup._CurrentActor;
 					if (!overriddingTargets.Contains(target))
