@@ -134,7 +134,7 @@ public class	DifficultySettings : ScriptableObject
 		GetSettingValue(E_DifficultyModifierID.DehydrationChance, ref dehydrationChance, difficulty);
 		GetSettingValue(E_DifficultyModifierID.DehydrationChance, ref baseDehydrationChance, 1);
 		GetSettingValue(E_DifficultyModifierID.DiseaseChanceMultiplier, ref diseaseChanceMult, difficulty);
-		if (dehydrationChance != baseDehydrationChance && diseaseChanceMult != 1f)
+		if (dehydrationChance != baseDehydrationChance || diseaseChanceMult != 1f)
 		{
 			tooltip.AppendLine();
 			tooltip.AppendLine();
@@ -160,7 +160,7 @@ public class	DifficultySettings : ScriptableObject
 		float	entityCondLossMult = 1f;
 		GetSettingValue(E_DifficultyModifierID.ItemGainMultiplier, ref itemGainMult, difficulty);
 		GetSettingValue(E_DifficultyModifierID.EntityConditionLossMultiplier, ref entityCondLossMult, difficulty);
-		if (itemGainMult != 1f && entityCondLossMult != 1f)
+		if (itemGainMult != 1f || entityCondLossMult != 1f)
 		{
 			tooltip.AppendLine();
 			tooltip.AppendLine();
