@@ -32,6 +32,7 @@ public class DisplayManager : TPSingleton<DisplayManager>
 	protected Resolution[]	_supportedResolutions;
 
 	private Camera 			_letterboxingCam;
+	private Camera[] 		_additionalCameras;
 
 	#endregion
 	#region PROPERTIES
@@ -116,6 +117,8 @@ public class DisplayManager : TPSingleton<DisplayManager>
 	public void SetLetterBoxing()
 	{
 		SetLetterBoxing(true, null);
+		if ( _additionalCameras != null )
+			SetLetterBoxing( true, _additionalCameras ) ;
 		DontLetterboxUntilToldTo = false;
 	}
 	public void SetLetterBoxing(bool enable, Camera[] overrideTargetCameras = null)
@@ -134,6 +137,14 @@ public class DisplayManager : TPSingleton<DisplayManager>
 		else
 		{
 			ResetCamerasRects();
+			if ( _additionalCameras != null )
+			{
+				foreach ( Camera cam in _additionalCameras )
+				{
+					if ( cam != null )
+						cam.rect = new Rect( 0.0F, 0.0F, 1.0F, 1.0F ) ;
+				}
+			}
 		}
 	}
 		
@@ -141,6 +152,7 @@ public class DisplayManager : TPSingleton<DisplayManager>
 	{
 		if ( DisplayMode == E_DisplayMode.FullscreenLetterboxed )
 		{
+			_additionalCameras = cameras;
 			SetLetterBoxing( true, cameras );
 		}
 	}
