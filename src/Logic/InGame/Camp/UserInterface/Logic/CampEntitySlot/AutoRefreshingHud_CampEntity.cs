@@ -363,6 +363,8 @@ public class AutoRefreshingHud_CampEntity : AutoRefreshingHud
 
     protected virtual void RefreshContentSkill()
     {
+        if (_targetAsCampEntity._Action == null) return;
+
         if (_associatedSkillLbl != null)
             _associatedSkillLbl.text = string.Format("({0})", (_targetAsCampEntity._Action._AssociatedSkill != null ? _targetAsCampEntity._Action._AssociatedSkill._Name : "MISSING!"));
 
