@@ -29,7 +29,7 @@ public class PensPopup : CampEntityBasicPopup
         {
             foreach(Pen p in _pens)
             {
-                if (p.gameObject.activeSelf)
+                if (p.gameObject.activeSelf && !p._Empty)
                     return true;
             }
             return false;
