@@ -102,6 +102,10 @@ public class QuestCategoryEntry : TPBehavior
 
         List<DataQuest> quests = _questCategory._Quests;
 
+        foreach (QuestEntry old in _quests)
+            NGUITools.Destroy(old.gameObject);
+        _quests.Clear();
+
         bool allCompleted = true;
         foreach (DataQuest q in quests)
         {
