@@ -49,7 +49,7 @@ public class QuestHudDisplay : TPBehavior
 
     public Coroutine DisplayQuestsChanges()
     {
-        if(_displayCoroutine == null)
+        if(_displayCoroutine == null && _changedQuestsQueue != null && _changedQuestsQueue.Count > 0)
             return _displayCoroutine = StartCoroutine(DisplayQuestsChangesCoroutine());
         return null;
     }
