@@ -309,9 +309,9 @@ public class Room : TPBehavior
 				_Entities.RemoveAt(i);
 				StartCoroutine(entity.FadeOutAndDestroy());
 
-				_EntitiesAsString.RemoveAt(i);
+				_EntitiesAsString.Remove(entity.name);
 
-				_SavedData.EntitiesNames.RemoveAt(i);
+				_SavedData.EntitiesNames.Remove(entity.name);
 			
 				Logic.Get().PopupsRef.Map.UpdateTilesInfo(MapPosition);
 				return;
