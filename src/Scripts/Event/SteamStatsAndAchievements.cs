@@ -215,6 +215,11 @@ internal class SteamStatsAndAchievements : TPSingleton<SteamStatsAndAchievements
 
 	private void OnAchievementUnlocked(SteamAchievement achievement)
 	{
+		if (!SteamManager.Initialized)
+		{
+			return;
+		}
+
 		SteamUserStats.SetAchievement(achievement.ID);
 		_needToStoreStats = true;
 	}
