@@ -14,6 +14,8 @@ public abstract class TPTimedRangedAnim : TPBehavior
 	protected float _startTime { get; private set; }
 	protected float _elapsedTime01 { get; private set; }
 
+	private bool _isPlaying;
+
 	protected override void Awake()
 	{
 		base.Awake();
@@ -34,6 +36,11 @@ public abstract class TPTimedRangedAnim : TPBehavior
 	{
 		base.Update();
 
+		if (!_isPlaying)
+		{
+			return;
+		}
+
 		_elapsedTime01 = Mathf.Clamp01(((Time.time - _startTime)/Duration) + TimeOffset);
 
 		OnUpdate();
@@ -47,6 +54,7 @@ public abstract class TPTimedRangedAnim : TPBehavior
 	public void StartAnim(bool init = false)
 	{
 		_startTime = Time.time;
+		_isPlaying = true;
 
 		if (init)
 		{
