@@ -184,6 +184,7 @@ public class GardenParcel : TPBehavior
     public void Load(SavedData_GardenParcel savedData)
     {
         _SavedData = savedData;
+        _usedSeed = null;
 
         _Growth = _SavedData.Growth;
         _Humidity = _SavedData.Humidity;
