@@ -58,6 +58,16 @@ public class GameOverTests : EngineTestBase
     }
 
     [Fact]
+    public void WithoutAGameOverSaveTheGameOverSceneGoesBackToTheMainMenu()
+    {
+        var player = new Player(_out);
+        player.Start("GameOver");
+        player.Run(1f);
+
+        Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
+    }
+
+    [Fact]
     public void AGoodEndPlaysItsVideoThenEachCharactersEndingThenRollsTheCredits()
     {
         GameAssets.Difficulty.Init(2, true);                                    // every difficulty achievement is tried

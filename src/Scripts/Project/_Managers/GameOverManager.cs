@@ -83,6 +83,13 @@ public class GameOverManager : TPSingleton<GameOverManager>
     {
         LoadGameOverInfos();
 
+        if (_gameOverInfos == null)
+        {
+            PlayerPrefs.SetString("SceneToLoad", "MainMenu");
+            SceneManager.LoadScene("LoadingScreen");
+            return;
+        }
+
         // Enabled if playing Iron Man on good difficulty, info for the player
         _ironManBadEndInfos.SetActive(_difficultySettings._IronMan && _gameOverInfos.GameOverType == E_GameOverType.BadEnd && _gameOverInfos.BadEndingCause != DataGameOverInfos.__BADENDINGCAUSE_DEMO);
 
