@@ -773,6 +773,8 @@ namespace ObdeVo.Battle
                 }
                 else
                 {
+                    if (!_castBuffs.ContainsKey(buffTarget) || !_castBuffs[buffTarget].ContainsKey(buff)) return;
+
                     _castBuffs[buffTarget][buff] += quantity;
 
                     if (_castBuffs[buffTarget][buff] <= 0)
@@ -1901,7 +1903,7 @@ namespace ObdeVo.Battle
 
         protected void PlayAttackVoiceSfx(float delay = 0)
         {
-            if (_skillUseSource == null) return;
+            if (_skillUseSource == null || _attackVoiceClips == null) return;
             PlaySourceOneShotWithOptionalDelay(_skillUseSource, _attackVoiceClips._RandomClip, delay);
         }
 
