@@ -44,8 +44,9 @@ public class CA_SendToCampEntity : CAction
 	{
 		get
 		{
-			return ComputeName
-				? string.Format("{0} [{1}]", base._Name, Logic.Get().CampRoom.GetCampEntity(TargetEntityId)._Name)
+			var target = ComputeName ? Logic.Get().CampRoom.GetCampEntity(TargetEntityId) : null;
+			return target != null
+				? string.Format("{0} [{1}]", base._Name, target._Name)
 				: base._Name;
 		}
 	}
