@@ -187,6 +187,7 @@ public class FoodSharingSlot : TPBehavior
             StartDrag();
 
             // should be subscribed as soon as the drag has started (done when the mouse btn is down). Subscribed if successful. 
+            UICamera.onClick -= UICameraOnClick;
             UICamera.onClick += UICameraOnClick;
         }
     }
@@ -197,8 +198,15 @@ public class FoodSharingSlot : TPBehavior
     /// <param name="clickedObject"></param>
     void UICameraOnClick(GameObject clickedObject)
     {
+        if (this == null)
+        {
+            UICamera.onClick -= UICameraOnClick;
+            return;
+        }
+
         if (UICamera.currentTouchID == -1 || UICamera.currentTouchID == -2)
         {
+            UICamera.onClick -= UICameraOnClick;
             EndDrag();
         }
     }
@@ -250,6 +258,7 @@ public class FoodSharingSlot : TPBehavior
                 StartDrag();
 
                 // should be subscribed as soon as the drag has started (done when the mouse btn is down). Subscribed if successful. 
+                UICamera.onClick -= UICameraOnClick;
                 UICamera.onClick += UICameraOnClick;
             }
         }
