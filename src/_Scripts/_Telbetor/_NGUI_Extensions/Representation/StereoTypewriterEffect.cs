@@ -102,7 +102,7 @@ public class StereoTypewriterEffect : MonoBehaviour
             charsPerSecond = Mathf.Max(1, charsPerSecond);
 
             while (NGUIText.ParseSymbol(mFullText, ref mCurrentOffset)) { }
-            ++mCurrentOffset;
+            if (mCurrentOffset < mFullText.Length) ++mCurrentOffset;
 
             float delay = 1f / charsPerSecond;
             char c = prev < mFullText.Length ? mFullText[prev] : '\n';
