@@ -41,6 +41,6 @@ public class DataUIE_AddToCrafting : DataUsableItemEffect
 			return false;
 		
 		CActionEffect.AddToCraft(TPSingleton<Crafting>.Get(false).GetCurrentSelectedRecipe(_craftType), GetValue(targets));
-		return false;
+		return true;
 	}
 }
