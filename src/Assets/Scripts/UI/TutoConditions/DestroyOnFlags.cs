@@ -109,6 +109,8 @@ public class DestroyOnFlags : TPBehavior
 			for(int i = 0; i < _flagsData.Count; i++)
 			{
 				flag = TPSingleton<GameFlags>.Get(false).GetFlag(_flagsData[i]._FlagId);			
+				if(flag == null)
+					continue;
 				//If the flag is on
 				if(flag.value == _flagsData[i]._NeedsToBeTrue)
 				{
