@@ -51,7 +51,8 @@ public class CraftingCampEntity : CampEntity
 			{
 				if(entry.ItemId == TPSingleton<Crafting>.Get(false).GetCurrentSelectedRecipe(_craftType)._CraftMaterials[i].ItemId)
 				{
-					_hudInfo.RefreshEverything();
+					if(_hudInfo != null)
+						_hudInfo.RefreshEverything();
 				}
 			}
 		}
