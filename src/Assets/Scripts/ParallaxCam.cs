@@ -225,10 +225,10 @@ public class ParallaxScrollingCam : TPSingleton<ParallaxScrollingCam> {
 			if( forceMousePos == TPHelpers.__VECTOR2_ERROR ) {
 				mousePos = new Vector2( 
 					Mathf.Clamp( 
-						( Mathf.Clamp01( (float)Input.mousePosition.x / Screen.width ) - 0.5f ) * 2f / _parallaxData.MaxValueMousePos
+						( Mathf.Clamp01( Input.mousePosition.x / Screen.width ) - 0.5f ) * 2f / _parallaxData.MaxValueMousePos
 						, -1f, 1f )
 					, Mathf.Clamp( 
-						( Mathf.Clamp01( (float)Input.mousePosition.y / Screen.height ) - 0.5f ) * 2f / _parallaxData.MaxValueMousePos
+						( Mathf.Clamp01( Input.mousePosition.y / Screen.height ) - 0.5f ) * 2f / _parallaxData.MaxValueMousePos
 						, -1f, 1f )
 				);
 			// Use forced value for outside use

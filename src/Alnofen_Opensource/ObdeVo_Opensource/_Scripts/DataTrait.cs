@@ -47,7 +47,7 @@ public class DataTrait
     protected Dictionary<string, bool> _flags;
 
     // chained traits
-    protected Dictionary<string, float>[] _chainedTraits = new Dictionary<string, float>[(int)(TPHelpers.HighestValueInEnumAsIndex<E_TraitEvent>() + 1)];
+    protected Dictionary<string, float>[] _chainedTraits = new Dictionary<string, float>[TPHelpers.HighestValueInEnumAsIndex<E_TraitEvent>() + 1];
 
     // ================================== CONSTRUCTOR/SETTERS ==================================//
 

@@ -55,7 +55,7 @@ public class TPBehavior : MonoBehaviour
             __IterationIndex = 0;
             while (__IterationIndex < subs.Length)
             {
-                thingToDo((T)subs[__IterationIndex]);
+                thingToDo(subs[__IterationIndex]);
                 ++__IterationIndex;
             }
         }

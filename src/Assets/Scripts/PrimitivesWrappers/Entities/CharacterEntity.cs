@@ -917,7 +917,7 @@ public class CharacterEntity : LivingEntity
     {
         get
         {
-			return (E_CharacterDirection)(transform.localScale.x < 0f ? (int)E_CharacterDirection.Left : (int)E_CharacterDirection.Right);
+			return transform.localScale.x < 0f ? E_CharacterDirection.Left : E_CharacterDirection.Right;
         }
         set
         {
@@ -1330,7 +1330,7 @@ public class CharacterEntity : LivingEntity
             titleStr = string.Format("{0}\n{1}{2}", titleStr, "    ◦ ", Localization.Format("TOOLTIP_Skill_TraitModifier", valStrWSign, PrintTraitList(traitsGettingIntoAccount, ", ", "[i]{0}[/i]")));
         }
 
-        int skillValShouldBe = (int)Mathf.Max(0, baseVal + totalVal); // here we don't want the Mathf.roundToInt because the skillVal which we will substract this value to for displaying purposes is rounded down (the floor).
+        int skillValShouldBe = Mathf.Max(0, baseVal + totalVal); // here we don't want the Mathf.roundToInt because the skillVal which we will substract this value to for displaying purposes is rounded down (the floor).
         int difToCompleteVal = val - skillValShouldBe; // e.g. 18 - 13 = 5; val => °skill value; skillValShouldBe => skill value with only '° baseVal' and '° trait modifier'; difToCompleteVal => the difference not already explained by the modifiers above
         if (difToCompleteVal != 0) // if there is a diff then it is linked to states
         {
