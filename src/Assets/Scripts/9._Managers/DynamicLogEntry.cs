@@ -34,8 +34,7 @@ public abstract class DynamicLogEntry
 		{
 			GameObject prefab = Resources.Load(string.Format("Prefabs/Interface/DynamicLogs/{0}", prefabName)) as GameObject;
 			if(prefab == null)	 { TPDebug.LogError(string.Format("InstantiateDLE() => prefab {0} not found. Aborting...", "Prefabs/Interface/DynamicLogs/" + prefabName, TPSingleton<EffectsLog>.Get(false))); return null; }
-			T newObj = Object.Instantiate(prefab).GetComponent<T>();
-			return newObj;
+			return Object.Instantiate(prefab).GetComponent<T>();
 		}
 		
 		protected void InitDisplayElement(Transform tr, int offset)

@@ -501,8 +501,7 @@ public class SaveManager : TPSingleton<SaveManager>
 
   protected void SaveDialogues(string savePrefix)
   {
-    HashSet<int> playedDialogues = DataNightDialogues.GetAlreadyPlayedDialoguesIds();
-    ES2.Save(playedDialogues, savePrefix + "Dialogues");
+    ES2.Save(DataNightDialogues.GetAlreadyPlayedDialoguesIds(), savePrefix + "Dialogues");
   }
 
   protected void SaveCraft(string savePrefix)

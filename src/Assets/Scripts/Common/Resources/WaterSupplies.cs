@@ -91,8 +91,7 @@ public class WaterSupplies : TPSingleton<WaterSupplies>
     {
         try
         {
-            E_WaterType waterType = (E_WaterType)Enum.Parse(typeof(E_WaterType), TPHelpers.RemoveWhitespace(waterTypeId));
-            return waterType;
+            return (E_WaterType)Enum.Parse(typeof(E_WaterType), TPHelpers.RemoveWhitespace(waterTypeId));
         }
         catch(Exception)
         {

@@ -207,14 +207,12 @@ public class WaterStock : GenericTweeningGauge
 
 	public string GetTooltipText()
 	{
-		string text = Localization.Format(
+		return Localization.Format(
 			"WaterStockDisplay_Tooltip",
 			WaterSupplies.GetWaterTypeName(_waterType),
 			Value.ToString("f2"),
 			_valueMax.ToString("f2")
 		);
-
-		return text;
 	}
 	#endregion
 

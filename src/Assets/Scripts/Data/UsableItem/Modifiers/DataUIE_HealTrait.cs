@@ -53,8 +53,7 @@ public class DataUIE_HealTrait : DataUsableItemEffect
 
     protected override float GetValueWithBonusCustom(List<CharacterEntity> targets, bool addXpToSkill = true)
     {
-        float customBonus = UnityEngine.Random.Range(_modifiedValueRange.x, _modifiedValueRange.y) + GetCustomBonusMultiplier(targets, addXpToSkill, false);
-        return (customBonus);
+        return (UnityEngine.Random.Range(_modifiedValueRange.x, _modifiedValueRange.y) + GetCustomBonusMultiplier(targets, addXpToSkill, false));
     }
 
     protected override float GetSkillMultiplier(List<CharacterEntity> characters, bool addXpToSkill = true)

@@ -174,8 +174,7 @@ public abstract class DataUsableItemEffectList
     {
         get
         {
-            float campEntityCondition = (AssociatedCampEntity == null || !AssociatedCampEntity.UsesConditionSystem) ? 100f : AssociatedCampEntity.Condition;
-            return (campEntityCondition);
+            return (AssociatedCampEntity == null || !AssociatedCampEntity.UsesConditionSystem) ? 100f : AssociatedCampEntity.Condition;
         }
     }
 
