@@ -8,14 +8,14 @@ public static class DataLookup
 
     public const int __MAX_SEVERITY = 9;
 
-    public static readonly Vector2 __ANIMOSITY_RANGE                  = new Vector2(0f, DataLookup.__GARDEN_HARVESTING_BEST_GROWTH);
+    public static readonly Vector2 __ANIMOSITY_RANGE                  = new Vector2(0f, 100f);
     public static readonly Vector2 __ANIMOSITY_DIALOGUE_DELAY         = new Vector2(1f, 2f);
 
     public const    float   __ACTIONBONUS_SKILLS_FACTOR                  = 1.33f;
     public const    float   __ACTIONBONUS_OPINIONS_FACTOR                = 0.5f;
     public const    float   __ACTIONBONUS_NB_ACTORS_FACTOR                = 0.3f;
     public static readonly Vector2 __ACTIONBONUS_CLAMP                           = new Vector2(0f, 10f);
-    public static readonly Vector2 __ACTIONBONUS_ATTRITION_REMAP_RANGE           = new Vector2(DataLookup.__SKILL_STATE_MALUS_MODIFIER, 1f);
+    public static readonly Vector2 __ACTIONBONUS_ATTRITION_REMAP_RANGE           = new Vector2(0.33f, 1f);
     public static readonly Vector2 __ACTIONBONUS_ATTRITION_INVERTED_REMAP_RANGE  = new Vector2(1f, 2.8f);
 
     public const    float   __ACTIONBONUS_CAMPENTITY_ATTRITION_FACTOR      = 0.01f;
@@ -57,7 +57,7 @@ public static class DataLookup
     public const  float                  __PENS_SHEEP_START_WOOL                   = 50f;
     public static readonly float[] __PENS_SHEEP_AGE_THRESHOLD                = new float[] { 6f , 13f};
     public static readonly float[] __PENS_SHEEP_ACTIONS_AGE_MULTIPLIERS      = new float[] { 0.75f, 1f, 0.5f };
-    public static readonly Vector2 __PENS_SHEEP_ACTIONS_HEALTH_MULTIPLIER_RANGE = new Vector2(0.67f, __ACTIONBONUS_SKILLS_FACTOR);
+    public static readonly Vector2 __PENS_SHEEP_ACTIONS_HEALTH_MULTIPLIER_RANGE = new Vector2(0.67f, 1.33f);
     public static readonly Vector2 __PENS_SHEEP_MILK_DEFAULT_GAIN            = new Vector2(8f, 12f);
     public static readonly Vector2 __PENS_SHEEP_SHEAR_DEFAULT_GAIN           = new Vector2(8f, 12f);
     public static readonly Vector2 __PENS_SHEEP_SLAY_DEFAULT_GAIN            = new Vector2(8f, 12f);
@@ -338,18 +338,18 @@ public static class DataLookup
     {
         new DataDailyItemTransformation("Crap Meal", "Rotten Food", new Vector2(0f, 0.5f)),
         new DataDailyItemTransformation("Fresh Fruits", "Rotten Food", new Vector2(0.1f, 0.4f)),
-        new DataDailyItemTransformation("Milk", "Rotten Food", new Vector2(0, __ACTIONBONUS_NB_ACTORS_FACTOR)),
-        new DataDailyItemTransformation("Raw Vegetables", "Rotten Food", new Vector2(0, __ACTIONBONUS_NB_ACTORS_FACTOR)),
-        new DataDailyItemTransformation("Raw Fish", "Rotten Food", new Vector2(__SKILL_FATIGUE_MALUS_MODIFIER, 0.5f)),
-        new DataDailyItemTransformation("Raw Meat", "Rotten Food", new Vector2(__SKILL_FATIGUE_MALUS_MODIFIER, 0.5f)),
-        new DataDailyItemTransformation("Vegetable Soup", "Crap Meal", new Vector2(0f, __ACTIONBONUS_NB_ACTORS_FACTOR)),
+        new DataDailyItemTransformation("Milk", "Rotten Food", new Vector2(0, 0.3f)),
+        new DataDailyItemTransformation("Raw Vegetables", "Rotten Food", new Vector2(0, 0.3f)),
+        new DataDailyItemTransformation("Raw Fish", "Rotten Food", new Vector2(0.2f, 0.5f)),
+        new DataDailyItemTransformation("Raw Meat", "Rotten Food", new Vector2(0.2f, 0.5f)),
+        new DataDailyItemTransformation("Vegetable Soup", "Crap Meal", new Vector2(0f, 0.3f)),
         new DataDailyItemTransformation("Fried Fish", "Crap Meal", new Vector2(0.1f, 0.4f)),
         new DataDailyItemTransformation("Roasted Meat", "Crap Meal", new Vector2(0.1f, 0.4f)),
         new DataDailyItemTransformation("Cooked Meal", "Crap Meal", new Vector2(0.1f, 0.4f)),
-        new DataDailyItemTransformation("Tasty Vegetable Soup", "Vegetable Soup", new Vector2(__SKILL_FATIGUE_MALUS_MODIFIER, 0.4f)),
-        new DataDailyItemTransformation("Tasty Fried Fish", "Fried Fish", new Vector2(__SKILL_FATIGUE_MALUS_MODIFIER, 0.4f)),
-        new DataDailyItemTransformation("Tasty Roasted Meat", "Roasted Meat", new Vector2(__SKILL_FATIGUE_MALUS_MODIFIER, 0.4f)),
-        new DataDailyItemTransformation("Tasty Cooked Meal", "Cooked Meal", new Vector2(__SKILL_FATIGUE_MALUS_MODIFIER, 0.4f)),
+        new DataDailyItemTransformation("Tasty Vegetable Soup", "Vegetable Soup", new Vector2(0.2f, 0.4f)),
+        new DataDailyItemTransformation("Tasty Fried Fish", "Fried Fish", new Vector2(0.2f, 0.4f)),
+        new DataDailyItemTransformation("Tasty Roasted Meat", "Roasted Meat", new Vector2(0.2f, 0.4f)),
+        new DataDailyItemTransformation("Tasty Cooked Meal", "Cooked Meal", new Vector2(0.2f, 0.4f)),
     };
 
     public static readonly string[] _DehydrationTraits = new string[]

@@ -26,7 +26,7 @@ namespace ObdeVo.Battle
                     .OverrideSkillInfos(E_BattleRow.Front, E_BattleLaneTargeting.Self, E_BattleGroundTargeting.Ally, E_BattleRowTargeting.Current)
                     .AddConstraint(E_WeightModifierType.Self, "cornered", TPHelpers.E_GenericComparison.Equal, 0) 
                     .AddConstraint(E_WeightModifierType.Self, "alliesCounts", TPHelpers.E_GenericComparison.More, 0) 
-                    .AddConstraint(E_WeightModifierType.Self, "hp", TPHelpers.E_GenericComparison.LessEqual, DataLookupBattle.__BATTLESTAT_MAX_VITAL_HEALTH - 6)
+                    .AddConstraint(E_WeightModifierType.Self, "hp", TPHelpers.E_GenericComparison.LessEqual, 4)
                     .SetWeight(2),
 
                 CreateAction(__TRIPLE_FERMENTED_ALE)
