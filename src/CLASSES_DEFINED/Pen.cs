@@ -153,8 +153,8 @@ public class Pen : TPBehavior
 	public static float GetMatingProbability()
     {
         GameFlag flag = TPSingleton<GameFlags>.Get().GetFlag( BreedingWisdom_FlagID );
-        if ( flag != null && flag.value ) { return .5f; }
-        return .25f;
+        if ( flag != null && flag.value ) { return DataLookup.__PENS_SHEEP_NIGHT_MATING_PROBABILITY + DataLookup.__PENS_SHEEP_NIGHT_MATING_PROBABILITY_UPGRADE_OFFSET; }
+        return DataLookup.__PENS_SHEEP_NIGHT_MATING_PROBABILITY;
     }
 
     #endregion
@@ -235,7 +235,7 @@ public class Pen : TPBehavior
 			_woolGauge.Value = _SheepWool;
 
 			// uses very ugly searching in not so efficient functions in table, can be optimized if necessary
-			Vector2 quantityRange = GetItemGainEstimation( DataLookup.__PENS_SHEEP_SLAY_DEFAULT_GAIN, ButcheringTools_FlagID, 1.25f, false );
+			Vector2 quantityRange = GetItemGainEstimation( DataLookup.__PENS_SHEEP_SLAY_DEFAULT_GAIN, ButcheringTools_FlagID, DataLookup.__PENS_SHEEP_SLAY_UPGRADE_MULT, false );
 			_butcherResult.ItemQuantityRange = new Vector2( Mathf.Round( quantityRange.x ), Mathf.Round( quantityRange.y ) );
 		}
 		else
@@ -258,7 +258,7 @@ public class Pen : TPBehavior
         if ( !_Empty )
         {
             // butchering is the only way to get raw meat
-            TakeItemFromSheep( "Raw Meat", DataLookup.__PENS_SHEEP_SLAY_DEFAULT_GAIN, ButcheringTools_FlagID, 1.25f, 1 );
+            TakeItemFromSheep( "Raw Meat", DataLookup.__PENS_SHEEP_SLAY_DEFAULT_GAIN, ButcheringTools_FlagID, DataLookup.__PENS_SHEEP_SLAY_UPGRADE_MULT, 1 );
             ButcherSheep();
             //refresh ui
             TPSingleton<Logic>.Get().StartCoroutine( PlayButcherTransition() );
@@ -291,7 +291,7 @@ public class Pen : TPBehavior
 			_SheepAge = 0;
 			SheepHealth = Random.Range( DataLookup.__PENS_SHEEP_START_HEALTH.x, DataLookup.__PENS_SHEEP_START_HEALTH.y );
 			_SheepMilk = 0;
-			_SheepWool = 50;
+			_SheepWool = DataLookup.__PENS_SHEEP_START_WOOL;
 			_sheepName = TPHelpers.RandomElement( DataLookup.__PENS_SHEEP_NAME_LIST );
 			_SavedData.SheepName = _sheepName;
 
@@ -398,7 +398,7 @@ public class Pen : TPBehavior
 		if ( _SheepAge >= DataLookup.__PENS_SHEEP_AGE_THRESHOLD[(int)SheepAge.FULL_GROWN] )
 		{
 			float healthAgeLoss = Random.Range( DataLookup.__PENS_SHEEP_NIGHT_OLD_HEALTH_LOSS.x, DataLookup.__PENS_SHEEP_NIGHT_OLD_HEALTH_LOSS.y );
-			healthAgeLoss *= GetFlaggedMultiplier( Remedies2_FlagID, .75f );
+			healthAgeLoss *= GetFlaggedMultiplier( Remedies2_FlagID, DataLookup.__PENS_SHEEP_NIGHT_OLD_HEALTH_LOSS_UPGRADE_MULT );
 			healthGain -= healthAgeLoss;
 		}
 
@@ -409,21 +409,21 @@ public class Pen : TPBehavior
 	}
 
     /// <summary> Indicates if this pen has any action available </summary>
-    public bool _NeedToExecuteAction => !_Empty && (_SheepWool >= 80 || _SheepMilk >= 80 || SheepHealth < 100);
+    public bool _NeedToExecuteAction => !_Empty && (_SheepWool >= DataLookup.__PENS_WOOL_SHEAR_THRESHOLD || _SheepMilk >= DataLookup.__PENS_MILK_RECUPERATION_THRESHOLD || SheepHealth < 100);
 
 	/// <summary> Applies actions to this pen </summary>
 	public void ExecuteAction( float effectBonus )
 	{
         if ( ! _Empty )
 		{
-			if ( _SheepWool >= 80 )
+			if ( _SheepWool >= DataLookup.__PENS_WOOL_SHEAR_THRESHOLD )
 			{
-				TakeItemFromSheep( "Wool", DataLookup.__PENS_SHEEP_SHEAR_DEFAULT_GAIN, ShearingTools_FlagID, 1.25f, effectBonus );
+				TakeItemFromSheep( "Wool", DataLookup.__PENS_SHEEP_SHEAR_DEFAULT_GAIN, ShearingTools_FlagID, DataLookup.__PENS_SHEEP_SHEAR_UPGRADE_MULT, effectBonus );
 				_SheepWool = 0;
 			}
-			if ( _SheepMilk >= 80 )
+			if ( _SheepMilk >= DataLookup.__PENS_MILK_RECUPERATION_THRESHOLD )
 			{
-				TakeItemFromSheep( "Milk", DataLookup.__PENS_SHEEP_MILK_DEFAULT_GAIN, MilkingTools_FlagID, 1.25f, effectBonus );
+				TakeItemFromSheep( "Milk", DataLookup.__PENS_SHEEP_MILK_DEFAULT_GAIN, MilkingTools_FlagID, DataLookup.__PENS_SHEEP_MILK_UPGRADE_MULT, effectBonus );
 				_SheepMilk = 0;
 			}
 			// heal only after, add wool and milk before, so that it is shown correctly on ui, not instantaneously after clicking
@@ -431,7 +431,7 @@ public class Pen : TPBehavior
 			#region Heal sheep + RETROACTION
 			float originalSheepHealth = SheepHealth;			// save the starting value
 
-			float healGain = effectBonus * GetFlaggedMultiplier( Remedies1_FlagID, 1.25f ) * Random.Range( DataLookup.__PENS_SHEEP_HEAL_HEALTH_GAIN.x, DataLookup.__PENS_SHEEP_HEAL_HEALTH_GAIN.y );
+			float healGain = effectBonus * GetFlaggedMultiplier( Remedies1_FlagID, DataLookup.__PENS_SHEEP_HEAL_UPGRADE_MULT ) * Random.Range( DataLookup.__PENS_SHEEP_HEAL_HEALTH_GAIN.x, DataLookup.__PENS_SHEEP_HEAL_HEALTH_GAIN.y );
 			SheepHealth += healGain;			// update health of selected sheep
 
 			TPSingleton<EffectsLog>.Get().AddDynamicLogEntry( new DLE_HealSheep( TPSingleton<DayManager>.Get()._CurrentlyActingCampEntity, originalSheepHealth, SheepHealth ) );
@@ -442,8 +442,8 @@ public class Pen : TPBehavior
 	{
 		if ( show && ! _Empty )
 		{
-			Vector2 hungerHealthLoss = DataLookup.__PENS_SHEEP_NIGHT_OLD_HEALTH_LOSS * GetFlaggedMultiplier( Remedies2_FlagID, .75f );
-			Vector2 healGain = DataLookup.__PENS_SHEEP_HEAL_HEALTH_GAIN * GetFlaggedMultiplier( Remedies1_FlagID, 1.25f ) * GetEffectMultiplier();
+			Vector2 hungerHealthLoss = DataLookup.__PENS_SHEEP_NIGHT_OLD_HEALTH_LOSS * GetFlaggedMultiplier( Remedies2_FlagID, DataLookup.__PENS_SHEEP_NIGHT_OLD_HEALTH_LOSS_UPGRADE_MULT );
+			Vector2 healGain = DataLookup.__PENS_SHEEP_HEAL_HEALTH_GAIN * GetFlaggedMultiplier( Remedies1_FlagID, DataLookup.__PENS_SHEEP_HEAL_UPGRADE_MULT ) * GetEffectMultiplier();
 
 			string msg = Localization.Format("PensPopup_Pen_Tooltip_Health",
 				TPHelpers.NguiFormattedColoredFloatDisplay( Mathf.Round( DataLookup.__PENS_SHEEP_NIGHT_NOURRISHED_HEALTH_GAIN.x ), false, false ),
@@ -475,9 +475,9 @@ public class Pen : TPBehavior
 				);
 
 			msg = string.Format( "{0}\n\n{1}", msg, Localization.Format("PensPopup_Pen_Tooltip_ShearThreshold",
-				Mathf.Round( 80 ),
-				TPHelpers.NguiFormattedColoredFloatDisplay( Mathf.Round( GetItemGainEstimation( DataLookup.__PENS_SHEEP_SHEAR_DEFAULT_GAIN, ShearingTools_FlagID, 1.25f, true ).x ), false, false ),
-				TPHelpers.NguiFormattedColoredFloatDisplay( Mathf.Round( GetItemGainEstimation( DataLookup.__PENS_SHEEP_SHEAR_DEFAULT_GAIN, ShearingTools_FlagID, 1.25f, true ).y ), false, false ) ) );
+				Mathf.Round( DataLookup.__PENS_WOOL_SHEAR_THRESHOLD ),
+				TPHelpers.NguiFormattedColoredFloatDisplay( Mathf.Round( GetItemGainEstimation( DataLookup.__PENS_SHEEP_SHEAR_DEFAULT_GAIN, ShearingTools_FlagID, DataLookup.__PENS_SHEEP_SHEAR_UPGRADE_MULT, true ).x ), false, false ),
+				TPHelpers.NguiFormattedColoredFloatDisplay( Mathf.Round( GetItemGainEstimation( DataLookup.__PENS_SHEEP_SHEAR_DEFAULT_GAIN, ShearingTools_FlagID, DataLookup.__PENS_SHEEP_SHEAR_UPGRADE_MULT, true ).y ), false, false ) ) );
 
 			UITooltip.Show( msg );
 		}
@@ -494,9 +494,9 @@ public class Pen : TPBehavior
 				TPHelpers.NguiFormattedColoredFloatDisplay( DataLookup.__PENS_SHEEP_NIGHT_MILK_GAIN.y, false, false ) );
 
 			msg = string.Format( "{0}\n\n{1}", msg, Localization.Format("PensPopup_Pen_Tooltip_MilkThreshold",
-				Mathf.Round( 80 ),
-				TPHelpers.NguiFormattedColoredFloatDisplay( Mathf.Round( GetItemGainEstimation( DataLookup.__PENS_SHEEP_MILK_DEFAULT_GAIN, MilkingTools_FlagID, 1.25f, true ).x ), false, false ),
-				TPHelpers.NguiFormattedColoredFloatDisplay( Mathf.Round( GetItemGainEstimation( DataLookup.__PENS_SHEEP_MILK_DEFAULT_GAIN, MilkingTools_FlagID, 1.25f, true ).y ), false, false ) ) );
+				Mathf.Round( DataLookup.__PENS_MILK_RECUPERATION_THRESHOLD ),
+				TPHelpers.NguiFormattedColoredFloatDisplay( Mathf.Round( GetItemGainEstimation( DataLookup.__PENS_SHEEP_MILK_DEFAULT_GAIN, MilkingTools_FlagID, DataLookup.__PENS_SHEEP_MILK_UPGRADE_MULT, true ).x ), false, false ),
+				TPHelpers.NguiFormattedColoredFloatDisplay( Mathf.Round( GetItemGainEstimation( DataLookup.__PENS_SHEEP_MILK_DEFAULT_GAIN, MilkingTools_FlagID, DataLookup.__PENS_SHEEP_MILK_UPGRADE_MULT, true ).y ), false, false ) ) );
 
 			UITooltip.Show( msg );
 			return;
@@ -525,7 +525,7 @@ public class Pen : TPBehavior
                 string msg;
                 msg = Localization.Format( "PensPopup_Pen_Tooltip_Notification_SheepBorn",
                     _sheepName,
-                    Mathf.Round( 50 ),
+                    Mathf.Round( DataLookup.__PENS_SHEEP_NIGHT_MATING_MIN_HEALTH ),
                     ( Mathf.Round( GetMatingProbability() * 100 ) ).ToString() + "%",
                     TPHelpers.NguiFormattedColoredFloatDisplay( Mathf.Round( DataLookup.__PENS_SHEEP_NIGHT_MATING_HEALTH_LOSS.x ), true, false ),
                     TPHelpers.NguiFormattedColoredFloatDisplay( Mathf.Round( DataLookup.__PENS_SHEEP_NIGHT_MATING_HEALTH_LOSS.y ), true, false ) );
