@@ -207,7 +207,7 @@ public class CharactersManager : TPSingleton<CharactersManager>
 			if(_Characters == null || _Characters.Count == 0)
 				return -1;
 			
-			int result = 30;
+			int result = DataLookup.__CHARACTER_MAX_LEVEL;
 			foreach(var character in _Characters)
 				{
 				if(!character._IsFullyInitialized)

@@ -1030,7 +1030,7 @@ public class CharacterEntity : LivingEntity
 		// It can only affect non-default skills
 		if (skill.Skill._Type == E_SkillType.Learnable)
 		{
-			skill.AddToValue(Random.Range(-10, 11));
+			skill.AddToValue(Random.Range(-DataLookup.__MAX_SKILL_RANDOM_VARIATION, DataLookup.__MAX_SKILL_RANDOM_VARIATION + 1));
 		}
     }
 
@@ -1612,11 +1612,11 @@ public class CharacterEntity : LivingEntity
 
 	protected int AddToXp(float offset, int levelOffset = 0)
     {
-		if (_Level == 30)
+		if (_Level == DataLookup.__CHARACTER_MAX_LEVEL)
         {
 			return 0; // already max level
         }
-		if (_Level + levelOffset == 30)
+		if (_Level + levelOffset == DataLookup.__CHARACTER_MAX_LEVEL)
         {
 			_Xp = GetXpThresholdForLevel(_Level + levelOffset);
 			return levelOffset;
@@ -1643,7 +1643,7 @@ public class CharacterEntity : LivingEntity
 
 	public float GetXpThresholdForLevel(int level)
     {
-		return 2f + level;
+		return DataLookup.__CHARACTER_XP_BASE_THRESHOLD + level;
     }
 
 	public float GetXpAsPercentage01()
@@ -1653,7 +1653,7 @@ public class CharacterEntity : LivingEntity
 
 	public void GainStandardXp(int skillLevelUpCount)
     {
-		int levelUpCount = AddToXp(0.75f * skillLevelUpCount);
+		int levelUpCount = AddToXp(DataLookup.__CHARACTER_XP_STANDARD * skillLevelUpCount);
 		if (levelUpCount > 0)
         {
 			LevelUp(levelUpCount);
@@ -1664,13 +1664,13 @@ public class CharacterEntity : LivingEntity
     public void LevelUp(int nbLevels)
     {
 		int previousLevel = _Level;
-		_Level = Mathf.Min(_Level + nbLevels, 30);
+		_Level = Mathf.Min(_Level + nbLevels, DataLookup.__CHARACTER_MAX_LEVEL);
 		_LevelUpCount += _Level - previousLevel; // ensures that the trait amount gained is always the same no matter what (this method being called by _OnLevelUpEnds, and _OnLevelUpEnds being called multiple times possibly in a short period of time)
 		EffectsLog.Get().AddDynamicLogEntry(new DLE_CharacterLevelOffset(this, _Level - previousLevel));
 
-		if (_Level == 30)
+		if (_Level == DataLookup.__CHARACTER_MAX_LEVEL)
 		{
-			_Xp = GetXpThresholdForLevel(30);
+			_Xp = GetXpThresholdForLevel(DataLookup.__CHARACTER_MAX_LEVEL);
 			_OnXpGained.Invoke();
 		}
 
@@ -1763,7 +1763,7 @@ public class CharacterEntity : LivingEntity
 
         // first line for the level's levelUp Xp gains + detail of data lookup
         sb.AppendLine();
-        sb.Append(" • " + Localization.Format("TOOLTIP_Skill_BaseValue", 0.75f));
+        sb.Append(" • " + Localization.Format("TOOLTIP_Skill_BaseValue", DataLookup.__CHARACTER_XP_STANDARD));
 
         // trait modifier line
         if (traitsGettingIntoAccount.Count > 0)
@@ -2224,23 +2224,23 @@ public class CharacterEntity : LivingEntity
     {
 		if (stateID == "Hunger")
 		{
-			return Mathf.Round(-_HungerStateValue * 0.33f);
+			return Mathf.Round(-_HungerStateValue * DataLookup.__SKILL_STATE_MALUS_MODIFIER);
 		}
 		if (stateID == "Fatigue")
 		{
-			return Mathf.Round(-_FatigueStateValue * 0.2f);
+			return Mathf.Round(-_FatigueStateValue * DataLookup.__SKILL_FATIGUE_MALUS_MODIFIER);
 		}
 		if (stateID == "Sickness")
 		{
-			return Mathf.Round(-_SicknessStateValue * 0.33f);
+			return Mathf.Round(-_SicknessStateValue * DataLookup.__SKILL_STATE_MALUS_MODIFIER);
 		}
 		if (stateID == "Injury")
 		{
-			return Mathf.Round(-_InjuryStateValue * 0.33f);
+			return Mathf.Round(-_InjuryStateValue * DataLookup.__SKILL_STATE_MALUS_MODIFIER);
 		}
 		if (stateID == "Depression")
 		{
-			return Mathf.Round(-_DepressionStateValue * 0.33f);
+			return Mathf.Round(-_DepressionStateValue * DataLookup.__SKILL_STATE_MALUS_MODIFIER);
 		}
 
 		TPDebug.LogError(string.Format("GetStateModifier() => id \"{0}\" not found! Aborting..", stateID), this);
@@ -2807,7 +2807,7 @@ public class CharacterEntity : LivingEntity
     {
         if (_LevelUpCount > 0)
         {
-            string[] ids = _traitsData.GetLevelUpTraitsSelection(5);
+            string[] ids = _traitsData.GetLevelUpTraitsSelection(DataLookup.__CHARACTER_LEVELUP_TRAITS_SELECTION_NUMBER);
             _SavedData.LevelUpTraitsSelection = ids;
             DataTrait[] traits = new DataTrait[ids.Length];
             for (int i = 0; i < ids.Length; i++)
@@ -2924,7 +2924,7 @@ public class CharacterEntity : LivingEntity
 
 			if (_thirst != valLimited)
             {
-				if (_thirst > 0 && _thirst <= 4) // it means that the character current thirst is caracterized by a trait
+				if (_thirst > 0 && _thirst <= DataLookup.__CHARACTER_MAX_THIRST) // it means that the character current thirst is caracterized by a trait
                 {
 					_traits.RemoveTrait(DataLookup.GetTraitIDForThirst(_thirst), false);
                 }
@@ -2932,7 +2932,7 @@ public class CharacterEntity : LivingEntity
 				_thirst = valLimited;
 				_SavedData.Thirst = _thirst;
 
-				if (_thirst > 0 && _thirst <= 4) // it means that the character's new thirst is caracterized by a trait
+				if (_thirst > 0 && _thirst <= DataLookup.__CHARACTER_MAX_THIRST) // it means that the character's new thirst is caracterized by a trait
 				{
 					_traits.AddTrait(DataLookup.GetTraitIDForThirst(_thirst));
 				}
