@@ -287,7 +287,7 @@ public abstract class	DataUsableItemEffect
 		if (characters == null)
 			return (0f);
 
-		return (characters.Count - 0.3f * (characters.Count - 1));
+		return (characters.Count - DataLookup.__ACTIONBONUS_NB_ACTORS_FACTOR * (characters.Count - 1));
 	}
 
 

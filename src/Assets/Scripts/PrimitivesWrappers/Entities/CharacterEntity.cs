@@ -2537,7 +2537,7 @@ public class CharacterEntity : LivingEntity
     public static float GetDefaultOpinionMultiplier(List<CharacterEntity> characters)
     {
         /// 100% * (opinionVal / 100%) * (-50% / 100% || +50% / 100%)
-        return GetTotalRelationshipScore(characters) * 0.01f * 0.5f;
+        return GetTotalRelationshipScore(characters) * 0.01f * DataLookup.__ACTIONBONUS_OPINIONS_FACTOR;
     }
 
     #endregion
