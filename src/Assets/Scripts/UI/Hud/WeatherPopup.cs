@@ -201,9 +201,9 @@ public class WeatherPopup : FadingPopup
 			vectorCalc = TPHelpers.EnsureVectorIsPositiveAndMinMax(weatherMgr._CampEntityDamageDueToStormRange);
 			float ConditionLossReductionPercentage = 1;
 			if(TPSingleton<GameFlags>.Get(false).GetFlag("CAMP_ENTITY_Workshop_Materials1").value)
-				ConditionLossReductionPercentage += -0.15f;// X% reduction of the loss of condition on all objects due to storm overnight
+				ConditionLossReductionPercentage += DataLookup.__CAMPENTITY_CONDITION_DECREASE_MULT_UPGRADE1;// X% reduction of the loss of condition on all objects due to storm overnight
 			if(TPSingleton<GameFlags>.Get(false).GetFlag("CAMP_ENTITY_Workshop_Materials2").value)
-				ConditionLossReductionPercentage += -0.15f;// X% reduction of the loss of condition on all objects due to storm overnight
+				ConditionLossReductionPercentage += DataLookup.__CAMPENTITY_CONDITION_DECREASE_MULT_UPGRADE2;// X% reduction of the loss of condition on all objects due to storm overnight
 			vectorCalc *= ConditionLossReductionPercentage;
 			ConditionLossReductionPercentage = 1;
 			TPSingleton<Logic>.Get(false)._DifficultySettings.GetSettingValue(E_DifficultyModifierID.EntityConditionLossMultiplier, ref ConditionLossReductionPercentage);	

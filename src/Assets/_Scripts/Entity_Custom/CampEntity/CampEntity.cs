@@ -93,12 +93,12 @@ public class CampEntity : Entity
 
 		if (UsesConditionSystem)
 		{
-			_decreaseEffectPerNight = DataUIE.AddToConditionCampEntity(new Vector2(-1, -1), name)
-				.AddFlaggedMultiplier("CAMP_ENTITY_Workshop_Materials1", -.15f, true)
-				.AddFlaggedMultiplier("CAMP_ENTITY_Workshop_Materials2", -.15f, true);
+			_decreaseEffectPerNight = DataUIE.AddToConditionCampEntity(new Vector2(-DataLookup.__CAMPENTITY_CONDITION_DECREASE_OVERNIGHT, -DataLookup.__CAMPENTITY_CONDITION_DECREASE_OVERNIGHT), name)
+				.AddFlaggedMultiplier("CAMP_ENTITY_Workshop_Materials1", DataLookup.__CAMPENTITY_CONDITION_DECREASE_MULT_UPGRADE1, true)
+				.AddFlaggedMultiplier("CAMP_ENTITY_Workshop_Materials2", DataLookup.__CAMPENTITY_CONDITION_DECREASE_MULT_UPGRADE2, true);
 			_brokenByStormEffect = DataUIE.AddToConditionCampEntity(TPSingleton<DayManager>.Get()._WeatherManager._CampEntityDamageDueToStormRange, name)
-				.AddFlaggedMultiplier("CAMP_ENTITY_Workshop_Materials1", -.15f, true)
-				.AddFlaggedMultiplier("CAMP_ENTITY_Workshop_Materials2", -.15f, true);
+				.AddFlaggedMultiplier("CAMP_ENTITY_Workshop_Materials1", DataLookup.__CAMPENTITY_CONDITION_DECREASE_MULT_UPGRADE1, true)
+				.AddFlaggedMultiplier("CAMP_ENTITY_Workshop_Materials2", DataLookup.__CAMPENTITY_CONDITION_DECREASE_MULT_UPGRADE2, true);
 		}
 	}
 
@@ -679,8 +679,8 @@ public class CampEntity : Entity
 			{
 				float decrease = -TPSingleton<DayManager>.Get()._CampEntityConditionDecreasePerActor * _AssignedCharacters.Count;
 				_decreaseEffectPerUse = DataUIE.AddToConditionCampEntity(new Vector2(decrease, decrease), name)
-					.AddFlaggedMultiplier("CAMP_ENTITY_Workshop_Materials1", -.15f, true)
-					.AddFlaggedMultiplier("CAMP_ENTITY_Workshop_Materials2", -.15f, true);
+					.AddFlaggedMultiplier("CAMP_ENTITY_Workshop_Materials1", DataLookup.__CAMPENTITY_CONDITION_DECREASE_MULT_UPGRADE1, true)
+					.AddFlaggedMultiplier("CAMP_ENTITY_Workshop_Materials2", DataLookup.__CAMPENTITY_CONDITION_DECREASE_MULT_UPGRADE2, true);
 
 				_decreaseEffectPerUse.Execute();
 			}
