@@ -15,7 +15,7 @@ public class CookWarningPopup : ScalingPopup
 	{
 		_actionToPerform = action;
 
-		if(TPSingleton<FireIntensityManager>.Get(false).Value <= 35)
+		if(TPSingleton<FireIntensityManager>.Get(false).Value <= DataLookup.__FIRE_INTENSITY_CRITICAL_THRESHOLD)
 		{
 			Display();
 		}
