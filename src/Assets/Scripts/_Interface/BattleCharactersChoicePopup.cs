@@ -48,9 +48,9 @@ namespace ObdeVo
             _selectedChoices.Clear();
 
             _validateButton.isEnabled = selection.Count > 0;
-            _allCharactersSelectedOverlay.Set((selection.Count >= 3), false);
+            _allCharactersSelectedOverlay.Set((selection.Count >= DataLookupBattle.__BATTLEGROUND_MAX_CHARACTER), false);
 
-            _title.text = Localization.Format("BattleCharactersChoicePopup_Title", selection.Count, 3);
+            _title.text = Localization.Format("BattleCharactersChoicePopup_Title", selection.Count, DataLookupBattle.__BATTLEGROUND_MAX_CHARACTER);
 
             int i = 0;
             for (; i < TPSingleton<CharactersManager>.Get()._Characters.Count; i++)
@@ -68,7 +68,7 @@ namespace ObdeVo
                 else
                 {
                     choices[i].Selected = false;
-                    choices[i].Locked = selection.Count >= 3;
+                    choices[i].Locked = selection.Count >= DataLookupBattle.__BATTLEGROUND_MAX_CHARACTER;
                 }
             }
 
@@ -85,7 +85,7 @@ namespace ObdeVo
 
         public void OnBattleCharacterChoiceClicked(BattleCharacterChoice sender)
         {
-            if (sender.Selected && _selectedChoices.Count == 3)
+            if (sender.Selected && _selectedChoices.Count == DataLookupBattle.__BATTLEGROUND_MAX_CHARACTER)
             {
                 BattleCharacterChoice[] choices = _grid.GetComponentsInChildren<BattleCharacterChoice>();
                 foreach(BattleCharacterChoice choice in choices)
@@ -107,7 +107,7 @@ namespace ObdeVo
                 _selectedChoices.Remove(sender);
             }
 
-            if (sender.Selected && _selectedChoices.Count == 3)
+            if (sender.Selected && _selectedChoices.Count == DataLookupBattle.__BATTLEGROUND_MAX_CHARACTER)
             {
                 BattleCharacterChoice[] choices = _grid.GetComponentsInChildren<BattleCharacterChoice>();
                 foreach(BattleCharacterChoice choice in choices)
@@ -120,9 +120,9 @@ namespace ObdeVo
             }
 
             _validateButton.isEnabled = _selectedChoices.Count > 0;
-            _allCharactersSelectedOverlay.Set((_selectedChoices.Count >= 3), true);
+            _allCharactersSelectedOverlay.Set((_selectedChoices.Count >= DataLookupBattle.__BATTLEGROUND_MAX_CHARACTER), true);
 
-            _title.text = Localization.Format("BattleCharactersChoicePopup_Title", _selectedChoices.Count, 3, false);
+            _title.text = Localization.Format("BattleCharactersChoicePopup_Title", _selectedChoices.Count, DataLookupBattle.__BATTLEGROUND_MAX_CHARACTER, false);
         }
 
         // DEBUG

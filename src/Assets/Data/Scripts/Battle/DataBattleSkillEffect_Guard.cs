@@ -17,7 +17,7 @@ namespace ObdeVo.Battle
 
 		protected override string GetEffectSpecificInfos()
 		{
-			string res = Localization.Format("BattleSkillEffect_Guard", 0.66f);
+			string res = Localization.Format("BattleSkillEffect_Guard", DataLookupBattle.__BATTLESKILLEFFECT_GUARD_TRANSFERRED_DAMAGE);
 			return TPHelpers.NguiFormattedColoredStringDisplay(res, DataLookupBattle.GetGuardEffectColor());
 		}
 	}

@@ -203,7 +203,7 @@ namespace ObdeVo.Battle
 		{
 			List<DataBattleCharacterInfos> characters = player1 ? _player1Characters : _player2Characters;
 			
-			if (characters.Count < 3)
+			if (characters.Count < DataLookupBattle.__BATTLEGROUND_MAX_CHARACTER)
 			{
 				if (!assureUnicity || characters.FindIndex(x => x._CharacterID == character._CharacterID) == -1)
 				{
