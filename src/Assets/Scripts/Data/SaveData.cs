@@ -53,7 +53,7 @@ public class SavedData_CampEntity
     else
     {
       while (index >= ActionsNbUse.Count)
-        ActionsNbUse.Add(-2);
+        ActionsNbUse.Add(SaveHelper.DefaultIntSavedData);
       CurrentActionIndex = index;
     }
   }
