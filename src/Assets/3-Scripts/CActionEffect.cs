@@ -92,19 +92,19 @@ public class CActionEffect
 
   public static void TransformItems(List<string> sourceItemIds, string targetItemId, int quantity)
   {
-    int num = 0;
-    for (int index = 0; index < sourceItemIds.Count && num < quantity; ++index)
+    int transformedQuantity = 0;
+    for (int index = 0; index < sourceItemIds.Count && transformedQuantity < quantity; ++index)
     {
-      int x = Mathf.Clamp(quantity - num, 0, TPSingleton<Inventory>.Get(false).GetItemQuantity(sourceItemIds[index]));
-      if (x != 0)
+      int takenQuantity = Mathf.Clamp(quantity - transformedQuantity, 0, TPSingleton<Inventory>.Get(false).GetItemQuantity(sourceItemIds[index]));
+      if (takenQuantity != 0)
       {
-        TPSingleton<Inventory>.Get(false).AddItem(sourceItemIds[index], -x);
-        num += x;
+        TPSingleton<Inventory>.Get(false).AddItem(sourceItemIds[index], -takenQuantity);
+        transformedQuantity += takenQuantity;
       }
     }
-    if (num <= 0)
+    if (transformedQuantity <= 0)
       return;
-    TPSingleton<Inventory>.Get(false).AddItem(targetItemId, num);
+    TPSingleton<Inventory>.Get(false).AddItem(targetItemId, transformedQuantity);
   }
 
   public static void GiveWaterSupplies(E_WaterType waterType, float quantity) => TPSingleton<WaterSupplies>.Get(false).AddToSupplies(waterType, quantity);

@@ -85,15 +85,15 @@ public class HuntingTrapSlot : TPBehavior
 
             if (_fxSpritesTable != null)
             {
-                int value2 = _fxSpritesTable.GetIntForValue((int)_state);
+                int fxType = _fxSpritesTable.GetIntForValue((int)_state);
 
                 if (_goodFxGo != null)
                 {
-                    _goodFxGo.SetActive(value2 == 1);
+                    _goodFxGo.SetActive(fxType == 1);
                 }
                 if (_badFxGo != null)
                 {
-                    _badFxGo.SetActive(value2 == -1);
+                    _badFxGo.SetActive(fxType == -1);
                 }
             }
 
