@@ -37,7 +37,7 @@ public class DayTimeAffectedContent : TPBehavior
 
 	public void UpdateDayTimeAffectedContent(int timeOfDay)
 	{
-		if (timeOfDay < 0 || timeOfDay >= (int)_isActiveForDaytime.Length) {
+		if (timeOfDay < 0 || timeOfDay >= _isActiveForDaytime.Length) {
 			return;
 		}
 

@@ -194,7 +194,7 @@ public class SettingsManager : TPSingleton<SettingsManager>
 		_dleSpeedMultDefaultVal = Mathf.Clamp(_dleSpeedMultDefaultVal, _dleSpeedMultRange.x, _dleSpeedMultRange.y);
 
 		// Set dleLerp state from saved float
-		DLE_SpeedLerpFactor = (float)TPHelpers.Remap(PlayerPrefs.GetFloat("DleSpeed", _dleSpeedMultDefaultVal),
+		DLE_SpeedLerpFactor = TPHelpers.Remap(PlayerPrefs.GetFloat("DleSpeed", _dleSpeedMultDefaultVal),
 															_dleSpeedMultRange.x, _dleSpeedMultRange.y,
 															0f, 1f);
 	}
@@ -258,7 +258,7 @@ public class SettingsManager : TPSingleton<SettingsManager>
 		_battleFeedbacksSpeedMultDefaultVal = Mathf.Clamp(_battleFeedbacksSpeedMultDefaultVal, _battleFeedbacksSpeedMultRange.x, _battleFeedbacksSpeedMultRange.y);
 
 		// Set dleLerp state from saved float
-		_BattleFeedbacksSpeedLerpFactor = (float)TPHelpers.Remap(PlayerPrefs.GetFloat("BattleFeedbacksSpeed", _battleFeedbacksSpeedMultDefaultVal),
+		_BattleFeedbacksSpeedLerpFactor = TPHelpers.Remap(PlayerPrefs.GetFloat("BattleFeedbacksSpeed", _battleFeedbacksSpeedMultDefaultVal),
 															_battleFeedbacksSpeedMultRange.x, _battleFeedbacksSpeedMultRange.y,
 															0f, 1f);
 	}
@@ -329,7 +329,7 @@ public class SettingsManager : TPSingleton<SettingsManager>
 		_sequenceSpeedMultDefaultVal = Mathf.Clamp(_sequenceSpeedMultDefaultVal, _sequenceSpeedMultRange.x, _sequenceSpeedMultRange.y);
 
 		// Set dleLerp state from saved float
-		SequenceSpeedLerpFactor = (float)TPHelpers.Remap(PlayerPrefs.GetFloat("CamSequenceSpeed", _sequenceSpeedMultDefaultVal),
+		SequenceSpeedLerpFactor = TPHelpers.Remap(PlayerPrefs.GetFloat("CamSequenceSpeed", _sequenceSpeedMultDefaultVal),
 															_sequenceSpeedMultRange.x, _sequenceSpeedMultRange.y,
 															0f, 1f);
 	}
@@ -378,7 +378,7 @@ public class SettingsManager : TPSingleton<SettingsManager>
 		_scrollSpeedMultDefaultVal = Mathf.Clamp(_scrollSpeedMultDefaultVal, _scrollSpeedMultRange.x, _scrollSpeedMultRange.y);
 
 		// Set dleLerp state from saved float
-		ScrollSpeedLerpFactor = (float)TPHelpers.Remap(PlayerPrefs.GetFloat("CamInputScrollSpeed", _scrollSpeedMultDefaultVal),
+		ScrollSpeedLerpFactor = TPHelpers.Remap(PlayerPrefs.GetFloat("CamInputScrollSpeed", _scrollSpeedMultDefaultVal),
 															_scrollSpeedMultRange.x, _scrollSpeedMultRange.y,
 															0f, 1f);
 	}
