@@ -92,8 +92,7 @@ public static class DialogueHelpers
             idx += "Resources/".Length;
             int idxExtension = file.LastIndexOf('.');
             if(idxExtension < idx) idxExtension = file.Length;
-            string path = file.Substring(idx, idxExtension - idx);
-            return path;
+            return file.Substring(idx, idxExtension - idx);
         }
         else
         {

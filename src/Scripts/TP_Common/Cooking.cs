@@ -196,9 +196,7 @@ public class Cooking : TPSingleton<Cooking>
             return 1f;
 
         // Gather "Condition" offset (that is not displayed on screen) 
-        float conditionMultiplier = Logic.Get()._DataCampEntityCondition.GetMultForConditionValue(_cookingPotEntity.Condition);
-
-        return conditionMultiplier;
+        return Logic.Get()._DataCampEntityCondition.GetMultForConditionValue(_cookingPotEntity.Condition);
     }
 
     #region Success chances

@@ -483,8 +483,7 @@ public class LevelData : TPSingleton<LevelData>
 		}
 		else
 		{
-			float tmpFloat = (float)exploredCount / roomCount * 100;
-			return Mathf.RoundToInt(tmpFloat);
+			return Mathf.RoundToInt((float)exploredCount / roomCount * 100);
 		}
 	}
 

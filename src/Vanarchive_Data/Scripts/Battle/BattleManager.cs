@@ -476,8 +476,7 @@ namespace ObdeVo.Battle
 
         public BattleGround GetEnemyBattleGround(BattleGround sourceBattleGround)
         {
-            BattleGround enemyBattleGround = sourceBattleGround == _player1Ground ? _player2Ground : _player1Ground;
-            return enemyBattleGround;
+            return sourceBattleGround == _player1Ground ? _player2Ground : _player1Ground;
         }
         public int GetCharacterCount(bool player1)
         {

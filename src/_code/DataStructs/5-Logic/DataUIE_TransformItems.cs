@@ -48,8 +48,7 @@ public class DataUIE_TransformItems : DataUsableItemEffect
 	// @return	The estimated Min/Max for the first target, clamped to the quantity of source items inside the inventory.
 	public override Vector2 GetEstimatedResults(List<CharacterEntity> targets)
 	{
-		Vector2 m2Value = _modifiedValueRange, value;
-		value = m2Value * GetTotalBonusMultiplier(new List<CharacterEntity>(){ targets[0] }, false, false);
+		Vector2 value = _modifiedValueRange * GetTotalBonusMultiplier(new List<CharacterEntity>(){ targets[0] }, false, false);
 		
 		int sourceTotalAmount = 0;
 		for (int i = 0; i < _sourceItemIds.Count; i++)
