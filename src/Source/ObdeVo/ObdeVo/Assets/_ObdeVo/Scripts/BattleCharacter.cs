@@ -1270,7 +1270,7 @@ namespace ObdeVo.Battle
             if (_guardingCharacter != null && !_guardingCharacter._IsDead)
             {
                 BufferedAttackResultOnMe.Guardian = _guardingCharacter;
-                BufferedAttackResultOnMe.DamageOnGuardian = Mathf.CeilToInt(BufferedAttackResultOnMe.Damage * 0.66f);
+                BufferedAttackResultOnMe.DamageOnGuardian = Mathf.CeilToInt(BufferedAttackResultOnMe.Damage * DataLookupBattle.__BATTLESKILLEFFECT_GUARD_TRANSFERRED_DAMAGE);
                 BufferedAttackResultOnMe.Damage -= BufferedAttackResultOnMe.DamageOnGuardian;
 
                 _guardingCharacter._Hp -= BufferedAttackResultOnMe.DamageOnGuardian;
@@ -2058,10 +2058,10 @@ namespace ObdeVo.Battle
             if(_Passive != null)
             {
                 var flag = _Passive.GetNumericFlag(E_BattlePassiveFlagID.CritMult);
-                return flag != null ? flag._Value : 1.5f;
+                return flag != null ? flag._Value : DataLookupBattle.__BATTLESKILL_ATTACK_CRIT_DEFAULT_MULT;
             }
 
-            return 1.5f;
+            return DataLookupBattle.__BATTLESKILL_ATTACK_CRIT_DEFAULT_MULT;
         }
 
         public static void Sum(ref Dictionary<string, float> dictionary, string key, float valueToAdd)
