@@ -154,7 +154,7 @@ public class DayManager : TPSingleton<DayManager>
 	{
 		get
 		{
-			return Mathf.Clamp( DataLookup.__CAMPENTITY_CONDITION_DECREASE_PER_USE_BOUNDARIES.x + (_DayNumber*0.02f) , DataLookup.__CAMPENTITY_CONDITION_DECREASE_PER_USE_BOUNDARIES.x , DataLookup.__CAMPENTITY_CONDITION_DECREASE_PER_USE_BOUNDARIES.y);
+			return Mathf.Clamp( DataLookup.__CAMPENTITY_CONDITION_DECREASE_PER_USE_BOUNDARIES.x + (_DayNumber*DataLookup.__CAMPENTITY_CONDITION_DECREASE_PER_USE_PER_DAY) , DataLookup.__CAMPENTITY_CONDITION_DECREASE_PER_USE_BOUNDARIES.x , DataLookup.__CAMPENTITY_CONDITION_DECREASE_PER_USE_BOUNDARIES.y);
 		}
 	}
 
@@ -713,10 +713,10 @@ public class DayManager : TPSingleton<DayManager>
     	TPSingleton<EffectsLog>.Get(false).SetDynamicLogToNormalMode(true);
     	
     	_weatherManager.ApplyFatigueEffects();
-        yield return TPSingleton<EffectsLog>.Get(false).DisplayCurrentDynamicLog(true, 1.2f);
+        yield return TPSingleton<EffectsLog>.Get(false).DisplayCurrentDynamicLog(true, DleHideDelay);
 
         _weatherManager.ApplyDepressionEffects();        
-        yield return TPSingleton<EffectsLog>.Get(false).DisplayCurrentDynamicLog(true, 1.2f);
+        yield return TPSingleton<EffectsLog>.Get(false).DisplayCurrentDynamicLog(true, DleHideDelay);
 
         nightFireCampEntity.SetFireIntensityChangedEvent(null);
         _weatherManager.ApplyFireDecreaseOverNight();
@@ -753,7 +753,7 @@ public class DayManager : TPSingleton<DayManager>
         {
             _NightStateEffectLists["Hunger"].Execute(characters);
         }
-        yield return TPSingleton<EffectsLog>.Get(false).DisplayCurrentDynamicLog(true, 1.2f);
+        yield return TPSingleton<EffectsLog>.Get(false).DisplayCurrentDynamicLog(true, DleHideDelay);
 
         //Thirst (animated by ThirstDisplay script "Refresh()" which is tweening)
         foreach(CharacterEntity character in characters)
@@ -930,7 +930,7 @@ public class DayManager : TPSingleton<DayManager>
                     d++;
                 }
             }
-            yield return TPSingleton<EffectsLog>.Get(false).DisplayCurrentDynamicLog(true, 1.2f);
+            yield return TPSingleton<EffectsLog>.Get(false).DisplayCurrentDynamicLog(true, DleHideDelay);
         }
     }
 
@@ -952,13 +952,13 @@ public class DayManager : TPSingleton<DayManager>
         {
             _NightStateEffectLists["Fatigue"].Execute(characters);
         }
-        yield return TPSingleton<EffectsLog>.Get(false).DisplayCurrentDynamicLog(true, 1.2f);
+        yield return TPSingleton<EffectsLog>.Get(false).DisplayCurrentDynamicLog(true, DleHideDelay);
         
         if(_NightStateEffectLists["Depression"] != null)
         {
             _NightStateEffectLists["Depression"].Execute(characters);
         }
-        yield return TPSingleton<EffectsLog>.Get(false).DisplayCurrentDynamicLog(true, 1.2f);
+        yield return TPSingleton<EffectsLog>.Get(false).DisplayCurrentDynamicLog(true, DleHideDelay);
 
 
         //Fire Decrease
