@@ -75,7 +75,7 @@ public class DataCharacterSkill
 	public float GetActionModifier(CharacterEntity character) {
 		float result = GetModifiedValue(character);
 
-		return (result - __MAX_VALUE * 0.5f) * 0.01f * 1.33f;
+		return (result - __MAX_VALUE * 0.5f) * 0.01f * DataLookup.__ACTIONBONUS_SKILLS_FACTOR;
 	}
 
 	public float GetDisplayActionModifier(CharacterEntity character) {
@@ -153,6 +153,6 @@ public class DataCharacterSkill
 	}
 
 	public int GainStandardXp( CharacterEntity character ) {
-		return AddToXp( character, 8f, 0 );
+		return AddToXp( character, DataLookup.__SKILL_XP_STANDARD, 0 );
 	}
 }
