@@ -130,7 +130,7 @@ public class PensPopup : CampEntityBasicPopup
                 _pens[i].ApplyNightEffects(_FoodQuantity > 0);
                 if (_FoodQuantity > 0) _FoodQuantity--;
 
-                if ((int)_pens[i].GetAge() != 0 && _pens[i].SheepHealth >= 50f)
+                if ((int)_pens[i].GetAge() != 0 && _pens[i].SheepHealth >= DataLookup.__PENS_SHEEP_NIGHT_MATING_MIN_HEALTH)
                 {
                     haveMatingPen.Add(i);
                 }
