@@ -84,7 +84,7 @@ public class GardenParcel : TPBehavior
         get { return _growth; }
         set
         {
-            _growth = Mathf.Clamp(value, 0f, 180f);
+            _growth = Mathf.Clamp(value, 0f, DataLookup.__GARDEN_HARVESTING_MAX_GROWTH);
             _SavedData.Growth = _growth;
 
             _OnGrowthValueChanged.Invoke(_usedSeed, _growth);
@@ -165,8 +165,8 @@ public class GardenParcel : TPBehavior
         OnLocalize();
         Localization.onLocalize += OnLocalize;
 
-        _growthBestValue.Init(string.Empty, 100f, 180f, 0f);
-        _growthHarvestableValue.Init(string.Empty, 80f, 180f, 0f);
+        _growthBestValue.Init(string.Empty, DataLookup.__GARDEN_HARVESTING_BEST_GROWTH, DataLookup.__GARDEN_HARVESTING_MAX_GROWTH, 0f);
+        _growthHarvestableValue.Init(string.Empty, DataLookup.__GARDEN_HARVESTING_HARVESTABLE_GROWTH, DataLookup.__GARDEN_HARVESTING_MAX_GROWTH, 0f);
         _humidityBestValue.Init(string.Empty, 0f, 100f, 0f);
     }
 
@@ -203,7 +203,7 @@ public class GardenParcel : TPBehavior
 
         _plantSeedHolder.gameObject.SetActive(_Plowing == 100f && _usedSeed == null);
 
-        _harvestInfosHolder.SetActive(_Growth >= 80f && _usedSeed != null);
+        _harvestInfosHolder.SetActive(_Growth >= DataLookup.__GARDEN_HARVESTING_HARVESTABLE_GROWTH && _usedSeed != null);
         _growthGauge.gameObject.SetActive(_usedSeed != null);
         _plowingGauge.gameObject.SetActive(_usedSeed == null);
 
@@ -216,7 +216,7 @@ public class GardenParcel : TPBehavior
             _stateInfoLabel.text = _usedSeed._PlantName;
 			_stateInfoIcon.spriteName = StateIconPrefix + _usedSeed.name;
 
-            if (_Growth >= 80f)
+            if (_Growth >= DataLookup.__GARDEN_HARVESTING_HARVESTABLE_GROWTH)
             {
 	            Vector2 itemQuantityRange = (GetEffectMultiplier() * GetHarvestGrowthMultiplier()) * _usedSeed._HarvestQuantity;
 	            _harvestedItem.ItemQuantityRange = new Vector2(Mathf.Round(itemQuantityRange.x), Mathf.Round(itemQuantityRange.y));
@@ -290,11 +290,11 @@ public class GardenParcel : TPBehavior
 
         _growthBestValue.gameObject.SetActive(true);
         _growthBestValue.Value = 0f;
-        TPSingleton<Logic>.Get(false).StartCoroutine(_growthBestValue.TweenTo(100f, 0.5f, -1f));
+        TPSingleton<Logic>.Get(false).StartCoroutine(_growthBestValue.TweenTo(DataLookup.__GARDEN_HARVESTING_BEST_GROWTH, 0.5f, -1f));
 
         _growthHarvestableValue.gameObject.SetActive(true);
         _growthHarvestableValue.Value = 0f;
-        TPSingleton<Logic>.Get(false).StartCoroutine(_growthHarvestableValue.TweenTo(80f, 0.5f, -1f));
+        TPSingleton<Logic>.Get(false).StartCoroutine(_growthHarvestableValue.TweenTo(DataLookup.__GARDEN_HARVESTING_HARVESTABLE_GROWTH, 0.5f, -1f));
 
         yield return new WaitWhile(() => _humidityBestValue._Tweening || _growthBestValue._Tweening || _growthHarvestableValue._Tweening);
 
@@ -322,13 +322,13 @@ public class GardenParcel : TPBehavior
     /// <summary> If any parcels require action </summary>
     public bool _NeedToExecuteAction
     {
-        get { return _Growth >= 80f || _Plowing < 100f; }
+        get { return _Growth >= DataLookup.__GARDEN_HARVESTING_HARVESTABLE_GROWTH || _Plowing < 100f; }
     }
 
     public void ExecuteAction(float effectBonus)
     {
         // Harvest Seed
-        if (_Growth >= 80f)
+        if (_Growth >= DataLookup.__GARDEN_HARVESTING_HARVESTABLE_GROWTH)
         {
             // Item
             int itemQuantity = Mathf.RoundToInt((Random.Range(_usedSeed._HarvestQuantity.x, _usedSeed._HarvestQuantity.y) * effectBonus) * GetHarvestGrowthMultiplier());
@@ -368,7 +368,7 @@ public class GardenParcel : TPBehavior
         _parcelTitle.text = Localization.Format("GardenPopup_Parcel_Title", new string[] { (_parcelIndex + 1).ToString() });
 
         _plowingGauge.Init(Localization.Get("GardenPopup_Parcel_Plowing"), _Plowing, 100f, 0f);
-        _growthGauge.Init(Localization.Get("GardenPopup_Parcel_Growth"), _Growth, 180f, 0f);
+        _growthGauge.Init(Localization.Get("GardenPopup_Parcel_Growth"), _Growth, DataLookup.__GARDEN_HARVESTING_MAX_GROWTH, 0f);
         _humidityGauge.Init(Localization.Get("GardenPopup_Parcel_Humidity"), _Humidity, 100f, 0f);
 
         _humidifyButtonInfo.text = Localization.Format("GardenPopup_Parcel_HumidifyInfo", new object[] { DataLookup.__GARDEN_HUMIDIFY_RANGE.x, DataLookup.__GARDEN_HUMIDIFY_RANGE.y });
@@ -383,7 +383,7 @@ public class GardenParcel : TPBehavior
 
             string growthText1 = TPHelpers.NguiFormattedColoredFloatDisplay(Mathf.Round((growthRateUpgradeMulti * _usedSeed._GrowthRate.x) * humidityGrowthMalus), false, false);
             string growthText2 = TPHelpers.NguiFormattedColoredFloatDisplay(Mathf.Round((growthRateUpgradeMulti * _usedSeed._GrowthRate.y) * humidityGrowthMalus), false, false);
-            string tooltip = Localization.Format("GardenPopup_Parcel_Tooltip_Growth", new object[] { growthText1, growthText2, 80f });
+            string tooltip = Localization.Format("GardenPopup_Parcel_Tooltip_Growth", new object[] { growthText1, growthText2, DataLookup.__GARDEN_HARVESTING_HARVESTABLE_GROWTH });
 
 			int malusPercentageDisplayed = Mathf.RoundToInt(GetHumidityGrowthMalus() * 100f);
 			if (malusPercentageDisplayed != 0)
@@ -435,7 +435,7 @@ public class GardenParcel : TPBehavior
     protected float GetHumidityGrowthMalus()
     {
         float diff = Mathf.Abs(_Humidity - _usedSeed._BestHumidity);
-        return diff > 50f ? 0.45f : (diff * 0.45f) / 50f;
+        return diff > DataLookup.__GARDEN_GROW_MAX_HUMIDITY_MALUS_DIFF ? DataLookup.__GARDEN_GROW_MAX_HUMIDITY_MALUS : (diff * DataLookup.__GARDEN_GROW_MAX_HUMIDITY_MALUS) / DataLookup.__GARDEN_GROW_MAX_HUMIDITY_MALUS_DIFF;
     }
 
     protected float GetGrowthRateUpgradeMultiplier()
@@ -443,7 +443,7 @@ public class GardenParcel : TPBehavior
         GameFlag fertilizer1Flag = TPSingleton<GameFlags>.Get(false).GetFlag(Fertilizer1_FlagID);
         if (fertilizer1Flag != null && fertilizer1Flag.value)
         {
-            return 1.25f;
+            return DataLookup.__GARDEN_GROW_UPGRADE_FERTILIZER_1_MULT;
         }
 
         return 1f;
@@ -451,9 +451,9 @@ public class GardenParcel : TPBehavior
 
     protected float GetHarvestGrowthMultiplier()
     {
-        float diff = (_Growth - 100f);
+        float diff = (_Growth - DataLookup.__GARDEN_HARVESTING_BEST_GROWTH);
         bool before = Mathf.Sign(diff) >= 0f;
-        float min = Mathf.Abs((before ? 180f : 80f) - 100f);
+        float min = Mathf.Abs((before ? DataLookup.__GARDEN_HARVESTING_MAX_GROWTH : DataLookup.__GARDEN_HARVESTING_HARVESTABLE_GROWTH) - DataLookup.__GARDEN_HARVESTING_BEST_GROWTH);
 
         // From 0 to 1, 0 being the best (100+) and 1 being the worst (180+ or 80-)
         diff = Mathf.Clamp01(Mathf.Abs(diff) / min);
