@@ -368,7 +368,7 @@ public class Room : TPBehavior
 
 		_generated = false;
 
-		Severity = Mathf.Min(Severity, 9);
+		Severity = Mathf.Min(Severity, DataLookup.__MAX_SEVERITY);
 
 		if (LevelData.Get().LoadedDataRooms == null) {
 		    _SavedData = new SavedData_Room();

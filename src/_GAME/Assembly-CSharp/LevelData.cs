@@ -230,7 +230,7 @@ public class LevelData : TPSingleton<LevelData>
 		// [Row1 severity 0: [unused][camps][beaches][forestb][woods][lake][volcano], 
 		//	 Row2 severity 1: [unused][camps][beaches][forestb][woods][lake][volcano],
 		//	  and so forth...]
-		_RoomsLookup = new List<Room>[9, TPHelpers.HighestValueInEnumAsIndex<E_RoomType>() + 1];
+		_RoomsLookup = new List<Room>[DataLookup.__MAX_SEVERITY, TPHelpers.HighestValueInEnumAsIndex<E_RoomType>() + 1];
 
 		for (int i = 0, j = _Rooms.GetLength(0); i < j; i++)
 		{
@@ -292,7 +292,7 @@ public class LevelData : TPSingleton<LevelData>
 				TPDebug.Log(string.Format("-- Distributing \"{0}\"", entry.Key), this);
 
 			// for each severity (yes that's my girly hardcoded impl)
-			for (int iSev = 0, iSevMax = 9; iSev < iSevMax; iSev++)
+			for (int iSev = 0, iSevMax = DataLookup.__MAX_SEVERITY; iSev < iSevMax; iSev++)
 			{
 				roomsMeetingRequirement.Clear();
 
@@ -406,7 +406,7 @@ public class LevelData : TPSingleton<LevelData>
 		// Get explorable rooms with lowest severity
 		else
 		{
-			int minSev = 9;
+			int minSev = DataLookup.__MAX_SEVERITY;
 
 			for (int i = 0; i < _Rooms.GetLength(0); i++)
 			{
