@@ -41,7 +41,7 @@ public class CharOpinionDisplay : TPBehavior {
             _portraitBack.spriteName = targetCharacter._PortraitBgSmallSpriteName;
 
             float totalScore = CharacterEntity.GetTotalRelationshipScore(new List<CharacterEntity>() { character, targetCharacter });
-            float totalScoreValue01 = 2.0f * ((totalScore - -100.0f) / (100.0f - -100.0f) - 0.5f);
+            float totalScoreValue01 = 2.0f * ((totalScore - DataCharacterOpinion.__MIN_OPINION_VALUE) / (DataCharacterOpinion.__MAX_OPINION_VALUE - DataCharacterOpinion.__MIN_OPINION_VALUE) - 0.5f);
             float defaultAffinityMultiplierPercentage01 = CharacterEntity.GetDefaultOpinionMultiplier(new List<CharacterEntity>() { character, targetCharacter });
             _positiveValueGauge.value = totalScoreValue01;
             _negativeValueGauge.value = -totalScoreValue01;
