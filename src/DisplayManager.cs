@@ -138,13 +138,7 @@ public class DisplayManager : TPSingleton<DisplayManager>
 		{
 			ResetCamerasRects();
 			if ( _additionalCameras != null )
-			{
-				foreach ( Camera cam in _additionalCameras )
-				{
-					if ( cam != null )
-						cam.rect = new Rect( 0.0F, 0.0F, 1.0F, 1.0F ) ;
-				}
-			}
+				ResetCamerasRects( _additionalCameras );
 		}
 	}
 		
@@ -176,17 +170,19 @@ public class DisplayManager : TPSingleton<DisplayManager>
 		}
 	}
 
-	private void ResetCamerasRects()
+	private void ResetCamerasRects( Camera[] overrideTargetCameras = null )
 	{
-		if (_camerasToLetterbox == null)
+		if ( overrideTargetCameras == null )
+			overrideTargetCameras = _camerasToLetterbox ;
+		if ( overrideTargetCameras == null )
 			return ;
 
-		for ( int i = 0 ; i < _camerasToLetterbox.Length ; ++i )
+		for ( int i = 0 ; i < overrideTargetCameras.Length ; ++i )
 		{
-			if ( _camerasToLetterbox[ i ] == null )
+			if ( overrideTargetCameras[ i ] == null )
 				continue ;
 
-			_camerasToLetterbox[ i ].rect = new Rect( 0.0F, 0.0F, 1.0F, 1.0F ) ;
+			overrideTargetCameras[ i ].rect = new Rect( 0.0F, 0.0F, 1.0F, 1.0F ) ;
 		}
 	}
 		
